@@ -1,0 +1,5 @@
+namespace CybeTra.ContentViews.Charts;
+
+public partial class FourteenDaysChartView : BaseDayChart
+{
+}

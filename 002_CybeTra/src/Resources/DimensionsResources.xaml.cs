@@ -1,0 +1,11 @@
+namespace CybeTra.Resources;
+
+[XamlCompilation(XamlCompilationOptions.Compile)]
+public partial class DimensionsResources : ResourceDictionary
+{
+    public DimensionsResources()
+    {
+        // Loads the markup-defined entries; without this call the dictionary stays empty.
+        InitializeComponent();
+    }
+}

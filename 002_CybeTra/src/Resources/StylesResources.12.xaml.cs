@@ -1,0 +1,10 @@
+using System.Runtime.CompilerServices;
+using ComponentModel = global::System.ComponentModel;
+
+namespace CybeTra.Resources;
+
+[global::Microsoft.Maui.Controls.Xaml.XamlCompilationAttribute(global::Microsoft.Maui.Controls.Xaml.XamlCompilationOptions.Compile)]
+[global::Microsoft.Maui.Controls.Xaml.XamlFilePathAttribute("Resources\\Styles\\StylesResources.xaml")]
+public partial class StylesResources : global::Microsoft.Maui.Controls.ResourceDictionary
+{
+}

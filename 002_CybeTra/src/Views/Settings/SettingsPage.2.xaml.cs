@@ -1,0 +1,7 @@
+using CybeTra.Core.ViewModels.Settings;
+
+namespace CybeTra.Views.Settings;
+
+public partial class SettingsPage : BaseContentPage
+{
+}

@@ -1,0 +1,24 @@
+namespace CybeTra.Core.Exceptions;
+
+/// <summary>
+/// Exception that wraps unhandled exceptions.
+/// </summary>
+public class UnhandledException : Exception
+{
+    /// <summary>
+    /// Gets the inner exception.
+    /// </summary>
+    public new Exception InnerException { get; }
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="UnhandledException"/> class.
+    /// </summary>
+    /// <param name="innerException">The inner exception that caused this unhandled exception.</param>
+    public UnhandledException(Exception innerException)
+    {
+        // This property hides Exception.InnerException. The base value stays null because nothing
+        // is passed to the base constructor, so code reading it through an Exception reference
+        // sees null.
+        InnerException = innerException;
+    }
+}

@@ -1,0 +1,10 @@
+namespace CybeTra.Core.Services.Interfaces
+{
+    /// <summary>
+    /// Looks up a localised string by key.
+    /// </summary>
+    public interface ITranslateService
+    {
+        string GetTranslatedString(string key);
+    }
+}
