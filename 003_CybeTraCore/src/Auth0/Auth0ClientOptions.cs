@@ -16,6 +16,10 @@ namespace CybeTra.Core.Auth0
         }
 
         public string Domain { get; set; }
+        /// <summary>
+        /// Where sign-in goes; "https://" + Domain when not set.
+        /// </summary>
+        public string Authority { get; set; }
         public string ClientId { get; set; }
         public string RedirectUri { get; set; }
         public string Scope { get; set; }

@@ -1,4 +1,5 @@
-namespace CybeTra.Core.Common;
+namespace CybeTra.Core.Common
+{
 
 public enum AppOrientation
 {
@@ -21,6 +22,9 @@ public enum CalendarViewMode
 {
     RainAndTemp,
     RainOnly,
+    RainAndTemperature = RainAndTemp,
+    RainPredictions = RainOnly,
+    Weekly = RainAndTemp,
 }
 
 public enum ChartAxisType
@@ -152,45 +156,54 @@ public enum PhenomenaStreamReadingType
 /// Each nested DataAvailability lists the visual states its screen can take; the sets differ, so
 /// values are not interchangeable between screens.
 /// </summary>
-public static class VisualStates
+namespace VisualStates
 {
-    public static class DetailedCharts
+    namespace DetailedCharts
     {
         public enum DataAvailability
         {
             Loading,
             Loaded,
-            LoadError
+            LoadError,
+            Available = Loaded,
+            NotAvailable = LoadError
         }
     }
 
-    public static class GrowingConditions
+    namespace GrowingConditions
     {
-        public static class Charts
+        namespace Charts
         {
             public enum DataAvailability
             {
                 Base,
                 Loading,
                 Loaded,
-                LoadError
+                LoadError,
+                Unknown = Loading,
+                HasData = Loaded,
+                Unavailable = LoadError
             }
         }
     }
 
-    public static class Locations
+    namespace Locations
     {
         public enum BlockAndPlantings
         {
             Block,
-            BlockWithPlanting
+            BlockWithPlanting,
+            None = Block,
+            BlockOnly = Block,
+            HasPlantings = BlockWithPlanting
         }
 
         public enum DataAvailability
         {
             Loading,
             Loaded,
-            LoadError
+            LoadError,
+            Available = Loaded
         }
 
         public enum LatestReading
@@ -199,7 +212,10 @@ public static class VisualStates
             HasReading,
             HasExtremeHighReading,
             HasExtremeLowReading,
-            HasOutdatedReading
+            HasOutdatedReading,
+            Normal = HasReading,
+            ExtremeHigh = HasExtremeHighReading,
+            ExtremeLow = HasExtremeLowReading
         }
         
         public enum SearchLocations
@@ -217,23 +233,25 @@ public static class VisualStates
         }
     }
 
-    public static class SiteSelector
+    namespace SiteSelector
     {
         public enum DataAvailability
         {
             Loading,
             Loaded,
-            LoadError
+            LoadError,
+            NotLoaded = Loading
         }
 
         public enum SelectSite
         {
             Selected,
-            Selecting
+            Selecting,
+            SwitchingSite = Selecting
         }
     }
 
-    public static class StandardOperatingProcedures
+    namespace StandardOperatingProcedures
     {
         public enum DataAvailability
         {
@@ -243,13 +261,15 @@ public static class VisualStates
         }
     }
 
-    public static class StandardOperatingProceduresHourlyData
+    namespace StandardOperatingProceduresHourlyData
     {
         public enum DataAvailability
         {
             LoadError,
             Loaded,
-            Loading
+            Loading,
+            DataLoadingError = LoadError,
+            HasData = Loaded
         }
     }
 
@@ -257,7 +277,7 @@ public static class VisualStates
     /// InitialLoad and RefreshingData are separate so a failed refresh can keep showing earlier
     /// data instead of an initial error.
     /// </summary>
-    public static class WeatherForecast
+    namespace WeatherForecast
     {
         public enum DataAvailability
         {
@@ -315,13 +335,15 @@ public enum PhenomenaSortOrder
     Highest,
     Lowest,
     AlphabeticalAsc,
-    AlphabeticalDesc
+    AlphabeticalDesc,
+    None = NotSpecified
 }
 
 public enum EditOptionspageFlow
 {
     FromToday,
-    From180Days
+    From180Days,
+    FromGrowingConditions = FromToday
 }
 
 public enum SeriesToPopulate
@@ -353,4 +375,5 @@ public enum TextStyle
 {
     None,
     Bold
+}
 }

@@ -1,6 +1,4 @@
-namespace CybeTra.Core.Common;
-
-public static class Results
+namespace CybeTra.Core.Common.Results
 {
     /// <summary>
     /// Success is first, so an uninitialised status reads as Success.

@@ -42,5 +42,14 @@ namespace CybeTra.Core.Extensions
             var cacheKey = $"{caller}/{key}";
             return cache.GetOrFetchObject(cacheKey, fetchFunc, expirationDate);
         }
+
+        /// <summary>
+        /// Expiry at the site's midnight the given number of days from today, so cached data
+        /// turns over on site day boundaries.
+        /// </summary>
+        public static DateTimeOffset ToCacheExpirationDateInDays(this int days, TimeSpan siteTimeZoneOffset)
+        {
+            return DateTimeOffset.UtcNow.ToOffset(siteTimeZoneOffset).BeginningOfDay().AddDays(days);
+        }
     }
 }

@@ -1,6 +1,4 @@
 using CybeTra.Core.Common;
-using CybeTra.Core.Common.Converters;
-using CybeTra.Core.Enums;
 using CybeTra.Core.Helpers;
 using CybeTra.Core.Helpers.Interfaces;
 using CybeTra.Core.Managers.Interfaces;
@@ -9,7 +7,7 @@ using CybeTra.Core.Models.API.ResponseData.PhenomenaStream;
 using CybeTra.Core.Models.Charts;
 using CybeTra.Core.Models.Charts.Interfaces;
 using CybeTra.Core.Models.GrowingConditions;
-using CybeTra.Core.Models.GrowingConditions.PhenomenaMappings;
+using static CybeTra.Core.Models.GrowingConditions.PhenomenaMappings;
 using CybeTra.Core.Models.Interfaces;
 using CybeTra.Core.Services.Interfaces;
 using Common.Phenomena.Interfaces;
@@ -17,9 +15,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using CybeTra.Core.Common.Services;
-using CybeTra.Core.Common.Services.Interfaces;
-using static CybeTra.Core.Models.GrowingConditions.PhenomenaMappings.PhenomenaMappingConstants;
 
 namespace CybeTra.Core.Extensions;
 

@@ -61,6 +61,11 @@ namespace CybeTra.Core.Extensions
             return result;
         }
 
+        public static bool HasPhenomenaStreamGroups(this Site site)
+        {
+            return site.SelectDescendantPhenomenaStreamGroups<BasePhenomenaStreamGroup>().Any();
+        }
+
         /// <summary>
         /// Collects stream groups from this object and, recursively, from every planting and child
         /// site beneath it; never returns null.

@@ -2,7 +2,7 @@ using Microsoft.Maui.Graphics;
 using CybeTra.Core.Extensions;
 using CybeTra.Core.Services.Interfaces;
 using System;
-using static CybeTra.Core.Common.Constants;
+using Charts = CybeTra.Core.Common.Constants.Charts;
 
 namespace CybeTra.Core.Helpers
 {

@@ -134,7 +134,7 @@ namespace CybeTra.Core.Managers
             return cacheService.LocalMachineCache.GetAndFetchLatestKeyedData<PhenomenaStreamsLatestReadings, string>(
                 cacheKey,
                 async () => await phenomenaStreamService.Value.RetrieveLatestPhenomenaStreamReadings(siteId, phenomenaIds, unitOfMeasure),
-                traceName: nameof(RetrieveLatestPhenomenaStreamReadings));
+                caller: nameof(RetrieveLatestPhenomenaStreamReadings));
         }
 
         public IObservable<PhenomenaStreamGroup> RetrievePhenomenaStreamGroup(string phenomenaStreamGroupId)

@@ -7,7 +7,6 @@ using CybeTra.Core.Models.API.ResponseData.Sites;
 using CybeTra.Core.Models.API.ResponseData.Organisation;
 using System.Reactive.Linq;
 using CybeTra.Core.Extensions;
-using CybeTra.Core.Models.API.ResponseData.Common;
 using Refit;
 
 namespace CybeTra.Core.Managers
@@ -35,7 +34,7 @@ namespace CybeTra.Core.Managers
             return cacheService.LocalMachineCache.GetAndFetchLatestKeyedData<SitesModel, string>(
                 versionedCacheKey,
                 async () => await FetchSites(),
-                traceName: nameof(RetrieveSites));
+                caller: nameof(RetrieveSites));
         }
 
         /// <summary>

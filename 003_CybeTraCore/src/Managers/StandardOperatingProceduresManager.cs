@@ -1,10 +1,7 @@
 using Newtonsoft.Json.Linq;
 using Refit;
-using CybeTra.Core.Enums.API;
 using CybeTra.Core.Managers.Interfaces;
-using CybeTra.Core.Models.API.ResponseData.Phenomena;
 using CybeTra.Core.Models.API.ResponseData.StandardOperatingProcedures;
-using CybeTra.Core.Models.Data;
 using CybeTra.Core.Services.Interfaces;
 using System.Net.Http.Headers;
 

@@ -292,7 +292,7 @@ namespace CybeTra.Core.PartialViewModels
             const string displayFormat = "Rain";
             // Values are summed per day over the seven days from startDateOffset, with
             // NowInSiteTime passed as the current site time.
-            var dataPoints = readings.ToSevenDaySumDataPoints(
+            var dataPoints = PhenomenaStreamReadingsExtensions.ToSevenDaySumDataPoints(readings,
                 startDateOffset,
                 displayUnit,
                 PhenomenaMappings.Mappings[displayFormat].DisplayFormat,
@@ -402,7 +402,7 @@ namespace CybeTra.Core.PartialViewModels
             double chartInterval)
         {
             const string displayFormat = "Water Balance";
-            var dataPoints = readings.ToSevenDaySumDataPoints(
+            var dataPoints = PhenomenaStreamReadingsExtensions.ToSevenDaySumDataPoints(readings,
                 startDateOffset,
                 displayUnit,
                 PhenomenaMappings.Mappings[displayFormat].DisplayFormat,

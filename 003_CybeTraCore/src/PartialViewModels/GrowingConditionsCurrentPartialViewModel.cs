@@ -1,4 +1,4 @@
-using Common.Phenomena.Common.Constants;
+using PhenomenaUnitMappings = Common.Phenomena.Common.Constants.PhenomenaUnitMappings;
 using Common.Phenomena.Interfaces;
 using Microsoft.Maui.Devices;
 using Prism.Commands;
@@ -20,33 +20,25 @@ using CybeTra.Core.DataStores.Interfaces;
 using CybeTra.Core.Extensions;
 using CybeTra.Core.Helpers;
 using CybeTra.Core.Helpers.Interfaces;
-using CybeTra.Core.Logging;
 using CybeTra.Core.Managers.Interfaces;
 using CybeTra.Core.Models;
 using CybeTra.Core.Models.API.ResponseData.PhenomenaStream;
 using CybeTra.Core.Models.API.ResponseData.Blocks;
 using CybeTra.Core.Models.API.ResponseData.Interfaces;
-using CybeTra.Core.Models.Calendar;
 using CybeTra.Core.Models.Charts;
 using CybeTra.Core.Models.Charts.Interfaces;
 using CybeTra.Core.Models.DaySummary;
 using CybeTra.Core.Models.Events;
-using CybeTra.Core.Models.Grower;
 using CybeTra.Core.Models.GrowingConditions;
 using CybeTra.Core.Models.Interfaces;
 using CybeTra.Core.Models.Locations;
 using CybeTra.Core.Models.NavigationParameters;
-using CybeTra.Core.Models.Notifications;
-using CybeTra.Core.Models.Validation;
 using CybeTra.Core.PartialViewModels;
 using CybeTra.Core.Processors.Interfaces;
 using CybeTra.Core.Services.Interfaces;
 using CybeTra.Core.ViewModels;
 using CybeTra.Core.ViewModels.Calendar;
-using CybeTra.Core.ViewModels.Configurations;
 using CybeTra.Core.ViewModels.GrowingConditions;
-using CybeTra.Core.ViewModels.GrowingConditions.Chart;
-using CybeTra.Core.ViewModels.GrowingConditions.Chart.Carousel;
 using CybeTra.Core.ViewModels.Interfaces;
 using System.Threading;
 using System.Threading.Tasks;
@@ -1108,14 +1100,14 @@ public class GrowingConditionsCurrentPartialViewModel : BaseChartPartialViewMode
         var soilDepth = viewInUSUnits ? "in" : "cm";//cm (default)
 
         // Without a token source the request gets a default token and cannot be cancelled.
-        return await GrowingConditionsManager.RetrievePhenomenaStreamReadings(phenomenaStreamGroup.Id, phenomenaIds, unitsOfMeasure, timeStart, timeEnd, frequency, retrieve180DaysApiTokenSource?.Token ?? default, soilDepthUnitOfMeasure: soilDepth);
+        return await GrowingConditionsManager.RetrievePhenomenaStreamReadings(phenomenaStreamGroup.Id, phenomenaIds, unitsOfMeasure, timeStart, timeEnd, frequency, retrieve180DaysApiTokenSource?.Token ?? default, plantingId: null, depthUnit: soilDepth);
     }
     private async Task<IPhenomenaStreamGroupReadings> Create24HPhenomenaStreamGroupReadingsObservable(FarmApiPhenomenaStreamGroup weatherLocationPhenomenaStreamGroup, string[] phenomenaIds, DateTimeOffset timeStart, DateTimeOffset timeEnd, DailyTileReadingType dailyTileReadingType)
     {
         List<string> unitsOfMeasure = GetUnitsOfMeausre(phenomenaIds);
         var soilDepth = viewInUSUnits ? "in" : "cm";//cm (default)
 
-        return await GrowingConditionsManager.RetrieveDailyTilesPhenomenaStreamReadings(weatherLocationPhenomenaStreamGroup.Id, phenomenaIds, unitsOfMeasure, timeStart, timeEnd, dailyTileReadingType, retrieve180DaysApiTokenSource?.Token ?? default, UserDataManager.WeatherLocation.PlantingId, soilDepthUnitOfMeasure: soilDepth);
+        return await GrowingConditionsManager.RetrieveDailyTilesPhenomenaStreamReadings(weatherLocationPhenomenaStreamGroup.Id, phenomenaIds, unitsOfMeasure, timeStart, timeEnd, dailyTileReadingType, retrieve180DaysApiTokenSource?.Token ?? default, UserDataManager.WeatherLocation.PlantingId, depthUnit: soilDepth);
     }
     private async Task<IPhenomenaStreamGroupReadings> RetrieveOneEightyDaysReadings(double latitude, double longitude, string[] phenomenaIds, (DateTimeOffset timeStart, DateTimeOffset timeEnd) timeRange, PhenomenaStreamReadingFrequency frequency = PhenomenaStreamReadingFrequency.Daily)
     {
@@ -1142,7 +1134,7 @@ public class GrowingConditionsCurrentPartialViewModel : BaseChartPartialViewMode
         var chartInterval = CybeTra.Core.Common.Constants.Charts.GetChartInterval(selectedUnitSystem, "abf4dc15-6a36-3414-9d92-935c545c9dae");
         var dataPoints = readings.ToDataPoints(start, end, PhenomenaStreamReadingType.Sum, TimeZoneService, UserDataManager, displayUnit, displayFormat);
 
-        chart.PopulatePrimaryActualsAndPredictionsSeries(dataPoints, displayUnit, chartInterval, 0, showTooltip: dayLongInterval);
+        chart.PopulatePrimaryActualsAndPredictionsSeries(dataPoints, displayUnit, chartInterval, 0, isPast24HDataPoints: dayLongInterval);
     }
     private void ProcessTempReadings(PredictionsChart chart, PhenomenaStreamReadings readings, string displayUnit, DateTimeOffset start, DateTimeOffset end, out List<IDataPoint> tempDataPoints)
     {

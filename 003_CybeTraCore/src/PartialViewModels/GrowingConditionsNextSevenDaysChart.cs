@@ -4,7 +4,7 @@ using System.Linq;
 using System.Reactive.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using Common.Phenomena.Common.Constants;
+using PhenomenaUnitMappings = Common.Phenomena.Common.Constants.PhenomenaUnitMappings;
 using Common.Phenomena.Interfaces;
 using Prism.AppModel;
 using Prism.Commands;

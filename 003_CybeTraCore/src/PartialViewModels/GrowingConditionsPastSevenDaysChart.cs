@@ -1,4 +1,3 @@
-using Common.Phenomena.Common.Models.Document.Interfaces;
 using Common.Phenomena.Interfaces;
 using Prism.Commands;
 using Prism.Events;
@@ -8,7 +7,6 @@ using CybeTra.Core.Common.VisualStates.GrowingConditions.Charts;
 using CybeTra.Core.DataStores.Interfaces;
 using CybeTra.Core.Extensions;
 using CybeTra.Core.Managers.Interfaces;
-using CybeTra.Core.Models.API.RequestParams;
 using CybeTra.Core.Models.API.ResponseData.Blocks;
 using CybeTra.Core.Models.API.ResponseData.Interfaces;
 using CybeTra.Core.Models.API.ResponseData.PhenomenaStream;
@@ -168,7 +166,7 @@ namespace CybeTra.Core.PartialViewModels
                     RetrievePastSevenDaysPhenomenaStreamReadings(phenomenaStreamGroup.Id,
                         hourlyReadingsPhenomenaIds,
                         hourlyReadingsUnit, weekAgoOffset, beginningOfTodayOffset,
-                        PhenomenaStreamReadingFrequency.Hourly, ct, unit: primaryUnit);
+                        PhenomenaStreamReadingFrequency.Hourly, ct, depthUnit: primaryUnit);
 
                 // Each request swallows its own exception through the handler, so one failed
                 // stream group does not fail the Zip of the others.
@@ -180,7 +178,7 @@ namespace CybeTra.Core.PartialViewModels
                         dailyReadingsPhenomenaIds,
                         dailyReadingsUnit, weekAgoOffset, beginningOfTodayOffset,
                         PhenomenaStreamReadingFrequency.Daily, ct, UserDataManager.WeatherLocation.PlantingId,
-                        unit: primaryUnit);
+                        depthUnit: primaryUnit);
 
                 weatherRequestObservables.Add(dailyReadingsObservable.
                     Catch<IPhenomenaStreamGroupReadings, Exception>(ProcessGeneralPhenomenaStreamReadingsExceptions));

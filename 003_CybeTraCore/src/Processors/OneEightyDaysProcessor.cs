@@ -13,7 +13,6 @@ using CybeTra.Core.Models.GrowingConditions;
 using CybeTra.Core.Models.Interfaces;
 using CybeTra.Core.Processors.Interfaces;
 using CybeTra.Core.Services.Interfaces;
-using CybeTra.Core.Constants;
 using CybeTra.Core.Models.API.ResponseData;
 using CybeTra.Core.Models.API.ResponseData.Interfaces;
 using CybeTra.Core.Models.API.ResponseData.PhenomenaStream;
@@ -965,7 +964,7 @@ public class OneEightyDaysProcessor : IOneEightyDaysProcessor
             // Retrieve display format.
             string phenomenaStreamDisplayFormat = PhenomenaMappings.Mappings[PhenomenaType.Temperature.ToString()].DisplayFormat;
 
-            var dataPoints = readings.ToDataPoints(start, end, PhenomenaStreamReadingType.Range, timeZoneService, userDataManager, displayUnit, phenomenaStreamDisplayFormat, isLongTerm: true);
+            var dataPoints = readings.ToDataPoints(start, end, PhenomenaStreamReadingType.Range, timeZoneService, userDataManager, displayUnit, phenomenaStreamDisplayFormat, isClimoReading: true);
 
             var secondarySeriesDataPoints = chart.SecondarySeries.DataPoints;
 
@@ -1011,7 +1010,7 @@ public class OneEightyDaysProcessor : IOneEightyDaysProcessor
             string phenomenaStreamDisplayFormat = PhenomenaMappings.Mappings[PhenomenaType.Rain.ToString()].DisplayFormat;
 
             var dataPoints = readings.ToDataPoints(start, end, PhenomenaStreamReadingType.Sum,
-                timeZoneService, userDataManager, displayUnit, phenomenaStreamDisplayFormat, isLongTerm: true);
+                timeZoneService, userDataManager, displayUnit, phenomenaStreamDisplayFormat, isClimoReading: true);
 
             var secondarySeriesDataPoints = chart.SecondarySeries.DataPoints;
 

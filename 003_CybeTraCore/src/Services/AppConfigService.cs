@@ -25,13 +25,15 @@ namespace CybeTra.Core.Services
 
         public string EnvironmentName => Environment.Name;
 
-        public string GlobalApiBaseUrl => Https + GlobalApiDomain;
+        public string GlobalApiBaseUrl => apiBaseUrl ?? Https + GlobalApiDomain;
 
         public string GlobalApiDomain => Environment.GlobalApiDomain;
 
         public string MapsApiKey => Environment.GoogleMapsApiKey;
 
-        public string RefreshTokenUrl => Https + Auth0Domain + "/oauth/token";
+        public string RefreshTokenUrl => Auth0BaseUrl + "/oauth/token";
+
+        public string Auth0BaseUrl => apiBaseUrl ?? Https + Auth0Domain;
 
         public string Auth0Domain => Environment.Auth0Domain;
 
@@ -46,6 +48,12 @@ namespace CybeTra.Core.Services
         #region Private fields
 
         private CybeTra.Core.Common.Environment appEnvironment;
+
+        /// <summary>
+        /// CYBETRA_API_BASE_URL, read once at construction: when set (e.g. http://127.0.0.1:5080)
+        /// it replaces the API base URL and the Auth0 domain's URLs (sign-in and token refresh).
+        /// </summary>
+        private readonly string apiBaseUrl = System.Environment.GetEnvironmentVariable("CYBETRA_API_BASE_URL")?.TrimEnd('/');
 
         #endregion
         #region Constructors

@@ -51,6 +51,7 @@ namespace CybeTra.Core.Services
             ClientOptions = new Auth0ClientOptions
             {
                 Domain = appConfigService.Auth0Domain,
+                Authority = appConfigService.Auth0BaseUrl,
                 ClientId = appConfigService.Auth0ClientId,
                 Scope = "openid profile offline_access",
                 RedirectUri = string.Format("{0}://{1}/ios/{2}/callback", "com.alnenix.ralveviov2",

@@ -36,9 +36,9 @@ namespace CybeTra.Core.Services
         /// <summary>
         /// Builds a new object so the input is left unchanged; a null argument throws.
         /// </summary>
-        public IPhenomena NormalisePhenomenaId(Common.Phenomena.Models.Phenomena phenomena)
+        public IPhenomena NormalisePhenomenaId(global::Common.Phenomena.Models.Phenomena phenomena)
         {
-            return new Common.Phenomena.Models.Phenomena()
+            return new global::Common.Phenomena.Models.Phenomena()
             {
                 Id = NormaliseId(phenomena.Id),
                 Name = phenomena.Name,

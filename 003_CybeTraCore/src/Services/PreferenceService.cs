@@ -1,4 +1,6 @@
+using Akavache;
 using Microsoft.Maui.Storage;
+using System.Reactive.Linq;
 using CybeTra.Core.Services.Interfaces;
 
 namespace CybeTra.Core.Services;

@@ -75,7 +75,7 @@ namespace CybeTra.Core.ViewModels
         /// </summary>
         private async Task HandleAppUpdateAvailable()
         {
-            var path = NavigationHelper.GetPageNavigationPath<AppUpdateViewModel>(shouldUseBaseRoute: true, shouldShowNavBar: false);
+            var path = NavigationHelper.GetPageNavigationPath<AppUpdateViewModel>(injectNavigationPage: false);
 
             await yieldNavigationService.NavigateToPage(new Uri(path, UriKind.Relative), new NavigationParameters());
         }
@@ -97,7 +97,7 @@ namespace CybeTra.Core.ViewModels
                 await Task.Delay(5000);
             }
 
-            string path = NavigationHelper.GetPageNavigationPath<WelcomeViewModel>(shouldUseBaseRoute: true, shouldAddNoHistory: isNoHistory);
+            string path = NavigationHelper.GetPageNavigationPath<WelcomeViewModel>(injectNavigationPage: true, noHistory: isNoHistory);
             // The SignedOut flag tells WelcomeViewModel not to start sign-in again by itself.
             await NavigationService.NavigateAsync(path, parameters: new NavigationParameters { { "SignedOut", true } });
         }

@@ -15,7 +15,7 @@ using CybeTra.Core.Common.VisualStates.DetailedCharts;
 using CybeTra.Core.Extensions;
 using CybeTra.Core.Helpers;
 using CybeTra.Core.Models.Charts.Interfaces;
-using CybeTra.Core.Models.GrowingConditions.PhenomenaMappings;
+using static CybeTra.Core.Models.GrowingConditions.PhenomenaMappings;
 using CybeTra.Core.Services.Interfaces;
 
 namespace CybeTra.Core.Models.Charts;

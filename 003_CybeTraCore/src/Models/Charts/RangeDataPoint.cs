@@ -2,6 +2,17 @@ namespace CybeTra.Core.Models.Charts
 {
     public class RangeDataPoint : DataPoint
     {
+        /// <summary>
+        /// The point's own value is the average; the label, when given, is the text shown for it.
+        /// </summary>
+        public RangeDataPoint(DateTime dateTime, double? high, double? low, double? average, string units, bool prediction, string displayFormat, string label = null)
+            : base(dateTime, average, units, displayFormat, prediction: prediction, tooltipDisplayValue: label)
+        {
+            High = high;
+            Low = low;
+            Average = average;
+        }
+
         public double? Average { get; }
         public double? High { get; }
         public double? Low { get; }

@@ -11,7 +11,7 @@ namespace CybeTra.Core.Models.Events
     public class ApiRequestFailureEvent : PubSubEvent<ApiRequestFailureEventArgs>
     { }
 
-    public class ApiRequestFailureEventArgs : EventArgs
+    public class ApiRequestFailureEventArgs : System.EventArgs
     {
         public ApiRequestFailureEventArgs(HttpStatusCode requestStatusCode)
         {

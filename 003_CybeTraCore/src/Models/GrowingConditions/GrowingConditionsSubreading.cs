@@ -1,6 +1,5 @@
 using Common.Phenomena.Interfaces;
 using CybeTra.Core.Models.API.ResponseData.PhenomenaStream;
-using Common.Phenomena.Units.Interfaces.Categories;
 
 namespace CybeTra.Core.Models.GrowingConditions
 {

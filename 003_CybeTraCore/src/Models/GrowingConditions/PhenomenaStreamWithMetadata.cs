@@ -4,8 +4,6 @@ using CybeTra.Core.Common;
 using CybeTra.Core.Models.API.ResponseData.PhenomenaStream;
 using CybeTra.Core.Models.Interfaces;
 using System.Diagnostics;
-using Common.Phenomena.Models.UnitsOfMeasurement.Units;
-using Common.Phenomena.Units.Interfaces.Categories;
 
 namespace CybeTra.Core.Models.GrowingConditions
 {

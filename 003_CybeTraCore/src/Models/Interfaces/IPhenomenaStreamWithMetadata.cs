@@ -1,4 +1,3 @@
-using Common.Phenomena.Configuration.Editor.Models;
 using Common.Phenomena.Interfaces;
 using Common.Phenomena.Models;
 using CybeTra.Core.Common;

@@ -9,7 +9,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using Common.Phenomena.Units.Interfaces.Categories;
 using CybeTra.Core.Models.API.ResponseData.Blocks;
 
 namespace CybeTra.Core.Models.Locations;

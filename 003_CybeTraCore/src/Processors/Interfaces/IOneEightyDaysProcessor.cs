@@ -24,7 +24,7 @@ namespace CybeTra.Core.Processors.Interfaces
         /// </summary>
         Task<DaySummary> FetchWeatherSummaryData(
             IPhenomenaStreamGroupReadings psgReadings,
-            (DateTimeOffset, DateTimeOffset) timeRange);
+            (DateTimeOffset start, DateTimeOffset end) timeRange);
         Task<List<DaySummary>> FetchDaySummaryTilesData(
             IPhenomenaStreamGroupReadings psgReadings);
         /// <summary>

@@ -26,6 +26,11 @@ namespace CybeTra.Core.Services.Interfaces
         string RefreshTokenUrl { get; }
         
         string Auth0Domain { get; }
+
+        /// <summary>
+        /// The scheme and host that sign-in and token refresh go to.
+        /// </summary>
+        string Auth0BaseUrl { get; }
         
         string AppInsightsConnectionString { get; }
 

@@ -19,7 +19,7 @@ namespace CybeTra.Core.Services.Interfaces
 
         bool? IsInvalidTime(DateTime? siteTime, string timeZoneId);
 
-        (DateTime, DateTime)? RetrieveTimeZoneTransitionDates(DateTime? siteTime, string timeZoneId);
+        (DateTime start, DateTime end)? RetrieveTimeZoneTransitionDates(DateTime? siteTime, string timeZoneId);
 
         TimeSpan? RetrieveSiteTimeOffset(DateTime? siteTime, string timeZoneId);
 

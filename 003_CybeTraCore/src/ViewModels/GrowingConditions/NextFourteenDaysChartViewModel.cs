@@ -14,8 +14,6 @@ using CybeTra.Core.Commands;
 using CybeTra.Core.Common.VisualStates;
 using CybeTra.Core.Common.VisualStates.GrowingConditions;
 using CybeTra.Core.Common.VisualStates.GrowingConditions.Charts;
-using CybeTra.Core.Constants;
-using CybeTra.Core.Converters;
 using CybeTra.Core.Extensions;
 using CybeTra.Core.Helpers;
 using CybeTra.Core.Helpers.Interfaces;
@@ -32,8 +30,7 @@ using CybeTra.Core.Models.Interfaces;
 using CybeTra.Core.Processors.Interfaces;
 using CybeTra.Core.Services.Interfaces;
 using CybeTra.Core.ViewModels.Interfaces;
-using CybeTra.Core.Views.GrowingConditions;
-using Common.Phenomena.Common.Constants;
+using PhenomenaUnitMappings = Common.Phenomena.Common.Constants.PhenomenaUnitMappings;
 
 namespace CybeTra.Core.ViewModels.GrowingConditions
 {
@@ -468,7 +465,8 @@ namespace CybeTra.Core.ViewModels.GrowingConditions
                 timeEnd,
                 frequency,
                 retrieveApiTokenSource?.Token ?? CancellationToken.None,
-                precipitationUOM: precipUOM);
+                plantingId: null,
+                depthUnit: precipUOM);
         }
         /// <summary>
         /// Produces "id:unit" pairs. The US unit is used when one is mapped, and the metric unit
@@ -617,11 +615,9 @@ namespace CybeTra.Core.ViewModels.GrowingConditions
                 primaryActualsDataPoints,
                 displayUnit,
                 unit,
-                YMin: 0,
-                YMax: null,
-                XMax: null,
-                displayTestingBar,
-                clipPredictionsFromStart: false);
+                forcedMinAxisValue: 0,
+                forcedMaxAxisValue: null,
+                isPast24HDataPoints: displayTestingBar);
         }
 
         private void ProcessTempReadings(
@@ -651,10 +647,8 @@ namespace CybeTra.Core.ViewModels.GrowingConditions
                 tempDataPoints,
                 displayUnit,
                 unit,
-                YMin: 0,
-                YMax: null,
-                XMax: null,
-                clipPredictionsFromStart: false);
+                forcedMinAxisValue: 0,
+                forcedMaxAxisValue: null);
         }
 
         private async Task ProcessWindReadings(
@@ -671,7 +665,7 @@ namespace CybeTra.Core.ViewModels.GrowingConditions
             var unit = 5d;
             var tertiaryActualsDataPoints = readings.ToDataPoints(
                 start, end, now, TimeZoneService, UserDataManager,
-                displayUnit: displayUnit, displayFormat: windPhenomenaConfiguration.DisplayFormat, clipPredictionsFromStart: false);
+                units: displayUnit, displayFormat: windPhenomenaConfiguration.DisplayFormat);
             // Temperature and wind share one axis. Its limits come from whichever series reaches
             // further, rounded with that series' step.
             var yMin = GetDaySummaryChartMinAxisValue(tempDataPoints, tertiaryActualsDataPoints);
@@ -684,10 +678,8 @@ namespace CybeTra.Core.ViewModels.GrowingConditions
                 tertiaryActualsDataPoints,
                 displayUnit,
                 unit,
-                YMin: yMin,
-                YMax: yMax,
-                XMax: null,
-                clipPredictionsFromStart: false);
+                forcedMinAxisValue: yMin,
+                forcedMaxAxisValue: yMax);
         }
         /// <summary>
         /// A series with no values counts as 0 here, so with one series missing the minimum is

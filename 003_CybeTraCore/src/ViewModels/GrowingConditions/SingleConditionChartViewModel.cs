@@ -216,7 +216,8 @@ public class SingleConditionChartViewModel : BaseViewModel, IBaseDayChartViewMod
                 timeRange.Item2,
                 phenomenaFrequency,
                 CancellationToken.None,
-                skipLocalUnitConversion: skipLocalUnitConversion)
+                handleException: false,
+                depthUnit: skipLocalUnitConversion)
             .Catch<IPhenomenaStreamGroupReadings, Exception>(ProcessGeneralPhenomenaStreamReadingsExceptions)
             .Catch<IPhenomenaStreamGroupReadings, Refit.ApiException>(ProcessGeneralPhenomenaStreamReadingsExceptions)
             .Subscribe(phenomenaStreamGroupReadings =>
@@ -294,7 +295,7 @@ public class SingleConditionChartViewModel : BaseViewModel, IBaseDayChartViewMod
             PhenomenaUnit = PhenomenaId == "35268e0f-cc7a-3650-8c9a-f38403ba806c" ? string.Empty : phenomenaUnit;
         }
 
-        var localisedUnit = await readings.GetReadingsDisplayUnit(unitDetailsManager);
+        var localisedUnit = await OneEightyDaysHelper.GetReadingsDisplayUnit(readings, unitDetailsManager);
 
         // The indexer throws KeyNotFoundException when PhenomenaId has no mapping. Unlike
         // TryGetValue below, it has no fallback.
@@ -331,8 +332,8 @@ public class SingleConditionChartViewModel : BaseViewModel, IBaseDayChartViewMod
         {
             // Each point is the sum of the previous 7 days of readings, counted from the window
             // start.
-            var sevenDaySumDataPoints = readings.ToSevenDaySumDataPoints(timeRange.Item1, phenomenaUnit, displayFormat, NowInSiteTime, UserDataManager, TimeZoneService, 7);
-            Chart.PopulatePrimarySeries(sevenDaySumDataPoints, localisedUnit, seriesOpacity: defaultDataInterval, populatePrediction: false, seriesColor: SeriesColor);
+            var sevenDaySumDataPoints = PhenomenaStreamReadingsExtensions.ToSevenDaySumDataPoints(readings, timeRange.Item1, phenomenaUnit, displayFormat, NowInSiteTime, UserDataManager, TimeZoneService, 7);
+            Chart.PopulatePrimarySeries(sevenDaySumDataPoints, localisedUnit, defaultDataInterval);
         }
         else
         {
@@ -350,10 +351,7 @@ public class SingleConditionChartViewModel : BaseViewModel, IBaseDayChartViewMod
             Chart.PopulatePrimaryActualsAndPredictionsSeries(
                 dataPoints,
                 localisedUnit,
-                defaultDataInterval,
-                thresholdParam: hadFourDaysOfReadings ? ThresholdParam : null,
-                isDaily: hadFourDaysOfReadings,
-                seriesColor: SeriesColor);
+                defaultDataInterval);
         }
 
         FinishLoadingData(true);
@@ -385,10 +383,7 @@ public class SingleConditionChartViewModel : BaseViewModel, IBaseDayChartViewMod
         Chart.PopulatePrimaryActualsAndPredictionsSeries(
             windDataPoints,
             localizedUnits,
-            seriesOpacity: 5,
-            thresholdParam: null,
-            isDaily: false,
-            hasWindDirection: true);
+            5);
         FinishLoadingData(true);
     }
 

@@ -2,8 +2,10 @@ using System.Collections.Generic;
 using Prism.Commands;
 using Prism.Navigation;
 using CybeTra.Core.Common.VisualStates.Locations;
+using CybeTra.Core.Helpers;
 using CybeTra.Core.Models;
 using CybeTra.Core.Services.Interfaces;
+using CybeTra.Core.ViewModels.Recommendations;
 
 namespace CybeTra.Core.ViewModels.GrowingConditions
 {
@@ -122,7 +124,8 @@ namespace CybeTra.Core.ViewModels.GrowingConditions
 
         private async void ExecuteGotoConfigCommand(string sopName)
         {
-
+            var path = NavigationHelper.GetPageNavigationPath<RecommendationConfigViewModel>();
+            await navigationService.NavigateAsync(path, new NavigationParameters { { "SopName", sopName } });
         }
     }
 }

@@ -7,7 +7,6 @@ using Prism.Commands;
 using Prism.Navigation;
 using CybeTra.Core.Commands;
 using CybeTra.Core.Common;
-using CybeTra.Core.Common.Constants;
 using CybeTra.Core.Common.VisualStates.Locations;
 using CybeTra.Core.Extensions;
 using CybeTra.Core.Helpers;
@@ -943,7 +942,7 @@ public class LocationsViewModel : BaseViewModel, ISiteDetailsAware, IActiveAware
 
         var latestPhenomenaStreamsReadingsObservable =
             phenomenaStreamsManager
-               .RetrieveLatestPhenomenaStreamReadings(UserDataManager.Site.Id, stackId: null, unitsDictionary)
+               .RetrieveLatestPhenomenaStreamReadings(UserDataManager.Site.Id, phenomenaIds: null, unitsDictionary)
                .Catch((Exception exception) =>
                 {
                     DiagnosticsService.TrackError(exception);

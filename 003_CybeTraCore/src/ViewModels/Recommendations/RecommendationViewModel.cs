@@ -211,8 +211,9 @@ public class RecommendationViewModel : BaseTabViewModel, IApplicationLifecycleAw
     {
        base.OnNavigatedTo(parameters);
        UpdateLocationDetails();
-       if (parameters.TryGetValue("RequiresDataRefresh", out bool isDataRefreshRequired))
+       if (parameters.TryGetValue("RequiresDataRefresh", out bool isDataRefreshRequired) && isDataRefreshRequired)
        {
+           await LoadData();
        }
     }
     public async void OnResume()

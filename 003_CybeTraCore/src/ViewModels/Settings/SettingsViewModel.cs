@@ -10,6 +10,7 @@ using CybeTra.Core.Helpers;
 using CybeTra.Core.Models.Events;
 using CybeTra.Core.Services.Interfaces;
 using CybeTra.Core.ViewModels.Settings.Sites;
+using NavigationMode = Prism.Navigation.NavigationMode;
 
 namespace CybeTra.Core.ViewModels.Settings;
 
@@ -194,6 +195,11 @@ public class SettingsViewModel : BaseTabViewModel
         // here; OnIsActiveChanged refreshes the site name instead.
         if (parameters.GetNavigationMode() == NavigationMode.Back)
         {
+            // The site picker asks for it after a switch, so the new site's name is shown.
+            if (parameters.TryGetValue("RequiresDataRefresh", out bool requiresDataRefresh) && requiresDataRefresh)
+            {
+                await LoadData();
+            }
             return;
         }
 

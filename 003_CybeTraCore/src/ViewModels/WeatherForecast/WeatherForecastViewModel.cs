@@ -9,7 +9,6 @@ using Prism.Commands;
 using Prism.Events;
 using Prism.Navigation;
 using CybeTra.Core.Commands;
-using CybeTra.Core.Common.Enums;
 using CybeTra.Core.Common.VisualStates.WeatherForecast;
 using CybeTra.Core.Extensions;
 using CybeTra.Core.Helpers;
@@ -20,7 +19,6 @@ using CybeTra.Core.Managers.Interfaces;
 using CybeTra.Core.ViewModels.Locations;
 using Common.Phenomena.Interfaces;
 using CybeTra.Core.Common;
-using CybeTra.Core.Common.Models;
 using Timer = System.Timers.Timer;
 
 
@@ -485,7 +483,7 @@ namespace CybeTra.Core.ViewModels.WeatherForecast
 
                 DiagnosticsService.TrackEvent("Viewing14dayWeatherDetailTotalClicks", additionalParams);
 
-                if (selectedDailyWeatherForecastModel.ExtremeTemperature != ExtremeTemperature.None)
+                if (selectedDailyWeatherForecastModel.ExtremeTemperature != ExtremeTemperatures.Unknown)
                 {
                     DiagnosticsService.TrackEvent("Viewing14dayWeatherDetailTotalClicksForecastExtemeTemp");
                 }

@@ -125,7 +125,7 @@ namespace CybeTra.Core.ViewModels.Welcome
 
         private async Task HandleAppUpdateAvailable()
         {
-            var path = NavigationHelper.GetPageNavigationPath<AppUpdateViewModel>(shouldUseBaseRoute: true, shouldShowNavBar: false);
+            var path = NavigationHelper.GetPageNavigationPath<AppUpdateViewModel>(injectNavigationPage: false);
 
             await yieldNavigationService.NavigateToPage(new Uri(path, UriKind.Relative), new NavigationParameters());
         }
@@ -174,7 +174,7 @@ namespace CybeTra.Core.ViewModels.Welcome
                     {
                         shouldAddNoHistory = false;
                     }
-                    string path = NavigationHelper.GetTabNavigationPath<MainTabbedViewModel>(shouldUseBaseRoute: true, shouldAddNoHistory: shouldAddNoHistory);
+                    string path = NavigationHelper.GetTabNavigationPath<MainTabbedViewModel>(injectNavigationPage: true, noHistory: shouldAddNoHistory);
                     // Navigation happens before the login notification and the saved flag, so a
                     // failure in either still leaves the user on the tabs.
                     await NavigationService.NavigateAsync(path);

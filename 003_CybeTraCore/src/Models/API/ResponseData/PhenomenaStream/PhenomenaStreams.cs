@@ -7,7 +7,7 @@ namespace CybeTra.Core.Models.API.ResponseData.PhenomenaStream
 	/// A list of streams that also carries cache and empty flags; Cached defaults to true for every
 	/// new instance.
 	/// </summary>
-	public class PhenomenaStreams : List<PhenomenaStream>, ICacheable, Interfaces.IEmpty
+	public class PhenomenaStreams : List<PhenomenaStream>, ICacheable, Models.Interfaces.IEmpty
 	{
 		[JsonIgnore]
 		public bool Cached { get; set; } = true;

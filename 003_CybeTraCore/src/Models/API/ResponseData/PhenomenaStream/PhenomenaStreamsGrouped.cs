@@ -6,7 +6,7 @@ namespace CybeTra.Core.Models.API.ResponseData.PhenomenaStream
     /// <summary>
     /// Unlike PhenomenaStreams, Cached defaults to false here and is serialized.
     /// </summary>
-    public class PhenomenaStreamsGrouped : List<PhenomenaStream>, ICacheable, Interfaces.IEmpty
+    public class PhenomenaStreamsGrouped : List<PhenomenaStream>, ICacheable, Models.Interfaces.IEmpty
     {
         public static PhenomenaStreamsGrouped Empty => new PhenomenaStreamsGrouped { IsEmpty = true };
 

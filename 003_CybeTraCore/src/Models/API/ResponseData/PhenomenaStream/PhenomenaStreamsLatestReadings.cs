@@ -6,7 +6,7 @@ namespace CybeTra.Core.Models.API.ResponseData.PhenomenaStream
 	/// <summary>
 	/// List of latest readings per stream; Cached starts true and is excluded from JSON.
 	/// </summary>
-	public class PhenomenaStreamsLatestReadings : List<PhenomenaStreamLatestReadings>, ICacheable, Interfaces.IEmpty
+	public class PhenomenaStreamsLatestReadings : List<PhenomenaStreamLatestReadings>, ICacheable, Models.Interfaces.IEmpty
 	{
         [JsonIgnore]
         public bool Cached { get; set; } = true;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Diagnostics;
 using CybeTra.Core.Models.API.ResponseData.Blocks;
-using CybeTra.Core.Models.API.ResponseData.Shared;
 
 namespace CybeTra.Core.Models.API.ResponseData.Plantings
 {
