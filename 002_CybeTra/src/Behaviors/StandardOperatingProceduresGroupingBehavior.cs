@@ -1,3 +1,4 @@
+using Microsoft.Maui.Controls;
 using Syncfusion.Maui.DataSource;
 using Syncfusion.Maui.ListView;
 

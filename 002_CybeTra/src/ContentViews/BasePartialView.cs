@@ -1,5 +1,6 @@
+using Microsoft.Maui.Controls;
 using CybeTra.ContentViews.Charts;
-using CybeTra.Core.BaseClasses;
+using Prism;
 using CybeTra.Core.PartialViewModels;
 
 namespace CybeTra.ContentViews
@@ -34,6 +35,17 @@ namespace CybeTra.ContentViews
                 await OnLoadingData();
                 if (BaseViewModel != null)
                     await BaseViewModel.LoadData();
+            }
+        }
+
+        /// <summary>
+        /// Tells an IActiveAware view model whether its view is the one shown.
+        /// </summary>
+        public void UpdateVisibilityState(bool isVisible)
+        {
+            if (BaseViewModel is IActiveAware activeAwareViewModel)
+            {
+                activeAwareViewModel.IsActive = isVisible;
             }
         }
 

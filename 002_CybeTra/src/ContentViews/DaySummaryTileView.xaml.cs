@@ -1,3 +1,4 @@
+using Microsoft.Maui.Controls;
 using CybeTra.Controls;
 
 namespace CybeTra.ContentViews;

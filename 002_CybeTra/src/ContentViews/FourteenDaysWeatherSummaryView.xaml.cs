@@ -1,3 +1,4 @@
+using Microsoft.Maui.Controls;
 using System.Diagnostics.CodeAnalysis;
 using FFImageLoading.Transformations;
 using Syncfusion.Maui.Core;

@@ -30,14 +30,14 @@ public partial class GrowingConditionsCurrentPartialView : BasePartialView
         var gridPadding = new Thickness(10, 15);
 
         var componentStyle = new Style(typeof(Frame));
-        componentStyle.Setters.Add(new Setter { Property = Frame.PaddingProperty, Value = new Thickness(0) });
+        componentStyle.Setters.Add(new Setter { Property = Microsoft.Maui.Controls.Frame.PaddingProperty, Value = new Thickness(0) });
         componentStyle.Setters.Add(new Setter { Property = VisualElement.BackgroundColorProperty, Value = FindAppResource("OneEightyDaysComponentBackgroundColor") });
-        componentStyle.Setters.Add(new Setter { Property = Frame.CornerRadiusProperty, Value = FindAppResource("ComponentCornerRadius") });
-        componentStyle.Setters.Add(new Setter { Property = Frame.IsClippedToBoundsProperty, Value = true });
-        componentStyle.Setters.Add(new Setter { Property = Frame.HasShadowProperty, Value = false });
+        componentStyle.Setters.Add(new Setter { Property = Microsoft.Maui.Controls.Frame.CornerRadiusProperty, Value = FindAppResource("ComponentCornerRadius") });
+        componentStyle.Setters.Add(new Setter { Property = Microsoft.Maui.Controls.Frame.IsClippedToBoundsProperty, Value = true });
+        componentStyle.Setters.Add(new Setter { Property = Microsoft.Maui.Controls.Frame.HasShadowProperty, Value = false });
 
-        var daySummaryItemTemplate = new DataTemplate(LoadDaySummaryItemTemplate);
-        var monthlySummaryTemplate = new DataTemplate(LoadMonthlySummaryTemplate);
+        var daySummaryItemTemplate = CreateDaySummaryTemplate();
+        var monthlySummaryTemplate = CreateMonthlySummaryTemplate();
 
         Resources = new ResourceDictionary
         {

@@ -6,15 +6,9 @@ using CybeTra.Core.Models.DaySummary;
 using CybeTra.Core.PartialViewModels;
 using CybeTra.Core.ViewModels;
 using Syncfusion.Maui.Charts;
-using ZendeVan.Phenomena.Metrics.Conditions.WeatherConditions.DewPoint;
-using ZendeVan.Phenomena.Metrics.Conditions.WeatherConditions.Temperature;
-using ZendeVan.Phenomena.Metrics.ElectricalConductance.VolumetricWaterContent;
-using ZendeVan.Phenomena.Metrics.Luminous.AmbientLightLevel.SolarRadiation;
 
 public partial class GrowingConditionsCurrentPartialView : BasePartialView
 {
-    public GrowingConditionsCurrentPartialView() => InitializeComponent();
-
     private static DataTemplate CreateDaySummaryTemplate() => new DataTemplate(() =>
     {
         var tile = new DaySummaryTileView();

@@ -10,20 +10,6 @@ namespace CybeTra.ContentViews;
 [XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class GrowingConditionsCurrentPartialView : BasePartialView
 {
-    public GrowingConditionsCurrentPartialView()
-    {
-        try
-        {
-            InitializeComponent();
-            ApplyAllStyles();
-        }
-        catch (Exception e)
-        {
-            // Errors are passed on here instead of thrown, so the view may be left partly built.
-            LogAndReportRenderingError(e);
-        }
-    }
-
     private DataTemplate CreateMonthlySummaryTemplate()
     {
         return new DataTemplate(() =>

@@ -1,8 +1,8 @@
+using Microsoft.Maui.Controls;
 using CybeTra.Core.Common;
 using CybeTra.Core.Helpers;
 using CybeTra.Core.Models.EventArgs;
 using CybeTra.Core.Models.GrowingConditions;
-using CybeTra.Core.Services.TabNavigation;
 using CybeTra.Core.ViewModels.GrowingConditions;
 using Microsoft.Maui.Controls.Xaml;
 

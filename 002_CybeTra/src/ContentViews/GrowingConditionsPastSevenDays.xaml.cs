@@ -1,3 +1,4 @@
+using Microsoft.Maui.Controls;
 using CybeTra.Core.ViewModels.GrowingConditions;
 
 namespace CybeTra.ContentViews

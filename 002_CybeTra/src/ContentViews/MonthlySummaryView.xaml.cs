@@ -1,11 +1,16 @@
+using Microsoft.Maui.Controls;
 using System.Windows.Input;
 using Microsoft.Maui.Controls.Xaml;
 
 namespace CybeTra.ContentViews;
 
-[XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class MonthlySummaryView : ContentView
 {
+    public static readonly BindableProperty ToggleStateCommandProperty = BindableProperty.Create(nameof(ToggleStateCommand), typeof(ICommand), typeof(MonthlySummaryView));
+
+    private MonthlySummaryView Root;
+    private Grid CollapsibleView;
+
     /// <summary>
     /// InitializeComponent must run first so the XAML-defined children exist before any binding
     /// applies.

@@ -1,3 +1,4 @@
+using Microsoft.Maui.Controls;
 using CybeTra.Core.Models.DaySummary;
 
 namespace CybeTra.ContentViews;

@@ -1,3 +1,6 @@
+using Microsoft.Maui.Controls.Xaml;
+using Microsoft.Maui.Graphics;
+using Microsoft.Maui.Controls;
 namespace CybeTra.ContentViews;
 
 [XamlCompilation(XamlCompilationOptions.Compile)]

@@ -1,6 +1,6 @@
+using Microsoft.Maui.Controls;
 using CybeTra.Core.Common;
 using CybeTra.Core.Extensions;
-using CybeTra.Core.HttpClients.Models.WeatherForecast;
 using CybeTra.Core.Models.WeatherForecast;
 
 namespace CybeTra.ContentViews

@@ -1,3 +1,5 @@
+using Microsoft.Maui.Graphics;
+using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
 using CybeTra.Extensions;
 using CybeTra.Resources;
@@ -26,16 +28,9 @@ namespace CybeTra.ContentViews
             InvalidateLayout();
         }
 
-        public static readonly BindableProperty IsCollapsedProperty = BindableProperty.Create(
-            propertyName: nameof(IsCollapsed),
-            returnType: typeof(string),
-            defaultBindingMode: BindingMode.TwoWay,
-            declaringType: typeof(WeatherForecastAccordionView),
-            propertyChanged: IsCollapsedPropertyChanged);
-
-        public string IsCollapsed
+        public bool IsCollapsed
         {
-            get { return (string)GetValue(IsCollapsedProperty); }
+            get { return (bool)GetValue(IsCollapsedProperty); }
             set { SetValue(IsCollapsedProperty, value); }
         }
 

@@ -13,6 +13,9 @@ public partial class WeatherForecastSubForecastView : ContentView
 {
     private sealed partial class ci
     {
+        internal object[] parentValues;
+        internal WeatherForecastSubForecastView root;
+
         /// <summary>
         /// Builds the visual tree for one sub-forecast item. Bindings have no explicit source, so
         /// they resolve against the item's BindingContext, which is expected to be a

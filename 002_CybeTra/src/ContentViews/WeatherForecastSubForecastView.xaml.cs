@@ -1,3 +1,4 @@
+using Microsoft.Maui.Controls;
 using CybeTra.Extensions;
 using SkiaSharp.Views.Maui;
 

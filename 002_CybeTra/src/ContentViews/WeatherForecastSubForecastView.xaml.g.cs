@@ -18,11 +18,11 @@ namespace CybeTra.ContentViews {
             SubForecastViewResourceDictionary.Add("RainRoundingConverter", RainRoundingConverter);
 
             var RoundPrecipChanceFrameStyle = new Style(typeof(Frame));
-            RoundPrecipChanceFrameStyle.Setters.Add(new Setter { Property = Frame.PaddingProperty, Value = FindStaticResource("HalfDefaultMarginLeftRight") });
-            RoundPrecipChanceFrameStyle.Setters.Add(new Setter { Property = Frame.CornerRadiusProperty, Value = 3f });
-            RoundPrecipChanceFrameStyle.Setters.Add(new Setter { Property = Frame.BorderColorProperty, Value = FindStaticResource("White10PercentOpacity") });
+            RoundPrecipChanceFrameStyle.Setters.Add(new Setter { Property = Microsoft.Maui.Controls.Frame.PaddingProperty, Value = FindStaticResource("HalfDefaultMarginLeftRight") });
+            RoundPrecipChanceFrameStyle.Setters.Add(new Setter { Property = Microsoft.Maui.Controls.Frame.CornerRadiusProperty, Value = 3f });
+            RoundPrecipChanceFrameStyle.Setters.Add(new Setter { Property = Microsoft.Maui.Controls.Frame.BorderColorProperty, Value = FindStaticResource("White10PercentOpacity") });
             RoundPrecipChanceFrameStyle.Setters.Add(new Setter { Property = VisualElement.BackgroundColorProperty, Value = FindStaticResource("Black11PercentOpacity") });
-            RoundPrecipChanceFrameStyle.Setters.Add(new Setter { Property = Frame.HasShadowProperty, Value = false });
+            RoundPrecipChanceFrameStyle.Setters.Add(new Setter { Property = Microsoft.Maui.Controls.Frame.HasShadowProperty, Value = false });
             SubForecastViewResourceDictionary.Add("RoundPrecipChanceFrame", RoundPrecipChanceFrameStyle);
 
             AutomationId = "WeatherForecastSubForecastView";

@@ -1,11 +1,13 @@
 namespace CybeTra.Controls;
 
-using AndroidX.RecyclerView.Widget;
 using Microsoft.Maui.Controls;
+#if ANDROID
+using AndroidX.RecyclerView.Widget;
 using Microsoft.Maui.Controls.Handlers.Items;
 using Microsoft.Maui.Handlers;
 using Microsoft.Maui.Platform;
 using CybeTra.Platforms.Android.Manager;
+#endif
 
 /// <summary>
 /// CollectionView whose Scroll flag is passed to a custom Android layout manager to allow or block
@@ -40,6 +42,7 @@ public class CustomCollectionView : CollectionView
     {
         // This changes the global CollectionViewHandler mapper on every construction, so it
         // affects all CollectionViews. The same key is re-registered each time.
+#if ANDROID
         CollectionViewHandler.Mapper.AppendToMapping(nameof(CustomCollectionView), (handler, view) =>
         {
             if (view is CustomCollectionView customCollectionView && handler?.PlatformView is RecyclerView recyclerView)
@@ -57,5 +60,6 @@ public class CustomCollectionView : CollectionView
                 recyclerView.SetLayoutManager(layoutManager);
             }
         });
+#endif
     }
 }

@@ -1,3 +1,4 @@
+using Microsoft.Maui;
 namespace CybeTra.Controls;
 
 using Microsoft.Maui.Controls;

@@ -1,8 +1,9 @@
+using Microsoft.Maui.Graphics;
+using Microsoft.Maui.Controls;
 using CybeTra.Core.Common;
 using CybeTra.Core.Models.Charts;
 using CybeTra.Core.Models.Charts.Interfaces;
 using CybeTra.Models;
-using CybeTra.Resources.ResourceDictionaries;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,3 +1,4 @@
+using Microsoft.Maui.Controls;
 namespace CybeTra.Controls;
 
 /// <summary>

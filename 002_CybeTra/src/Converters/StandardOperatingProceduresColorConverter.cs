@@ -1,6 +1,7 @@
 namespace CybeTra.Converters;
 
 using System.Globalization;
+using Microsoft.Maui.Controls;
 using Common.Utilities;
 using Microsoft.Maui.Graphics;
 using Resources;

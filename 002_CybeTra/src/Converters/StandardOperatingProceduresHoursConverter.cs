@@ -1,6 +1,7 @@
 namespace CybeTra.Converters;
 
 using System.Globalization;
+using Microsoft.Maui.Controls;
 
 /// <summary>
 /// Shows non-negative hours as the number and hides negative values.

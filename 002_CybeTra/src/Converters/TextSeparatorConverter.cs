@@ -1,6 +1,7 @@
 namespace CybeTra.Converters;
 
 using System.Globalization;
+using Microsoft.Maui.Controls;
 
 /// <summary>
 /// Picks one field out of a separated string by index, given as the converter parameter. "a|True|c"

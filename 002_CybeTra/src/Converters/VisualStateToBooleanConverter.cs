@@ -2,6 +2,7 @@ namespace CybeTra.Converters;
 
 using System.Collections;
 using System.Globalization;
+using Microsoft.Maui.Controls;
 
 /// <summary>
 /// True when the value's string form equals any entry in the parameter list; Invert flips the

@@ -1,3 +1,5 @@
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 namespace CybeTra.Resources;
 
 [XamlCompilation(XamlCompilationOptions.Compile)]

@@ -213,6 +213,9 @@ namespace VisualStates
             HasExtremeHighReading,
             HasExtremeLowReading,
             HasOutdatedReading,
+            Error,
+            Incorrect,
+            NotConfigured,
             Normal = HasReading,
             ExtremeHigh = HasExtremeHighReading,
             ExtremeLow = HasExtremeLowReading

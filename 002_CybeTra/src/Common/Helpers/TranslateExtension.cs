@@ -2,6 +2,7 @@ using CybeTra.Services;
 
 using Microsoft.Maui.Controls.Xaml;
 using Microsoft.Maui.Controls;
+using Microsoft.Maui.Graphics;
 
 namespace CybeTra.Common.Helpers
 {

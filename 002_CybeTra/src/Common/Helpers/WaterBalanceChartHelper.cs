@@ -1,3 +1,5 @@
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Graphics;
 using CybeTra.Resources;
 using CybeTra.Core.Models.Charts;
 using CybeTra.Core.Models.Charts.Interfaces;

@@ -1,3 +1,4 @@
+using Microsoft.Maui.Controls;
 using CybeTra.Core.Common;
 using CybeTra.Core.Models;
  
@@ -21,8 +22,8 @@ public class CalendarDataTemplateSelector: DataTemplateSelector
             });
         }
 
-        // Every mode other than Weekly, including any added later, gets the rain-only cell.
-        if (!calendarItem.ViewMode.Equals(CalendarViewMode.Weekly))
+        // Every mode other than RainAndTemp, including any added later, gets the rain-only cell.
+        if (!calendarItem.ViewMode.Equals(CalendarViewMode.RainAndTemp))
         {
             return RainCalendarItem;
         }

@@ -1,3 +1,4 @@
+using Microsoft.Maui.Controls;
 namespace CybeTra.ContentViews.Calendar;
 
 using System.Windows.Input;

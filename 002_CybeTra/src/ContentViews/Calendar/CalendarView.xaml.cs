@@ -6,13 +6,67 @@ using Microsoft.Maui.Controls.Xaml;
 using CybeTra.Common.Helpers;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Windows.Input;
+using CybeTra.Core.Models;
 
 namespace CybeTra.ContentViews.Calendar;
 
 public partial class CalendarView : ContentView
 {
+    public static readonly BindableProperty CalendarDataProperty = BindableProperty.Create(nameof(CalendarData), typeof(CalendarComponentModel), typeof(CalendarView));
+
+    public static readonly BindableProperty InfoCommandProperty = BindableProperty.Create(nameof(InfoCommand), typeof(ICommand), typeof(CalendarView));
+
+    public static readonly BindableProperty ViewModeCommandProperty = BindableProperty.Create(nameof(ViewModeCommand), typeof(ICommand), typeof(CalendarView));
+
+    public static readonly BindableProperty TitleProperty = BindableProperty.Create(nameof(Title), typeof(string), typeof(CalendarView));
+
+    public static readonly BindableProperty ModeButtonTitleProperty = BindableProperty.Create(nameof(ModeButtonTitle), typeof(string), typeof(CalendarView));
+
     private CalendarView Root;
     private CollectionView daysCollectionView;
+
+    public CalendarView()
+    {
+        InitializeComponent();
+    }
+
+    public CalendarComponentModel CalendarData
+    {
+        get => (CalendarComponentModel)GetValue(CalendarDataProperty);
+        set => SetValue(CalendarDataProperty, value);
+    }
+
+    public ICommand InfoCommand
+    {
+        get => (ICommand)GetValue(InfoCommandProperty);
+        set => SetValue(InfoCommandProperty, value);
+    }
+
+    public ICommand ViewModeCommand
+    {
+        get => (ICommand)GetValue(ViewModeCommandProperty);
+        set => SetValue(ViewModeCommandProperty, value);
+    }
+
+    public string Title
+    {
+        get => (string)GetValue(TitleProperty);
+        set => SetValue(TitleProperty, value);
+    }
+
+    public string ModeButtonTitle
+    {
+        get => (string)GetValue(ModeButtonTitleProperty);
+        set => SetValue(ModeButtonTitleProperty, value);
+    }
+
+    /// <summary>
+    /// Short day names, Monday first, matching the calendar's Monday-to-Sunday weeks.
+    /// </summary>
+    public IList<string> DaysList { get; } = Enumerable.Range(1, 7)
+        .Select(day => CultureInfo.CurrentCulture.DateTimeFormat.GetAbbreviatedDayName((DayOfWeek)(day % 7)))
+        .ToList();
 
     /// <summary>
     /// Styles and templates are added before any element reads them, since FindResource only sees
@@ -37,7 +91,7 @@ public partial class CalendarView : ContentView
         modeLabelStyle.Setters.Add(new Setter { Property = Label.TextDecorationsProperty, Value = TextDecorations.Underline });
         resources.Add("ModeLabelStyle", modeLabelStyle);
 
-        resources.Add("TempAndRainCalendarTemplate", new DataTemplate(LoadTempAndRainCalendarTemplate));
+        resources.Add("TempAndRainCalendarTemplate", new DataTemplate(LoadDataTemplate));
         resources.Add("RainCalendarTemplate", new DataTemplate(LoadRainCalendarTemplate));
 
         var calendarTemplateSelector = new CalendarDataTemplateSelector
@@ -49,7 +103,7 @@ public partial class CalendarView : ContentView
 
         var mainGrid = new Grid();
         mainGrid.SetBinding(BindingContextProperty, new Binding { Source = Root });
-        ApplyValue(mainGrid, Layout.PaddingProperty, FindResource(resources, "CalendarViewPadding"));
+        ApplyValue(mainGrid, Microsoft.Maui.Controls.Layout.PaddingProperty, FindResource(resources, "CalendarViewPadding"));
         ApplyValue(mainGrid, VisualElement.BackgroundColorProperty, FindResource(resources, "OneEightyDaysComponentBackgroundColor"));
         mainGrid.RowSpacing = 8d;
         mainGrid.ColumnDefinitions.Add(new ColumnDefinition(GridLength.Auto));
@@ -242,6 +296,27 @@ public partial class CalendarView : ContentView
 
         container.Content = mainGrid;
         Content = container;
+    }
+
+    /// <summary>
+    /// Rain-only cell: the date and the expected rain range.
+    /// </summary>
+    private object LoadRainCalendarTemplate()
+    {
+        var dateLabel = new Label { HorizontalTextAlignment = TextAlignment.Center };
+        dateLabel.SetBinding(Label.TextProperty, new Binding(nameof(CalendarModel.FormattedDate)));
+
+        var rainLabel = new Label { HorizontalTextAlignment = TextAlignment.Center };
+        rainLabel.SetBinding(Label.TextProperty, new Binding(nameof(CalendarModel.RainRange)));
+
+        return new VerticalStackLayout { Children = { dateLabel, rainLabel } };
+    }
+
+    private object LoadDayNameTemplate()
+    {
+        var dayNameLabel = new Label { HorizontalTextAlignment = TextAlignment.Center };
+        dayNameLabel.SetBinding(Label.TextProperty, new Binding("."));
+        return dayNameLabel;
     }
 
     /// <summary>

@@ -133,7 +133,7 @@ public class BaseSingleConditionChart<TChart> : BaseDayChart where TChart : clas
     private void EnsureInitializeWindDataMarker()
     {
         // Only wind charts need the marker, and once it is loaded it is reused across refreshes.
-        if (ViewModel?.PhenomenaType != PhenomenaType.WindSpeedAndDirection)
+        if (ViewModel?.PhenomenaType != PhenomenaType.Wind)
             return;
 
         if (windDataMarker != null)
@@ -151,7 +151,7 @@ public class BaseSingleConditionChart<TChart> : BaseDayChart where TChart : clas
         {
             HourlyActualsSeries.PaletteBrushes = ColorUtilities.ColorToPalette(SeriesColor);
 
-            if (ViewModel?.PhenomenaType == PhenomenaType.WindSpeedAndDirection)
+            if (ViewModel?.PhenomenaType == PhenomenaType.Wind)
             {
                 HourlyActualsSeries.ShowDataLabels = true;
                 HourlyActualsSeries.LabelTemplate = windDataMarker;
@@ -172,7 +172,7 @@ public class BaseSingleConditionChart<TChart> : BaseDayChart where TChart : clas
             // line.
             HourlyPredictionsSeries.StrokeDashArray = StrokeDashes;
 
-            if (ViewModel?.PhenomenaType == PhenomenaType.WindSpeedAndDirection)
+            if (ViewModel?.PhenomenaType == PhenomenaType.Wind)
             {
                 HourlyPredictionsSeries.ShowDataLabels = true;
                 HourlyPredictionsSeries.LabelTemplate = windDataMarker;
@@ -228,12 +228,12 @@ public class BaseSingleConditionChart<TChart> : BaseDayChart where TChart : clas
             return ResourceDictionaries.Colors.PumpkinOrange;
         }
 
-        if (phenomenaType is PhenomenaType.AirTemperatureAndHumidity)
+        if (phenomenaType is PhenomenaType.Temperature)
         {
             return ResourceDictionaries.Colors.TemperatureSeriesColor;
         }
 
-        if (phenomenaType is PhenomenaType.RainAmount)
+        if (phenomenaType is PhenomenaType.Rain)
         {
             return ResourceDictionaries.Colors.RainSeriesColor;
         }

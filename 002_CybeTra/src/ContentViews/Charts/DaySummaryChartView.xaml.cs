@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using CybeTra.Controls;
 using CybeTra.Core.Models.Charts;
 using CybeTra.Core.Models.Charts.Interfaces;
 using CybeTra.Core.PartialViewModels;
@@ -17,8 +18,10 @@ public partial class DaySummaryChartView : BaseDayChart
         InitializePredictionSeries();
     }
     
-    protected override double ChartDashStrokeSpacing => (double)ResourceDictionaries.DimensionsResourcesDictionary[nameof(ResourceDictionaries.OneEightyDayChartDashStrokeSpacing)];
-    protected override double ChartDashStrokeWidth => (double)ResourceDictionaries.DimensionsResourcesDictionary[nameof(ResourceDictionaries.OneEightyDayChartDashStrokeWidth)];
+    protected override double ChartDashStrokeSpacing => (double)ResourceDictionaries.DimensionsResourcesDictionary[ResourceDictionaries.ResourceNames.OneEightyDayChartDashStrokeSpacing];
+    protected override double ChartDashStrokeWidth => (double)ResourceDictionaries.DimensionsResourcesDictionary[ResourceDictionaries.ResourceNames.OneEightyDayChartDashStrokeWidth];
+
+    public override BaseSfChart Chart => SfChart;
 
     protected override IChart ChartModel => ViewModel?.DaySummaryChart;
 
@@ -67,16 +70,16 @@ public partial class DaySummaryChartView : BaseDayChart
         //max
         var maxData = new List<IDataPoint>
         {
-            new DataPoint(todayStart, ViewModel.ThresholdParam.MaxTemp), //start dataktu
-            new DataPoint(todayEnd, ViewModel.ThresholdParam.MaxTemp), //end dataktu
+            new DataPoint(todayStart, ViewModel.ThresholdParam.MaxTemp, null, null), //start dataktu
+            new DataPoint(todayEnd, ViewModel.ThresholdParam.MaxTemp, null, null), //end dataktu
         };
         MaxThresholdSeries.ItemsSource = maxData;
 
         //min
         var minData = new List<IDataPoint>
         {
-            new DataPoint(todayStart, ViewModel.ThresholdParam.MinTemp), //start dataktu
-            new DataPoint(todayEnd, ViewModel.ThresholdParam.MinTemp), //end dataktu
+            new DataPoint(todayStart, ViewModel.ThresholdParam.MinTemp, null, null), //start dataktu
+            new DataPoint(todayEnd, ViewModel.ThresholdParam.MinTemp, null, null), //end dataktu
         };
         MinThresholdSeries.ItemsSource = minData;
         

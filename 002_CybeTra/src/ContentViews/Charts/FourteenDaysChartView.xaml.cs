@@ -6,7 +6,7 @@ using System;
 using CybeTra.Core.Models.Charts.Interfaces;
 using CybeTra.Core.Models.Charts;
 using CybeTra.Core.ViewModels.GrowingConditions;
-using CybeTra.Core.Mappers;
+using CybeTra.Controls;
 
 namespace CybeTra.ContentViews.Charts;
 
@@ -23,6 +23,8 @@ public partial class FourteenDaysChartView : BaseDayChart
 
     protected override double ChartDashStrokeWidth
         => (double)CybeTra.Resources.ResourceDictionaries.DimensionsResourcesDictionary["OneEightyDayChartDashStrokeWidth"];
+
+    public override BaseSfChart Chart => SfChart;
 
     protected override IChart ChartModel => ViewModel?.FourteenDaysChart;
     private double[] StrokeDashes => new double[] { ChartDashStrokeSpacing, ChartDashStrokeWidth };
@@ -66,14 +68,14 @@ public partial class FourteenDaysChartView : BaseDayChart
         // Two points with the same value are enough to draw a flat line across the range.
         var maxThresholdDataPoints = new List<IDataPoint>
         {
-            new DataPoint(startDateTime, value: ViewModel.ThresholdParam.MaxTemp, isDay: false),
-            new DataPoint(endDateTime, value: ViewModel.ThresholdParam.MaxTemp, isDay: false),
+            new DataPoint(startDateTime, value: ViewModel.ThresholdParam.MaxTemp, units: null, displayFormat: null),
+            new DataPoint(endDateTime, value: ViewModel.ThresholdParam.MaxTemp, units: null, displayFormat: null),
         };
 
         var minThresholdDataPoints = new List<IDataPoint>
         {
-            new DataPoint(startDateTime, value: ViewModel.ThresholdParam.MinTemp, isDay: false),
-            new DataPoint(endDateTime, value: ViewModel.ThresholdParam.MinTemp, isDay: false),
+            new DataPoint(startDateTime, value: ViewModel.ThresholdParam.MinTemp, units: null, displayFormat: null),
+            new DataPoint(endDateTime, value: ViewModel.ThresholdParam.MinTemp, units: null, displayFormat: null),
         };
 
         MaxThresholdSeries.ItemsSource = maxThresholdDataPoints;

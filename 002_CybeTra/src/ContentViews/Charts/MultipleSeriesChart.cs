@@ -14,6 +14,7 @@ using CybeTra.Core.Models.Charts;
 using CybeTra.Core.Models.Charts.Interfaces;
 using CybeTra.Resources;
 using Syncfusion.Maui.Charts;
+using ChartSeries = Syncfusion.Maui.Charts.ChartSeries;
 
 namespace CybeTra.ContentViews.Charts;
 

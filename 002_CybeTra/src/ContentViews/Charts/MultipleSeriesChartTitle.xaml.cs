@@ -1,3 +1,4 @@
+using Microsoft.Maui.Controls;
 namespace CybeTra.ContentViews.Charts;
 
 using Microsoft.Maui.Controls.Xaml;

@@ -10,7 +10,6 @@ using MRG = Microsoft.Maui.Controls.Grid;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui;
 using CybeTra.Core.Models.Charts.Interfaces;
-using CybeTra.Core.Enums;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
 namespace CybeTra.ContentViews.Charts;

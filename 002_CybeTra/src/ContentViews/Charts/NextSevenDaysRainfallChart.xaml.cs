@@ -6,7 +6,6 @@ using SkiaSharp;
 using Syncfusion.Maui.Charts;
 
 using CybeTra.Controls;
-using CybeTra.Core.Models.Charts.Enums;
 using CybeTra.Core.Models.Charts.Interfaces;
 
 namespace CybeTra.ContentViews.Charts;

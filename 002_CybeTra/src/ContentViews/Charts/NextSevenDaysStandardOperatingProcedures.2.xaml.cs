@@ -1,3 +1,4 @@
+using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 
 namespace CybeTra.ContentViews.Charts;
@@ -5,7 +6,7 @@ namespace CybeTra.ContentViews.Charts;
 public partial class NextSevenDaysStandardOperatingProcedures
     : BaseNextSevenDaysChart
 {
-    internal object LoadDataTemplate()
+    internal object LoadHeaderItemTemplate()
     {
         var frame = new Frame
         {
@@ -30,8 +31,8 @@ public partial class NextSevenDaysStandardOperatingProcedures
             }
         };
         frame.SetValue(VisualElement.BackgroundColorProperty, FindStaticResource("BrandBlue60PercentOpacity"));
-        frame.SetValue(Frame.BorderColorProperty, FindStaticResource("MultipleSeriesChartThirdSeriesColor"));
-        frame.SetBinding(Frame.CornerRadiusProperty, new Binding("WeekdayHeaderCornerRadius", source: this.nextSevenDaysStandardOperatingProcedures));
+        frame.SetValue(Microsoft.Maui.Controls.Frame.BorderColorProperty, FindStaticResource("MultipleSeriesChartThirdSeriesColor"));
+        frame.SetBinding(Microsoft.Maui.Controls.Frame.CornerRadiusProperty, new Binding("WeekdayHeaderCornerRadius", source: this.nextSevenDaysStandardOperatingProcedures));
         // Height and width share one setting, which keeps the badge square so the corner radius
         // can make it round.
         frame.SetBinding(VisualElement.HeightRequestProperty, new Binding("WeekdayHeaderHeightWidth", source: this.nextSevenDaysStandardOperatingProcedures));

@@ -1,4 +1,7 @@
-using CybeTra.Core.Services.SOP;
+using Microsoft.Maui.Graphics;
+using Microsoft.Maui;
+using Microsoft.Maui.Controls.Xaml;
+using Microsoft.Maui.Controls;
 using CybeTra.Core.ViewModels.Recommendations;
 
 namespace CybeTra.ContentViews.Charts;

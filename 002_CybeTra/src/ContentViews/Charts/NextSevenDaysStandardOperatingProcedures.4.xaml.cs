@@ -9,26 +9,8 @@ namespace CybeTra.ContentViews.Charts;
 /// <summary>
 /// The Next Seven Days Standard Operating Procedures Chart
 /// </summary>
-[XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class NextSevenDaysStandardOperatingProcedures : BaseNextSevenDaysChart
 {
-    public NextSevenDaysStandardOperatingProcedures()
-        : base(Enums.UIComponents.HomeOrangeBackgroundColor, Enums.UIComponents.PumpkinOrangeColor)
-    {
-        // A XAML load failure is logged, not rethrown, so the margin and background are still set.
-        try
-        {
-            InitializeComponent();
-        }
-        catch (Exception ex)
-        {
-            LogErrors(ex, nameof(NextSevenDaysStandardOperatingProcedures));
-        }
-
-        Margin = 7f;
-        BackgroundColor = Style.GetColor(Enums.UIComponents.HomeOrangeBackgroundColor).ToMauiColor();
-    }
-
     /// <summary>
     /// Builds the warning icon shown for a standard operating procedure item without data
     /// </summary>

@@ -1,3 +1,5 @@
+using Microsoft.Maui;
+using Microsoft.Maui.Controls;
 using CybeTra.Core.Models.StandardOperatingProcedures;
 
 namespace CybeTra.ContentViews.Charts;

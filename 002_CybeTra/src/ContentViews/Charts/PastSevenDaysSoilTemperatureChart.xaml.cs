@@ -1,3 +1,5 @@
+using Microsoft.Maui.Controls.Xaml;
+using Microsoft.Maui.Controls;
 using CybeTra.Controls;
 using System.Diagnostics.CodeAnalysis;
 using Syncfusion.Maui.Charts;

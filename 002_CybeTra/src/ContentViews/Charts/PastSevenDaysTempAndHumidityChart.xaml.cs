@@ -1,3 +1,5 @@
+using Microsoft.Maui.Controls.Xaml;
+using Microsoft.Maui.Controls;
 using CybeTra.Controls;
 using CybeTra.Core.Models.Charts;
 using CybeTra.Core.Models.Charts.Interfaces;
@@ -6,7 +8,7 @@ using Syncfusion.Maui.Charts;
 
 namespace CybeTra.ContentViews.Charts
 {
-    [XamlCompilation(options: XamlCompilationOptions.Compile)]
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PastSevenDaysTempAndHumidityChart : BasePastSevenDaysChart
     {
         /// <summary>

@@ -1,6 +1,5 @@
 using Microsoft.Maui.Controls.Xaml;
 using CybeTra.Core.PartialViewModels;
-using CybeTra.Core.PartialViewModels.Interfaces;
 using Syncfusion.Maui.Charts;
 
 namespace CybeTra.ContentViews.Charts;

@@ -96,9 +96,9 @@ public partial class RainSparkChart : BaseDayChart
 
             // Y1 keeps its previous value when no precipitation threshold is set; only the dash
             // pattern is refreshed.
-            if (Model?.Threshold?.Precipitation.HasValue == true)
+            if (Model?.Threshold != null)
             {
-                RainMaxThresholdIndicatorAnnotation.Y1 = Model.Threshold.Precipitation.Value;
+                RainMaxThresholdIndicatorAnnotation.Y1 = Model.Threshold.Precipitation;
             }
         }
     }

@@ -1,3 +1,5 @@
+using Microsoft.Maui.Controls.Xaml;
+using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Internals;
 using CybeTra.Core.Models.Charts;
 using System.Runtime.CompilerServices;

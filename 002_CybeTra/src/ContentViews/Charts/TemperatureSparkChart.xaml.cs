@@ -96,14 +96,14 @@ public partial class TemperatureSparkChart : BaseDayChart
 
         MaxThresholdSeries.ItemsSource = new List<IDataPoint>
         {
-            new DataPoint(startDate, Model?.Threshold?.MaxTemp),
-            new DataPoint(endDate, Model?.Threshold?.MaxTemp)
+            new DataPoint(startDate, Model?.Threshold?.MaxTemp, null, null),
+            new DataPoint(endDate, Model?.Threshold?.MaxTemp, null, null)
         };
 
         MinThresholdSeries.ItemsSource = new List<IDataPoint>
         {
-            new DataPoint(startDate, Model?.Threshold?.MinTemp),
-            new DataPoint(endDate, Model?.Threshold?.MinTemp)
+            new DataPoint(startDate, Model?.Threshold?.MinTemp, null, null),
+            new DataPoint(endDate, Model?.Threshold?.MinTemp, null, null)
         };
 
         MinThresholdSeries.StrokeDashArray = StrokeDashes;

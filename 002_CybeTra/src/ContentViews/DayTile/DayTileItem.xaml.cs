@@ -1,3 +1,4 @@
+using Microsoft.Maui.Controls;
 using FFImageLoading.Maui;
 using FFImageLoading.Transformations;
 using CybeTra.Core.Models;

@@ -1,3 +1,4 @@
+using Microsoft.Maui.Controls;
 using CybeTra.Core.Common.VisualStates.Locations;
 using CybeTra.Core.Models.Locations;
 

@@ -1,5 +1,0 @@
-namespace CybeTra.ContentViews.Charts;
-
-public partial class FourteenDaysChartView : BaseDayChart
-{
-}
