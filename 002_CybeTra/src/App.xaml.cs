@@ -15,6 +15,8 @@ using Exception = System.Exception;
 using CybeTra.Core.Exceptions;
 using System.Collections.Generic;
 using CybeTra.Resources;
+using Microsoft.Maui.Controls;
+using Splat;
 
 namespace CybeTra;
 
@@ -33,6 +35,9 @@ public partial class App : Application
         Akavache.Registrations.Start("App");
         this.InitializeComponent();
         _telemetryClient = telemetryClient;
+        AppDomain.CurrentDomain.UnhandledException += HandleUnhandledException;
+        AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
+        TaskScheduler.UnobservedTaskException += TaskScheduler_UnobservedTaskException;
         // Dates read from the blob cache come back with UTC kind rather than local time.
         BlobCache.ForcedDateTimeKind = DateTimeKind.Utc;
     }

@@ -11,6 +11,7 @@ using Mopups.Hosting;
 using Syncfusion.Maui.Core.Hosting;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Hosting;
+using Microsoft.Maui.Controls.Hosting;
 using Microsoft.Maui.Handlers;
 using Sentry.Maui;
 using SkiaSharp.Views.Maui.Controls.Hosting;
@@ -24,7 +25,9 @@ public static class MauiProgram
     {
         // Dialogs are shown against whichever activity is current when they open, not one captured
         // now.
+#if ANDROID
         UserDialogs.Init(() => Platform.CurrentActivity);
+#endif
         var builder = MauiApp.CreateBuilder();
         builder
             .UseMauiApp<App>()
@@ -53,10 +56,12 @@ public static class MauiProgram
             });
         // Drops the extra font padding Android adds above and below label text, so labels line up
         // with their layout bounds.
+#if ANDROID
         LabelHandler.Mapper.AppendToMapping("LabelFontPadding", (handler, view) =>
         {
             handler.PlatformView.SetIncludeFontPadding(false);
         });
+#endif
 
         builder.Services.AddSingleton(UserDialogs.Instance);
         // Built lazily on first resolve, reading the connection string from the app config at that
@@ -67,6 +72,7 @@ public static class MauiProgram
             teleConfig.ConnectionString = GetAppInsightsConnectionString();
             return teleConfig;
         });
+        builder.Services.AddSingleton(o => new Microsoft.ApplicationInsights.TelemetryClient(o.GetRequiredService<TelemetryConfiguration>()));
 
         return builder.Build();
     }

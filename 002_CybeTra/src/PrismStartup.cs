@@ -1,6 +1,7 @@
 using Common.Phenomena.Interfaces;
 using Common.Phenomena.Manager;
 using Common.Phenomena.Services;
+using Microsoft.Maui.Controls;
 using Prism;
 using Prism.Common;
 using Prism.Events;

@@ -1,8 +1,10 @@
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.PlatformConfiguration.iOSSpecific;
 using Prism.Navigation;
+using CybeTra.Common.Helpers;
 using CybeTra.Core.ViewModels;
 using CybeTra.Resources;
+using NavigationPage = Microsoft.Maui.Controls.NavigationPage;
 
 namespace CybeTra.Views
 {
@@ -29,6 +31,23 @@ namespace CybeTra.Views
         /// </summary>
         protected BaseViewModel BaseViewModel => BindingContext as BaseViewModel;
 
+        /// <summary>
+        /// Named page commands mapped to view model commands; they bind against the page's binding
+        /// context.
+        /// </summary>
+        public IList<BindingsMap> Bindings { get; } = new List<BindingsMap>();
+
+        public bool HasNavigationBar
+        {
+            get => NavigationPage.GetHasNavigationBar(this);
+            set => NavigationPage.SetHasNavigationBar(this, value);
+        }
+
+        /// <summary>
+        /// The bar colour while this page is shown; the default navigation bar colour when not set.
+        /// </summary>
+        public Microsoft.Maui.Graphics.Color BarBackgroundColor { get; set; }
+
         #endregion
 
         #region - Overrides - 
@@ -45,6 +64,15 @@ namespace CybeTra.Views
         {
         }
 
+        protected override void OnBindingContextChanged()
+        {
+            base.OnBindingContextChanged();
+            foreach (var bindingsMap in Bindings)
+            {
+                SetInheritedBindingContext(bindingsMap, BindingContext);
+            }
+        }
+
         /// <summary>
         /// Bar colours are set on each appearance because the parent NavigationPage is shared, so
         /// the last page shown decides its colours.
@@ -54,7 +82,7 @@ namespace CybeTra.Views
             base.OnAppearing();
             if (Parent is NavigationPage navigationPage)
             {
-                navigationPage.BarBackgroundColor = ResourceDictionaries.Colors.NavigationBarBackgroundColor;
+                navigationPage.BarBackgroundColor = BarBackgroundColor ?? ResourceDictionaries.Colors.NavigationBarBackgroundColor;
                 navigationPage.BarTextColor = (Microsoft.Maui.Graphics.Color)ResourceDictionaries.ColorResourcesDictionary["White"];
             }
         }

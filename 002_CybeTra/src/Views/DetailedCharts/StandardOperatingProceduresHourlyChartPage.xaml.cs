@@ -1,3 +1,4 @@
+using Microsoft.Maui.Controls;
 using Prism.Events;
 using CybeTra.Core.Models.Events;
 
@@ -11,6 +12,7 @@ public partial class StandardOperatingProceduresHourlyChartPage : BaseContentPag
         IEventAggregator eventAggregator)
     {
         InitializeComponent();
+        BindableLayout.SetItemTemplate(DetailItemsStackLayout, new DataTemplate(new ae { root = this }.LoadDataTemplate));
         this.eventAggregator = eventAggregator;
 
         // Removes the OnSopExpanded event handler if it is already set.
@@ -27,5 +29,56 @@ public partial class StandardOperatingProceduresHourlyChartPage : BaseContentPag
     private void OnSopExpanded()
     {
         InvalidateMeasure();
+    }
+
+    private sealed partial class ae
+    {
+        internal StandardOperatingProceduresHourlyChartPage root;
+    }
+
+    /// <summary>
+    /// Builds one condition of an expanded rule row: its name above its hourly strip.
+    /// </summary>
+    private sealed partial class af
+    {
+        internal StandardOperatingProceduresHourlyChartPage root;
+
+        internal object LoadDataTemplate()
+        {
+            StackLayout conditionStackLayout = new StackLayout
+            {
+                AutomationId = "ConditionItemStackLayout",
+                Spacing = 1.0
+            };
+
+            Label nameLabel = new Label
+            {
+                AutomationId = "ConditionItemNameLabel"
+            };
+            nameLabel.SetBinding(Label.TextProperty, new Binding("Name"));
+            conditionStackLayout.Children.Add(nameLabel);
+
+            StackLayout twentyFourHoursDataStackLayout = new StackLayout
+            {
+                AutomationId = "ConditionItemTwentyFourHoursDataStackLayout",
+                HeightRequest = (double)FindResource("DefaultTableCellHeight"),
+                Orientation = StackOrientation.Horizontal,
+                Spacing = 1.0
+            };
+            twentyFourHoursDataStackLayout.SetValue(BindableLayout.ItemTemplateSelectorProperty, FindResource("standardOperatingProceduresHourlyDataTemplateSelector"));
+            twentyFourHoursDataStackLayout.SetBinding(BindableLayout.ItemsSourceProperty, new Binding("TwentyFourHoursData"));
+            conditionStackLayout.Children.Add(twentyFourHoursDataStackLayout);
+
+            return conditionStackLayout;
+        }
+
+        private object FindResource(string key)
+        {
+            if (root != null && root.Resources.TryGetValue(key, out object value))
+            {
+                return value;
+            }
+            return Application.Current.Resources[key];
+        }
     }
 }

@@ -1,3 +1,4 @@
+using Microsoft.Maui.Controls;
 using Prism.Ioc;
 using CybeTra.ContentViews;
 using CybeTra.Core.Common;

@@ -1,3 +1,4 @@
+using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 using CybeTra.Core.Models;
@@ -7,11 +8,6 @@ namespace CybeTra.Views.GrowingConditions;
 
 public partial class StandardOperatingProceduresRulesInfoPage : BaseContentPage
 {
-    public StandardOperatingProceduresRulesInfoPage()
-    {
-        InitializeComponent();
-    }
-
     /// <summary>
     /// Builds the card for one rules header; each card's binding context is a
     /// StandardOperatingProceduresRulesHeaderInfo, so HeaderName and Rules resolve against that

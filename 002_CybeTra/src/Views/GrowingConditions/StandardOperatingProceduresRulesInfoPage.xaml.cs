@@ -3,6 +3,7 @@ using FFImageLoading.Maui;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using CybeTra.Common.Helpers;
+using CybeTra.Core.Models;
 using CybeTra.Core.Common.VisualStates.Locations;
 using CybeTra.Effects;
 
@@ -154,6 +155,66 @@ public partial class StandardOperatingProceduresRulesInfoPage : BaseContentPage
 
         mainFrame.Content = mainGrid;
         Content = mainFrame;
+    }
+
+    private object LoadListViewTemplate()
+    {
+        return CreateRulesHeaderTemplate().CreateContent();
+    }
+
+    /// <summary>
+    /// Builds one rule of a header card: the group's colour, its name and its information.
+    /// </summary>
+    private DataTemplate CreateRulesItemTemplate()
+    {
+        return new DataTemplate(() =>
+        {
+            var grid = new Grid
+            {
+                ColumnSpacing = 8,
+                ColumnDefinitions =
+                {
+                    new ColumnDefinition(GridLength.Auto),
+                    new ColumnDefinition(GridLength.Star)
+                },
+                RowDefinitions =
+                {
+                    new RowDefinition(GridLength.Auto),
+                    new RowDefinition(GridLength.Auto)
+                }
+            };
+
+            var colourBox = new BoxView
+            {
+                AutomationId = "RuleItemColourBoxView",
+                HeightRequest = 12,
+                WidthRequest = 12,
+                VerticalOptions = LayoutOptions.Center
+            };
+            colourBox.SetBinding(BoxView.ColorProperty, nameof(StandardOperatingProceduresRulesInfoItem.DisplayColour));
+            grid.Children.Add(colourBox);
+
+            var groupNameLabel = new Label
+            {
+                AutomationId = "RuleItemGroupNameLabel",
+                Style = (Style)FindResource("StandardBoldTextStyle")
+            };
+            Grid.SetColumn(groupNameLabel, 1);
+            groupNameLabel.SetBinding(Label.TextProperty, nameof(StandardOperatingProceduresRulesInfoItem.GroupName));
+            grid.Children.Add(groupNameLabel);
+
+            var informationLabel = new Label
+            {
+                AutomationId = "RuleItemInformationLabel",
+                Style = (Style)FindResource("StandardRegularTextStyle")
+            };
+            Grid.SetRow(informationLabel, 1);
+            Grid.SetColumn(informationLabel, 1);
+            informationLabel.SetBinding(Label.TextProperty, nameof(StandardOperatingProceduresRulesInfoItem.Information));
+            grid.Children.Add(informationLabel);
+
+            return grid;
+        });
     }
 
     private object GetStaticResource(string key)

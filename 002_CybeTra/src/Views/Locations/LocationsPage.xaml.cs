@@ -1,3 +1,4 @@
+using Microsoft.Maui.Controls;
 using CybeTra.Controls;
 using CybeTra.Core.Services.Interfaces;
 using Syncfusion.Maui.Picker;
@@ -9,6 +10,7 @@ public partial class LocationsPage : BaseContentPage
     public LocationsPage(ITranslateService translateService)
     {
 		InitializeComponent();
+		LocationsCollectionView.ItemTemplate = CreateLocationItemTemplate();
     }
 
     private void HandleSearchOrderPickerTapped(object sender, EventArgs e)

@@ -1,3 +1,4 @@
+using Microsoft.Maui.Controls;
 using Prism.Events;
 using Prism.Ioc;
 using CybeTra.Core.Models.Events;

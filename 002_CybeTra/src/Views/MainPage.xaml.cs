@@ -1,0 +1,10 @@
+namespace CybeTra.Views
+{
+    public partial class MainPage : BaseContentPage
+    {
+        public MainPage()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace CybeTra.Views.Recommendations;
+
+public partial class RecommendationPage : BaseContentPage
+{
+    public RecommendationPage()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,9 @@
+namespace CybeTra.Views.Splash;
+
+public partial class SplashPage : BaseContentPage
+{
+    public SplashPage()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,9 @@
+namespace CybeTra.Views.Welcome;
+
+public partial class WelcomePage : BaseContentPage
+{
+    public WelcomePage()
+    {
+        InitializeComponent();
+    }
+}
