@@ -1,0 +1,391 @@
+// Stand-in for the phone's screen: prints the visible page as text and finds what the user taps or types into.
+using System.Collections;
+using System.Reflection;
+using Microsoft.Maui.Controls;
+
+namespace CybeTra.Host;
+
+public sealed class Screen
+{
+    private readonly List<(string Text, Action Act)> taps = new();
+    private readonly List<(string Name, Action<string> Type)> inputs = new();
+    private readonly List<string> lines = new();
+
+    /// <summary>Extra lines shown above the page (dialogs, toasts, popups), collected by the host.</summary>
+    public Func<IEnumerable<string>> Overlays { get; set; } = () => Array.Empty<string>();
+
+    public string Render(Window window, IReadOnlyList<Page> popups)
+    {
+        taps.Clear();
+        inputs.Clear();
+        lines.Clear();
+        foreach (var line in Overlays())
+        {
+            lines.Add(line);
+        }
+
+        if (popups.Count > 0)
+        {
+            Walk(popups[^1], 0);
+        }
+        else if (window?.Page is Page root)
+        {
+            var page = root.Navigation.ModalStack.Count > 0 ? root.Navigation.ModalStack[^1] : root;
+            Walk(page, 0);
+        }
+
+        return string.Join(Environment.NewLine, lines);
+    }
+
+    public bool Tap(string text)
+    {
+        var target = taps.FirstOrDefault(t => t.Text == text);
+        if (target.Act == null)
+        {
+            target = taps.FirstOrDefault(t => t.Text != null && t.Text.Contains(text, StringComparison.OrdinalIgnoreCase));
+        }
+
+        target.Act?.Invoke();
+        return target.Act != null;
+    }
+
+    public bool Type(string name, string text)
+    {
+        var target = inputs.FirstOrDefault(t => string.Equals(t.Name, name, StringComparison.OrdinalIgnoreCase));
+        target.Type?.Invoke(text);
+        return target.Type != null;
+    }
+
+    private void Add(int depth, string text) => lines.Add(new string(' ', depth * 2) + text);
+
+    private void Walk(Element element, int depth)
+    {
+        if (Environment.GetEnvironmentVariable("HOST_DEBUG") == "1") Add(depth, "#" + element?.GetType().Name + " vis=" + (element as VisualElement)?.IsVisible + " bc=" + element?.BindingContext?.GetType().Name);
+        if (element == null || element is VisualElement { IsVisible: false })
+        {
+            return;
+        }
+
+        switch (element)
+        {
+            case TabbedPage tabs:
+                Add(depth, $"[tabs] {tabs.Title}".TrimEnd());
+                foreach (var tab in tabs.Children)
+                {
+                    var title = string.IsNullOrEmpty(tab.Title) ? Name(tab is NavigationPage navigationTab ? navigationTab.RootPage : tab) : tab.Title;
+                    Add(depth + 1, $"[tab] {title}{(tab == tabs.CurrentPage ? " *" : "")}");
+                    taps.Add((title, () => tabs.CurrentPage = tab));
+                }
+
+                Walk(tabs.CurrentPage, depth + 1);
+                return;
+            case NavigationPage navigation:
+                Walk(navigation.CurrentPage, depth);
+                return;
+            case Page page:
+                Add(depth, $"[page] {(string.IsNullOrEmpty(page.Title) ? Name(page) : page.Title)}");
+                foreach (var item in page.ToolbarItems)
+                {
+                    Add(depth + 1, $"[toolbar] {item.Text}");
+                    taps.Add((item.Text, () => ((IMenuItemController)item).Activate()));
+                }
+
+                if (page is ContentPage content)
+                {
+                    Walk(content.Content, depth + 1);
+                }
+
+                return;
+        }
+
+        var gestureTap = (element as View)?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
+        var shown = Describe(element, depth);
+        if (gestureTap != null)
+        {
+            var key = FirstText(element) ?? (element as VisualElement)?.AutomationId;
+            taps.Add((key, () => SendTapped(gestureTap, (View)element)));
+            if (element is VisualElement { AutomationId: { Length: > 0 } id } && id != key)
+            {
+                taps.Add((id, () => SendTapped(gestureTap, (View)element)));
+            }
+
+            if (key != null && !shown)
+            {
+                Add(depth, $"[tap] {key}");
+            }
+        }
+
+        foreach (var child in Children(element))
+        {
+            Walk(child, shown ? depth + 1 : depth);
+        }
+    }
+
+    /// <summary>Prints one element; true when it took a line of its own.</summary>
+    private bool Describe(Element element, int depth)
+    {
+        switch (element)
+        {
+            case Label label:
+                var text = label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text;
+                if (string.IsNullOrWhiteSpace(text))
+                {
+                    return false;
+                }
+
+                Add(depth, text.Replace("\n", " "));
+                return true;
+            case Button button:
+                Add(depth, $"[button] {button.Text ?? button.AutomationId}");
+                taps.Add((button.Text ?? button.AutomationId, () => button.GetType().GetMethod("SendClicked", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)!.Invoke(button, null)));
+                return true;
+            case ImageButton imageButton when !string.IsNullOrEmpty(imageButton.AutomationId):
+                Add(depth, $"[button] {imageButton.AutomationId}");
+                taps.Add((imageButton.AutomationId, () => typeof(ImageButton).GetMethod("SendClicked", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)!.Invoke(imageButton, null)));
+                return true;
+            case InputView input:
+                var name = input.StyleId ?? input.AutomationId ?? input.Placeholder;
+                Add(depth, $"[entry {name}] {(string.IsNullOrEmpty(input.Text) ? "(" + input.Placeholder + ")" : input.Text)}");
+                foreach (var key in new[] { input.StyleId, input.AutomationId, input.Placeholder }.Where(k => !string.IsNullOrEmpty(k)))
+                {
+                    inputs.Add((key, value =>
+                    {
+                        input.Text = value;
+                        (input as SearchBar)?.SearchCommand?.Execute(value);
+                        (input as Entry)?.SendCompleted();
+                    }));
+                }
+
+                return true;
+            case Switch toggle:
+                Add(depth, $"[switch {toggle.AutomationId}] {(toggle.IsToggled ? "on" : "off")}");
+                taps.Add((toggle.AutomationId, () => toggle.IsToggled = !toggle.IsToggled));
+                return true;
+            case CheckBox check:
+                Add(depth, $"[{(check.IsChecked ? "x" : " ")}] {check.AutomationId}");
+                taps.Add((check.AutomationId, () => check.IsChecked = !check.IsChecked));
+                return true;
+            case ActivityIndicator { IsRunning: true }:
+                Add(depth, "(busy)");
+                return true;
+        }
+
+        if (Property(element, "ItemsSource") is IList segments && Property(element, "ItemTemplate") == null && element.GetType().GetProperty("SelectedIndex") is { } selectedIndex)
+        {
+            var texts = segments.Cast<object>().Select(item => Property(item, "Text")?.ToString() ?? item.ToString()).ToList();
+            var selected = selectedIndex.GetValue(element) as int?;
+            Add(depth, "[segments] " + string.Join(" | ", texts.Select((text, i) => i == selected ? text + " *" : text)));
+            for (var i = 0; i < texts.Count; i++)
+            {
+                var index = i;
+                taps.Add((texts[i], () => selectedIndex.SetValue(element, index)));
+            }
+
+            return true;
+        }
+
+        var series = Property(element, "Series") as IEnumerable;
+        if (series != null && element is View)
+        {
+            Add(depth, $"[chart] {element.StyleId ?? element.AutomationId}".TrimEnd());
+            foreach (var one in series.Cast<object>())
+            {
+                if (Property(one, "IsVisible") is false)
+                {
+                    continue;
+                }
+
+                var points = (Property(one, "ItemsSource") as IEnumerable)?.Cast<object>().ToList() ?? new();
+                Add(depth + 1, $"[series {Property(one, "Label") ?? (one as Element)?.StyleId ?? one.GetType().Name}] {points.Count} points: {string.Join(" ", points.Take(40).Select(p => Point(p, Property(one, "XBindingPath") as string, Property(one, "YBindingPath") as string)))}");
+            }
+
+            return true;
+        }
+
+        return false;
+    }
+
+    /// <summary>A page without a title is named after its type, as its tab icon shows it: "WeatherForecastPage" is "Weather Forecast".</summary>
+    private static string Name(Page page) =>
+        System.Text.RegularExpressions.Regex.Replace(page.GetType().Name.Replace("Page", ""), "(?<=[a-z])(?=[A-Z])", " ");
+
+    private static string Point(object point, string x, string y)
+    {
+        if (!string.IsNullOrEmpty(x) && !string.IsNullOrEmpty(y))
+        {
+            return $"({Format(Property(point, x))} {Format(Property(point, y))})";
+        }
+
+        var values = point.GetType().GetProperties().Where(p => p.GetIndexParameters().Length == 0 && p.PropertyType is var t && (t == typeof(double) || t == typeof(double?) || t == typeof(DateTime) || t == typeof(DateTimeOffset) || t == typeof(string)))
+            .Select(p => p.GetValue(point)).Where(v => v != null)
+            .Select(Format);
+        return "(" + string.Join(",", values.Take(4)) + ")";
+    }
+
+    private static string Format(object value) => value switch
+    {
+        null => "-",
+        double d => d.ToString("0.##"),
+        DateTime dt => dt.ToString("dd/MM HH:mm"),
+        DateTimeOffset dto => dto.ToString("dd/MM HH:mm"),
+        _ => value.ToString()
+    };
+
+    private IEnumerable<Element> Children(Element element)
+    {
+        var template = Property(element, "ItemTemplate") as DataTemplate;
+        var source = Property(element, "ItemsSource") as IEnumerable;
+        if (template != null && source != null)
+        {
+            foreach (var item in source.Cast<object>().ToList())
+            {
+                var view = Materialize(element, template, item);
+                if (view != null)
+                {
+                    var selected = item;
+                    taps.Add((FirstText(view), () => SelectItem(element, selected)));
+                    yield return view;
+                }
+            }
+
+            yield break;
+        }
+
+        switch (element)
+        {
+            case Layout layout:
+                foreach (var child in layout.Children.OfType<Element>())
+                {
+                    yield return child;
+                }
+
+                yield break;
+            case ContentView contentView when contentView.Content != null:
+                yield return contentView.Content;
+                yield break;
+            case ScrollView scroll:
+                yield return scroll.Content;
+                yield break;
+            case Border border:
+                yield return border.Content;
+                yield break;
+            case RefreshView refresh:
+                yield return refresh.Content;
+                yield break;
+        }
+
+        foreach (var name in new[] { "PullableContent", "Content" })
+        {
+            if (Property(element, name) is Element inner)
+            {
+                yield return inner;
+                yield break;
+            }
+        }
+    }
+
+    private readonly Dictionary<(Element, object), Element> itemViews = new();
+
+    private Element Materialize(Element container, DataTemplate template, object item)
+    {
+        if (itemViews.TryGetValue((container, item), out var cached))
+        {
+            return cached;
+        }
+
+        if (template is DataTemplateSelector selector)
+        {
+            template = selector.SelectTemplate(item, container);
+        }
+
+        var content = template?.CreateContent();
+        var view = content is ViewCell cell ? cell.View : content as Element;
+        if (view == null)
+        {
+            return null;
+        }
+
+        view.Parent = container;
+        view.BindingContext = item;
+        itemViews[(container, item)] = view;
+        return view;
+    }
+
+    /// <summary>A tap on a list item: the list's selection and its item-tapped event, as the platform raises them.</summary>
+    private static void SelectItem(Element list, object item)
+    {
+        switch (list)
+        {
+            case SelectableItemsView selectable:
+                selectable.SelectedItem = item;
+                if (selectable.SelectionChangedCommand?.CanExecute(selectable.SelectionChangedCommandParameter) == true)
+                {
+                    selectable.SelectionChangedCommand.Execute(selectable.SelectionChangedCommandParameter);
+                }
+
+                return;
+            case ListView listView:
+                listView.SelectedItem = item;
+                typeof(ListView).GetMethod("NotifyRowTapped", BindingFlags.Instance | BindingFlags.NonPublic, new[] { typeof(int), typeof(int), typeof(Cell) })
+                    ?.Invoke(listView, new object[] { 0, listView.ItemsSource.Cast<object>().ToList().IndexOf(item), null });
+                return;
+        }
+
+        var tap = list.GetType().GetMethod("RaiseItemTapped") ?? list.GetType().GetMethod("TapItem");
+        tap?.Invoke(list, new[] { item });
+    }
+
+    private static void SendTapped(TapGestureRecognizer tap, View view)
+    {
+        var send = typeof(TapGestureRecognizer).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).First(m => m.Name == "SendTapped");
+        send.Invoke(tap, send.GetParameters().Length == 2 ? new object[] { view, null } : new object[] { view });
+    }
+
+    private static string FirstText(Element element)
+    {
+        if (element is Label { Text: { Length: > 0 } text })
+        {
+            return text;
+        }
+
+        if (element is Button { Text: { Length: > 0 } buttonText })
+        {
+            return buttonText;
+        }
+
+        foreach (var child in element.LogicalChildrenOrChildren())
+        {
+            var found = FirstText(child);
+            if (found != null)
+            {
+                return found;
+            }
+        }
+
+        return null;
+    }
+
+    private static object Property(object target, string name)
+    {
+        try
+        {
+            return target.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public)?.GetValue(target);
+        }
+        catch (AmbiguousMatchException)
+        {
+            return target.GetType().GetProperties().First(p => p.Name == name && p.DeclaringType == target.GetType()).GetValue(target);
+        }
+    }
+}
+
+internal static class ElementExtensions
+{
+    public static IEnumerable<Element> LogicalChildrenOrChildren(this Element element) => element switch
+    {
+        Layout layout => layout.Children.OfType<Element>(),
+        ContentView { Content: { } content } => new[] { content },
+        Border { Content: { } content } => new[] { content },
+        ScrollView { Content: { } content } => new[] { content },
+        _ => Array.Empty<Element>()
+    };
+}
