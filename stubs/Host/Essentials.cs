@@ -197,10 +197,27 @@ internal sealed class HostVersionTracking : IVersionTracking
     public IReadOnlyList<string> BuildHistory => new[] { CurrentBuild };
 }
 
+/// <summary>The phone's network: reachable while the API host (CYBETRA_API_BASE_URL) answers, none when it doesn't; unset, always reachable.</summary>
 internal sealed class HostConnectivity : IConnectivity
 {
+    private static readonly Uri Api = Environment.GetEnvironmentVariable("CYBETRA_API_BASE_URL") is { Length: > 0 } url ? new Uri(url) : null;
+
     public IEnumerable<ConnectionProfile> ConnectionProfiles => new[] { ConnectionProfile.WiFi };
-    public NetworkAccess NetworkAccess => NetworkAccess.Internet;
+    public NetworkAccess NetworkAccess => Api == null || Answers() ? NetworkAccess.Internet : NetworkAccess.None;
+
+    private static bool Answers()
+    {
+        try
+        {
+            using var tcp = new System.Net.Sockets.TcpClient();
+            return tcp.ConnectAsync(Api.Host, Api.Port).Wait(500);
+        }
+        catch (AggregateException)
+        {
+            return false;
+        }
+    }
+
     public event EventHandler<ConnectivityChangedEventArgs> ConnectivityChanged { add { } remove { } }
 }
 
