@@ -221,7 +221,7 @@ internal sealed class HostConnectivity : IConnectivity
     public event EventHandler<ConnectivityChangedEventArgs> ConnectivityChanged { add { } remove { } }
 }
 
-/// <summary>The phone's browser during sign-in: shown over the app until the user signs in (the redirects are followed to the app's callback) or cancels.</summary>
+/// <summary>The phone's browser during sign-in: shown over the app until the user signs in (the redirects are followed to the app's callback) or cancels; other pages are followed at once.</summary>
 internal sealed class HostWebAuthenticator : IWebAuthenticator
 {
     public static HostWebAuthenticator Open { get; private set; }
@@ -236,7 +236,16 @@ internal sealed class HostWebAuthenticator : IWebAuthenticator
     public Task<WebAuthenticatorResult> AuthenticateAsync(WebAuthenticatorOptions options, CancellationToken cancellationToken)
     {
         var browser = new HostWebAuthenticator { options = options, result = new TaskCompletionSource<WebAuthenticatorResult>() };
-        Open = browser;
+        // Only a sign-in (an authorize request) waits for the user; any other page (e.g. sign-out) goes back to the app by itself.
+        if (HttpUtility.ParseQueryString(options.Url.Query)["response_type"] != null)
+        {
+            Open = browser;
+        }
+        else
+        {
+            browser.SignIn();
+        }
+
         return browser.result.Task;
     }
 
