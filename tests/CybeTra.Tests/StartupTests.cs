@@ -18,16 +18,9 @@ namespace CybeTra.Tests;
 
 // The start: MauiProgram builds the container, and every page's view model registered in
 // PrismStartup is built from it in a page scope, as navigation does.
-public class StartupTests
+[Collection("App")]
+public class StartupTests(AppHarness app)
 {
-    // The app is built once per process, as on the phone (the telemetry configuration it creates is
-    // the process-wide default one).
-    private static readonly Lazy<Microsoft.Maui.Hosting.MauiApp> App = new(() =>
-    {
-        StartupTestHost.Install();
-        return MauiProgram.CreateMauiApp();
-    });
-
     public static TheoryData<Type> PageViewModels => new()
     {
         typeof(SplashViewModel),
@@ -54,7 +47,7 @@ public class StartupTests
     [MemberData(nameof(PageViewModels))]
     public void Every_page_view_model_is_built_from_the_app_container(Type viewModelType)
     {
-        using var scope = App.Value.Services.CreateScope();
+        using var scope = app.Session.App.Services.CreateScope();
         var container = (IServiceProvider)scope.ServiceProvider.GetRequiredService<IContainerProvider>();
 
         var viewModel = container.GetService(viewModelType);
