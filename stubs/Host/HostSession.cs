@@ -68,8 +68,17 @@ public sealed class HostSession
         }
 
         started.SetResult(Settle());
-        foreach (var (command, reply) in input.GetConsumingEnumerable())
+        while (true)
         {
+            // Between the user's steps the main thread goes on running what was posted to it (awaited delays, timers); the user acts on the screen as it is then.
+            (string Command, TaskCompletionSource<string> Screen) next;
+            while (!input.TryTake(out next))
+            {
+                loop.RunUntilIdle(TimeSpan.FromMilliseconds(50), TimeSpan.FromMilliseconds(50));
+            }
+
+            var (command, reply) = next;
+            screen.Render(window, MopupService.Instance.PopupStack.Cast<Page>().ToList());
             var verb = command.Split(' ', 2)[0];
             var rest = command.Length > verb.Length ? command[(verb.Length + 1)..] : "";
             var done = verb switch
