@@ -102,7 +102,7 @@ public sealed class Screen
         var shown = Describe(element, depth);
         if (gestureTap != null)
         {
-            var key = FirstText(element) ?? (element as VisualElement)?.AutomationId;
+            var key = FirstText(element) ?? (element as VisualElement)?.AutomationId ?? Icon(element) ?? CellText(element);
             taps.Add((key, () => SendTapped(gestureTap, (View)element)));
             if (element is VisualElement { AutomationId: { Length: > 0 } id } && id != key)
             {
@@ -284,18 +284,18 @@ public sealed class Screen
         }
     }
 
-    private readonly Dictionary<(Element, object), Element> itemViews = new();
+    private readonly Dictionary<(Element, object, DataTemplate), Element> itemViews = new();
 
     private Element Materialize(Element container, DataTemplate template, object item)
     {
-        if (itemViews.TryGetValue((container, item), out var cached))
-        {
-            return cached;
-        }
-
         if (template is DataTemplateSelector selector)
         {
             template = selector.SelectTemplate(item, container);
+        }
+
+        if (itemViews.TryGetValue((container, item, template), out var cached))
+        {
+            return cached;
         }
 
         var content = template?.CreateContent();
@@ -307,7 +307,7 @@ public sealed class Screen
 
         view.Parent = container;
         view.BindingContext = item;
-        itemViews[(container, item)] = view;
+        itemViews[(container, item, template)] = view;
         return view;
     }
 
@@ -364,6 +364,15 @@ public sealed class Screen
 
         return null;
     }
+
+    /// <summary>An icon without text is known by its image file, e.g. "expand_chart".</summary>
+    private static string Icon(Element element) => (element as Image)?.Source is FileImageSource file ? file.File : null;
+
+    /// <summary>A bare tap area laid over text in a grid cell is known by that text, as the user sees it.</summary>
+    private static string CellText(Element element) => element.Parent is Grid grid
+        ? grid.Children.OfType<Element>().Where(c => c != element && Grid.GetRow((BindableObject)c) == Grid.GetRow(element) && Grid.GetColumn((BindableObject)c) == Grid.GetColumn(element))
+            .Select(FirstText).FirstOrDefault(t => t != null)
+        : null;
 
     private static object Property(object target, string name)
     {

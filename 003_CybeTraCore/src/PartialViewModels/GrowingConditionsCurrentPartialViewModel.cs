@@ -719,11 +719,12 @@ public class GrowingConditionsCurrentPartialViewModel : BaseChartPartialViewMode
         try
         {
             var phenomenaStreamReadings = await RetrievePhenomenaStreamGroupReadings();
-            TileComponentModel = await oneEightyDaysProcessor.ProcessTilesViewReadings(phenomenaStreamReadings);
-            foreach (var item in TileComponentModel.TileReadings)
+            var tileComponentModel = await oneEightyDaysProcessor.ProcessTilesViewReadings(phenomenaStreamReadings);
+            foreach (var item in tileComponentModel.TileReadings)
             {
                 item.OnTileTapCommand = TileTapCommand;
             }
+            TileComponentModel = tileComponentModel;
         }
         catch (Exception ex)
         {
