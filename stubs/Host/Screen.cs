@@ -9,6 +9,7 @@ public sealed class Screen
 {
     private readonly List<(string Text, Action Act)> taps = new();
     private readonly List<(string Name, Action<string> Type)> inputs = new();
+    private readonly List<(string Text, Element List, int Index)> drags = new();
     private readonly List<string> lines = new();
 
     /// <summary>Extra lines shown above the page (dialogs, toasts, popups), collected by the host.</summary>
@@ -18,6 +19,7 @@ public sealed class Screen
     {
         taps.Clear();
         inputs.Clear();
+        drags.Clear();
         lines.Clear();
         foreach (var line in Overlays())
         {
@@ -47,6 +49,16 @@ public sealed class Screen
 
         target.Act?.Invoke();
         return target.Act != null;
+    }
+
+    /// <summary>Drags a list item by its text onto the place of another item of the same list.</summary>
+    public bool Drag(string from, string to)
+    {
+        var source = drags.FirstOrDefault(d => d.Text == from);
+        var target = drags.FirstOrDefault(d => d.Text == to && d.List == source.List);
+        var drag = source.List?.GetType().GetMethod("DragItem");
+        drag?.Invoke(source.List, new object[] { source.Index, target.List == null ? -1 : target.Index });
+        return drag != null && target.List != null;
     }
 
     public bool Type(string name, string text)
@@ -237,6 +249,7 @@ public sealed class Screen
         var source = Property(element, "ItemsSource") as IEnumerable;
         if (template != null && source != null)
         {
+            var index = 0;
             foreach (var item in source.Cast<object>().ToList())
             {
                 var view = Materialize(element, template, item);
@@ -244,8 +257,11 @@ public sealed class Screen
                 {
                     var selected = item;
                     taps.Add((FirstText(view), () => SelectItem(element, selected)));
+                    drags.Add((FirstText(view), element, index));
                     yield return view;
                 }
+
+                index++;
             }
 
             yield break;
