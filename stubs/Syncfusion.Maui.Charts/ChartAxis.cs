@@ -171,8 +171,9 @@ public abstract class ChartAxis : Element
     internal void UpdateRange(IEnumerable<double> values)
     {
         var list = values.Where(v => !double.IsNaN(v) && !double.IsInfinity(v)).ToList();
-        var minimum = list.Count == 0 ? double.NaN : list.Min();
-        var maximum = list.Count == 0 ? double.NaN : list.Max();
+        // With nothing visible to plot the axis keeps the range it had.
+        var minimum = list.Count == 0 ? ActualMinimum : list.Min();
+        var maximum = list.Count == 0 ? ActualMaximum : list.Max();
         minimum = RangeMinimum ?? minimum;
         maximum = RangeMaximum ?? maximum;
         if (minimum.Equals(ActualMinimum) && maximum.Equals(ActualMaximum))
