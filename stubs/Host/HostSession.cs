@@ -76,6 +76,7 @@ public sealed class HostSession
             {
                 "tap" => Dialogs.Answer(rest) || screen.Tap(rest),
                 "type" => rest.Split(' ', 2) is { Length: 2 } parts && screen.Type(parts[0], parts[1]),
+                "pull" => screen.Pull(),
                 "drag" => rest.Split(" to ", 2) is { Length: 2 } ends && screen.Drag(ends[0], ends[1]),
                 "back" => Back(),
                 "sleep" => Lifecycle(w => { w.Deactivated(); w.Stopped(); }),

@@ -10,6 +10,7 @@ public sealed class Screen
     private readonly List<(string Text, Action Act)> taps = new();
     private readonly List<(string Name, Action<string> Type)> inputs = new();
     private readonly List<(string Text, Element List, int Index)> drags = new();
+    private readonly List<Element> pulls = new();
     private readonly List<string> lines = new();
 
     /// <summary>Extra lines shown above the page (dialogs, toasts, popups), collected by the host.</summary>
@@ -20,6 +21,7 @@ public sealed class Screen
         taps.Clear();
         inputs.Clear();
         drags.Clear();
+        pulls.Clear();
         lines.Clear();
         foreach (var line in Overlays())
         {
@@ -49,6 +51,14 @@ public sealed class Screen
 
         target.Act?.Invoke();
         return target.Act != null;
+    }
+
+    /// <summary>Pulls the shown pull-to-refresh content down, as the user's swipe does.</summary>
+    public bool Pull()
+    {
+        var pullable = pulls.FirstOrDefault();
+        pullable?.GetType().GetMethod("Refresh")?.Invoke(pullable, null);
+        return pullable != null;
     }
 
     /// <summary>Drags a list item by its text onto the place of another item of the same list.</summary>
@@ -108,6 +118,11 @@ public sealed class Screen
                 }
 
                 return;
+        }
+
+        if (Property(element, "PullableContent") != null)
+        {
+            pulls.Add(element);
         }
 
         var gestureTap = (element as View)?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
