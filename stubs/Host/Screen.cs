@@ -379,6 +379,11 @@ public sealed class Screen
             return text;
         }
 
+        if (element is Label { FormattedText: { } formatted } && string.Concat(formatted.Spans.Select(s => s.Text)) is { Length: > 0 } spans)
+        {
+            return spans;
+        }
+
         if (element is Button { Text: { Length: > 0 } buttonText })
         {
             return buttonText;
