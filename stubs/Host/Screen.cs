@@ -9,6 +9,8 @@ public sealed class Screen
 {
     private readonly List<(string Text, Action Act)> taps = new();
     private readonly List<(string Name, Action<string> Type)> inputs = new();
+    private readonly List<(string Text, Element List, int Index)> drags = new();
+    private readonly List<Element> pulls = new();
     private readonly List<string> lines = new();
 
     /// <summary>Extra lines shown above the page (dialogs, toasts, popups), collected by the host.</summary>
@@ -18,6 +20,8 @@ public sealed class Screen
     {
         taps.Clear();
         inputs.Clear();
+        drags.Clear();
+        pulls.Clear();
         lines.Clear();
         foreach (var line in Overlays())
         {
@@ -47,6 +51,24 @@ public sealed class Screen
 
         target.Act?.Invoke();
         return target.Act != null;
+    }
+
+    /// <summary>Pulls the shown pull-to-refresh content down, as the user's swipe does.</summary>
+    public bool Pull()
+    {
+        var pullable = pulls.FirstOrDefault();
+        pullable?.GetType().GetMethod("Refresh")?.Invoke(pullable, null);
+        return pullable != null;
+    }
+
+    /// <summary>Drags a list item by its text onto the place of another item of the same list.</summary>
+    public bool Drag(string from, string to)
+    {
+        var source = drags.FirstOrDefault(d => d.Text == from);
+        var target = drags.FirstOrDefault(d => d.Text == to && d.List == source.List);
+        var drag = source.List?.GetType().GetMethod("DragItem");
+        drag?.Invoke(source.List, new object[] { source.Index, target.List == null ? -1 : target.Index });
+        return drag != null && target.List != null;
     }
 
     public bool Type(string name, string text)
@@ -98,11 +120,16 @@ public sealed class Screen
                 return;
         }
 
+        if (Property(element, "PullableContent") != null)
+        {
+            pulls.Add(element);
+        }
+
         var gestureTap = (element as View)?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
         var shown = Describe(element, depth);
         if (gestureTap != null)
         {
-            var key = FirstText(element) ?? (element as VisualElement)?.AutomationId;
+            var key = FirstText(element) ?? (element as VisualElement)?.AutomationId ?? Icon(element) ?? CellText(element);
             taps.Add((key, () => SendTapped(gestureTap, (View)element)));
             if (element is VisualElement { AutomationId: { Length: > 0 } id } && id != key)
             {
@@ -237,6 +264,7 @@ public sealed class Screen
         var source = Property(element, "ItemsSource") as IEnumerable;
         if (template != null && source != null)
         {
+            var index = 0;
             foreach (var item in source.Cast<object>().ToList())
             {
                 var view = Materialize(element, template, item);
@@ -244,8 +272,11 @@ public sealed class Screen
                 {
                     var selected = item;
                     taps.Add((FirstText(view), () => SelectItem(element, selected)));
+                    drags.Add((FirstText(view), element, index));
                     yield return view;
                 }
+
+                index++;
             }
 
             yield break;
@@ -284,18 +315,18 @@ public sealed class Screen
         }
     }
 
-    private readonly Dictionary<(Element, object), Element> itemViews = new();
+    private readonly Dictionary<(Element, object, DataTemplate), Element> itemViews = new();
 
     private Element Materialize(Element container, DataTemplate template, object item)
     {
-        if (itemViews.TryGetValue((container, item), out var cached))
-        {
-            return cached;
-        }
-
         if (template is DataTemplateSelector selector)
         {
             template = selector.SelectTemplate(item, container);
+        }
+
+        if (itemViews.TryGetValue((container, item, template), out var cached))
+        {
+            return cached;
         }
 
         var content = template?.CreateContent();
@@ -307,7 +338,7 @@ public sealed class Screen
 
         view.Parent = container;
         view.BindingContext = item;
-        itemViews[(container, item)] = view;
+        itemViews[(container, item, template)] = view;
         return view;
     }
 
@@ -348,6 +379,11 @@ public sealed class Screen
             return text;
         }
 
+        if (element is Label { FormattedText: { } formatted } && string.Concat(formatted.Spans.Select(s => s.Text)) is { Length: > 0 } spans)
+        {
+            return spans;
+        }
+
         if (element is Button { Text: { Length: > 0 } buttonText })
         {
             return buttonText;
@@ -364,6 +400,15 @@ public sealed class Screen
 
         return null;
     }
+
+    /// <summary>An icon without text is known by its image file, e.g. "expand_chart".</summary>
+    private static string Icon(Element element) => (element as Image)?.Source is FileImageSource file ? file.File : null;
+
+    /// <summary>A bare tap area laid over text in a grid cell is known by that text, as the user sees it.</summary>
+    private static string CellText(Element element) => element.Parent is Grid grid
+        ? grid.Children.OfType<Element>().Where(c => c != element && Grid.GetRow((BindableObject)c) == Grid.GetRow(element) && Grid.GetColumn((BindableObject)c) == Grid.GetColumn(element))
+            .Select(FirstText).FirstOrDefault(t => t != null)
+        : null;
 
     private static object Property(object target, string name)
     {
