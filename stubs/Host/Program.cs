@@ -24,6 +24,7 @@ public static class Program
         SynchronizationContext.SetSynchronizationContext(loop);
         var dispatcher = new HostDispatcher(loop);
         DispatcherProvider.SetCurrent(dispatcher);
+        DependencyService.Register<Microsoft.Maui.Controls.Internals.IFontNamedSizeService, HostFontNamedSizes>();
         var version = typeof(App).Assembly.GetCustomAttribute<AssemblyInformationalVersionAttribute>()?.InformationalVersion.Split('+')[0] ?? "1.0.0";
         Essentials.Install(folder, version);
         PatchMainThread();
@@ -64,6 +65,7 @@ public static class Program
                     "tap" => Dialogs.Answer(rest) || screen.Tap(rest),
                     "type" => rest.Split(' ', 2) is { Length: 2 } parts && screen.Type(parts[0], parts[1]),
                     "back" => Back(window),
+                    "pull" => screen.Pull(rest),
                     "sleep" => Lifecycle(window, w => { w.Deactivated(); w.Stopped(); }),
                     "resume" => Lifecycle(window, w => { w.Resumed(); w.Activated(); }),
                     _ => false
@@ -159,4 +161,14 @@ public static class Program
 
         return false;
     }
+}
+
+/// <summary>Android's named font sizes (FontSize="Subtitle" and the like), as the platform layer registers them.</summary>
+internal sealed class HostFontNamedSizes : Microsoft.Maui.Controls.Internals.IFontNamedSizeService
+{
+    public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => size switch
+    {
+        NamedSize.Micro => 10, NamedSize.Medium => 17, NamedSize.Large => 22, NamedSize.Body or NamedSize.Subtitle => 16,
+        NamedSize.Caption => 12, NamedSize.Header => 96, NamedSize.Title => 24, _ => 14
+    };
 }

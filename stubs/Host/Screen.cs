@@ -10,6 +10,7 @@ public sealed class Screen
     private readonly List<(string Text, Action Act)> taps = new();
     private readonly List<(string Name, Action<string> Type)> inputs = new();
     private readonly List<string> lines = new();
+    private readonly List<(string Name, Action Pull)> pulls = new();
 
     /// <summary>Extra lines shown above the page (dialogs, toasts, popups), collected by the host.</summary>
     public Func<IEnumerable<string>> Overlays { get; set; } = () => Array.Empty<string>();
@@ -18,6 +19,7 @@ public sealed class Screen
     {
         taps.Clear();
         inputs.Clear();
+        pulls.Clear();
         lines.Clear();
         foreach (var line in Overlays())
         {
@@ -54,6 +56,14 @@ public sealed class Screen
         var target = inputs.FirstOrDefault(t => string.Equals(t.Name, name, StringComparison.OrdinalIgnoreCase));
         target.Type?.Invoke(text);
         return target.Type != null;
+    }
+
+    /// <summary>The user pulls down the refreshable content (by AutomationId, or the first on the screen).</summary>
+    public bool Pull(string name)
+    {
+        var target = pulls.FirstOrDefault(p => name.Length == 0 || p.Name == name);
+        target.Pull?.Invoke();
+        return target.Pull != null;
     }
 
     private void Add(int depth, string text) => lines.Add(new string(' ', depth * 2) + text);
@@ -96,6 +106,11 @@ public sealed class Screen
                 }
 
                 return;
+        }
+
+        if (element is Syncfusion.Maui.PullToRefresh.SfPullToRefresh pullable)
+        {
+            pulls.Add((pullable.AutomationId, pullable.Refresh));
         }
 
         var gestureTap = (element as View)?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
@@ -164,6 +179,13 @@ public sealed class Screen
             case CheckBox check:
                 Add(depth, $"[{(check.IsChecked ? "x" : " ")}] {check.AutomationId}");
                 taps.Add((check.AutomationId, () => check.IsChecked = !check.IsChecked));
+                return true;
+            case Syncfusion.Maui.Picker.SfDatePicker { IsOpen: true } datePicker:
+                // The open date picker's dialog: the date its columns show (turned with `type date DATE`) and its OK button.
+                Add(depth, $"[date picker {datePicker.HeaderView?.Text}] {datePicker.FormattedDate}");
+                inputs.Add(("date", value => datePicker.SelectedDate = DateTime.Parse(value, System.Globalization.CultureInfo.InvariantCulture)));
+                Add(depth + 1, "[button] OK");
+                taps.Add(("OK", datePicker.ClickOkButton));
                 return true;
             case ActivityIndicator { IsRunning: true }:
                 Add(depth, "(busy)");
@@ -237,14 +259,25 @@ public sealed class Screen
         var source = Property(element, "ItemsSource") as IEnumerable;
         if (template != null && source != null)
         {
-            foreach (var item in source.Cast<object>().ToList())
+            // A grouped list shows each group's header (GroupHeaderTemplate over the group) before its items.
+            var header = Property(element, "GroupHeaderTemplate") as DataTemplate;
+            var groups = header != null && Property(element, "DataSource") is { } data && Property(data, "Groups") is IEnumerable grouped
+                ? grouped.Cast<object>().ToList() : new List<object>();
+            foreach (var item in groups.Count > 0 ? groups.SelectMany(g => ((IEnumerable)Property(g, "Items")).Cast<object>().Prepend(g)).ToList() : source.Cast<object>().ToList())
             {
+                if (groups.Contains(item))
+                {
+                    yield return Materialize(element, header, item);
+                    continue;
+                }
+
                 var view = Materialize(element, template, item);
                 if (view != null)
                 {
                     var selected = item;
-                    taps.Add((FirstText(view), () => SelectItem(element, selected)));
                     yield return view;
+                    // After the item's own views: a tap recognizer inside the item takes the tap first, as on the phone.
+                    taps.Add((FirstText(view), () => SelectItem(element, selected)));
                 }
             }
 
@@ -284,18 +317,19 @@ public sealed class Screen
         }
     }
 
-    private readonly Dictionary<(Element, object), Element> itemViews = new();
+    private readonly Dictionary<(Element, object, DataTemplate), Element> itemViews = new();
 
     private Element Materialize(Element container, DataTemplate template, object item)
     {
-        if (itemViews.TryGetValue((container, item), out var cached))
-        {
-            return cached;
-        }
-
         if (template is DataTemplateSelector selector)
         {
             template = selector.SelectTemplate(item, container);
+        }
+
+        // An item whose template changed (a list set anew after its items changed) gets a new view.
+        if (itemViews.TryGetValue((container, item, template), out var cached))
+        {
+            return cached;
         }
 
         var content = template?.CreateContent();
@@ -307,7 +341,7 @@ public sealed class Screen
 
         view.Parent = container;
         view.BindingContext = item;
-        itemViews[(container, item)] = view;
+        itemViews[(container, item, template)] = view;
         return view;
     }
 

@@ -363,8 +363,8 @@ public class RecommendationViewModel : BaseTabViewModel, IApplicationLifecycleAw
                                 TranslateService.GetTranslatedString("RefreshGrowingConditionsErrorDialogMessage"),
                                 TranslateService.GetTranslatedString("RefreshGrowingConditionsErrorDialogTitle"));
                         DataAvailabilityState = DataAvailability.RefreshingError;
-                        StandardOperatingProceduresItems.Clear();
-                        NextSevenDays.Clear();
+                        StandardOperatingProceduresChildren.Clear();
+                        HeaderItems.Clear();
 
                     });
                 }
@@ -379,8 +379,8 @@ public class RecommendationViewModel : BaseTabViewModel, IApplicationLifecycleAw
                             TranslateService.GetTranslatedString("RefreshGrowingConditionsErrorDialogMessage"),
                             TranslateService.GetTranslatedString("RefreshGrowingConditionsErrorDialogTitle"));
                     DataAvailabilityState = DataAvailability.RefreshingError;
-                    NextSevenDays.Clear();
-                    StandardOperatingProceduresItems.Clear();
+                    HeaderItems.Clear();
+                    StandardOperatingProceduresChildren.Clear();
                 });
             }
         }
@@ -390,8 +390,8 @@ public class RecommendationViewModel : BaseTabViewModel, IApplicationLifecycleAw
             // and the state becomes LoadedNothing. That state shows the setup-error message.
             customDeviceService.BeginInvokeOnMainThreadAsync(() =>
             {
-                NextSevenDays.Clear();
-                StandardOperatingProceduresItems.Clear();
+                HeaderItems.Clear();
+                StandardOperatingProceduresChildren.Clear();
                 DataAvailabilityState = DataAvailability.LoadedNothing;
             });
         }
