@@ -5,6 +5,7 @@ using CybeTra.Core.Common;
 using CybeTra.Core.Managers;
 using CybeTra.Core.Models.GrowingConditions;
 using CybeTra.Core.Models.API.ResponseData.Sites;
+using CybeTra.Core.Processors;
 using CybeTra.Core.Services;
 using CybeTra.Core.Services.Interfaces;
 using CybeTra.Core.ViewModels.Locations;
@@ -19,7 +20,7 @@ using LocationsData = CybeTra.Core.Common.VisualStates.Locations.DataAvailabilit
 
 namespace CybeTra.Tests;
 
-// The view-model rules that the site selector, locations and recommendation config jobs rest on,
+// The view-model rules that the site selector, locations, recommendations and recommendation config jobs rest on,
 // through the real managers and the local API server (stubs/FarmApi); only the device edges
 // (preferences, main thread, navigation, diagnostics) are replaced.
 public class ViewModelRulesTests : IDisposable
@@ -139,6 +140,26 @@ public class ViewModelRulesTests : IDisposable
         Assert.NotEqual("2024-09-01", reopened.SopConfigs.Single(l => l.Name == "Broke Block").SopDate);
     }
 
+    [Fact]
+    public async Task A_recommendations_refresh_that_fails_clears_the_grid_the_tab_shows()
+    {
+        var down = new FarmApiServer();
+        var stack = new CoreStack(down.BaseUrl);
+        var viewModel = new RecommendationViewModel(new StandardOperatingProceduresManager(stack.Cache, stack.Http, stack.Diagnostics), new EventAggregator(),
+            stack.Navigation, null, stack.Dialogs, new Online(), new InlineDevice(), new RecommendationsProcessor(stack.UserData, stack.Diagnostics), stack.Container, null, null, null);
+        await viewModel.LoadData();
+        Assert.Equal(8, viewModel.HeaderItems.Count);
+        Assert.Equal(3, viewModel.StandardOperatingProceduresChildren.Count);
+
+        down.Dispose();
+        ((ICommand)viewModel.RefreshChartsCommand).Execute(null);
+        await Until(() => !viewModel.IsRefreshing);
+
+        Assert.Empty(viewModel.HeaderItems);
+        Assert.Empty(viewModel.StandardOperatingProceduresChildren);
+        Assert.True(viewModel.IsRecommendationErrorVisible);
+    }
+
     private static List<string> Names(IEnumerable<Site> sites) => sites.Select(s => s.Name).ToList();
 
     private static List<string> Names(IEnumerable<Core.Models.Locations.WeatherLocation> locations) => locations.Select(l => l.Name).ToList();
@@ -205,6 +226,12 @@ public class ViewModelRulesTests : IDisposable
     {
         public void StartMonitoring() { }
         public void StopMonitoring() { }
+    }
+
+    private sealed class Online : IConnectivityService
+    {
+        public event EventHandler<Microsoft.Maui.Networking.ConnectivityChangedEventArgs> ConnectivityChanged { add { } remove { } }
+        public bool HasInternetConnection => true;
     }
 
     private sealed class InlineDevice : ICustomDeviceService
