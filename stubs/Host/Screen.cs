@@ -10,8 +10,8 @@ public sealed class Screen
     private readonly List<(string Text, Action Act)> taps = new();
     private readonly List<(string Name, Action<string> Type)> inputs = new();
     private readonly List<(string Text, Element List, int Index)> drags = new();
-    private readonly List<Element> pulls = new();
     private readonly List<string> lines = new();
+    private readonly List<(string Name, Action Pull)> pulls = new();
 
     /// <summary>Extra lines shown above the page (dialogs, toasts, popups), collected by the host.</summary>
     public Func<IEnumerable<string>> Overlays { get; set; } = () => Array.Empty<string>();
@@ -53,14 +53,6 @@ public sealed class Screen
         return target.Act != null;
     }
 
-    /// <summary>Pulls the shown pull-to-refresh content down, as the user's swipe does.</summary>
-    public bool Pull()
-    {
-        var pullable = pulls.FirstOrDefault();
-        pullable?.GetType().GetMethod("Refresh")?.Invoke(pullable, null);
-        return pullable != null;
-    }
-
     /// <summary>Drags a list item by its text onto the place of another item of the same list.</summary>
     public bool Drag(string from, string to)
     {
@@ -76,6 +68,14 @@ public sealed class Screen
         var target = inputs.FirstOrDefault(t => string.Equals(t.Name, name, StringComparison.OrdinalIgnoreCase));
         target.Type?.Invoke(text);
         return target.Type != null;
+    }
+
+    /// <summary>The user pulls down the refreshable content (by AutomationId, or the first on the screen).</summary>
+    public bool Pull(string name)
+    {
+        var target = pulls.FirstOrDefault(p => name.Length == 0 || p.Name == name);
+        target.Pull?.Invoke();
+        return target.Pull != null;
     }
 
     private void Add(int depth, string text) => lines.Add(new string(' ', depth * 2) + text);
@@ -120,9 +120,9 @@ public sealed class Screen
                 return;
         }
 
-        if (Property(element, "PullableContent") != null)
+        if (element is Syncfusion.Maui.PullToRefresh.SfPullToRefresh pullable)
         {
-            pulls.Add(element);
+            pulls.Add((pullable.AutomationId, pullable.Refresh));
         }
 
         var gestureTap = (element as View)?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
@@ -191,6 +191,13 @@ public sealed class Screen
             case CheckBox check:
                 Add(depth, $"[{(check.IsChecked ? "x" : " ")}] {check.AutomationId}");
                 taps.Add((check.AutomationId, () => check.IsChecked = !check.IsChecked));
+                return true;
+            case Syncfusion.Maui.Picker.SfDatePicker { IsOpen: true } datePicker:
+                // The open date picker's dialog: the date its columns show (turned with `type date DATE`) and its OK button.
+                Add(depth, $"[date picker {datePicker.HeaderView?.Text}] {datePicker.FormattedDate}");
+                inputs.Add(("date", value => datePicker.SelectedDate = DateTime.Parse(value, System.Globalization.CultureInfo.InvariantCulture)));
+                Add(depth + 1, "[button] OK");
+                taps.Add(("OK", datePicker.ClickOkButton));
                 return true;
             case ActivityIndicator { IsRunning: true }:
                 Add(depth, "(busy)");
@@ -265,15 +272,26 @@ public sealed class Screen
         if (template != null && source != null)
         {
             var index = 0;
-            foreach (var item in source.Cast<object>().ToList())
+            // A grouped list shows each group's header (GroupHeaderTemplate over the group) before its items.
+            var header = Property(element, "GroupHeaderTemplate") as DataTemplate;
+            var groups = header != null && Property(element, "DataSource") is { } data && Property(data, "Groups") is IEnumerable grouped
+                ? grouped.Cast<object>().ToList() : new List<object>();
+            foreach (var item in groups.Count > 0 ? groups.SelectMany(g => ((IEnumerable)Property(g, "Items")).Cast<object>().Prepend(g)).ToList() : source.Cast<object>().ToList())
             {
+                if (groups.Contains(item))
+                {
+                    yield return Materialize(element, header, item);
+                    continue;
+                }
+
                 var view = Materialize(element, template, item);
                 if (view != null)
                 {
                     var selected = item;
-                    taps.Add((FirstText(view), () => SelectItem(element, selected)));
                     drags.Add((FirstText(view), element, index));
                     yield return view;
+                    // After the item's own views: a tap recognizer inside the item takes the tap first, as on the phone.
+                    taps.Add((FirstText(view), () => SelectItem(element, selected)));
                 }
 
                 index++;
@@ -324,6 +342,7 @@ public sealed class Screen
             template = selector.SelectTemplate(item, container);
         }
 
+        // An item whose template changed (a list set anew after its items changed) gets a new view.
         if (itemViews.TryGetValue((container, item, template), out var cached))
         {
             return cached;
