@@ -509,7 +509,7 @@ public class Farm
         return map;
     }
 
-    static bool Matches(PhenomenonDef p, string key) =>
+    public static bool Matches(PhenomenonDef p, string key) =>
         string.Equals(p.Name, key, StringComparison.OrdinalIgnoreCase) || string.Equals(p.Description, key, StringComparison.OrdinalIgnoreCase)
         || (p.Aliases?.Any(a => string.Equals(a, key, StringComparison.OrdinalIgnoreCase)) ?? false);
 

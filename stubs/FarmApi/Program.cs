@@ -273,10 +273,14 @@ app.MapGet("/api/v1/Reading/Latest", (HttpContext ctx) =>
     if (psgs.Count == 0) psgs = farm.Psgs.Values.Where(p => string.Equals(p.Location.PlaceId, place, StringComparison.OrdinalIgnoreCase)).ToList();
     var ids = QList(ctx, "phenomenaIds");
     var targets = farm.TargetUnits(ctx.Request.Query["unitOfMeasure"].Where(v => v != null));
+    // A phenomenon asked for by a readable name in unitOfMeasure is answered under that name.
+    var keys = ctx.Request.Query["unitOfMeasure"].Where(v => v != null && v.IndexOf(':') > 0).Select(v => v[..v.IndexOf(':')].Trim())
+        .SelectMany(k => farm.Phenomena.Values.Where(p => Farm.Matches(p, k)).Select(p => (p.Id, k)))
+        .DistinctBy(x => x.Id).ToDictionary(x => x.Id, x => x.k, StringComparer.OrdinalIgnoreCase);
     var result = psgs.SelectMany(p => p.Streams)
         .Where(s => ids.Count == 0 || ids.Contains(s.Def.PhenomenaId, StringComparer.OrdinalIgnoreCase))
         .Select(s => (s, r: farm.Latest(s))).Where(x => x.r != null)
-        .GroupBy(x => x.s.Def.PhenomenaId)
+        .GroupBy(x => keys.GetValueOrDefault(x.s.Def.PhenomenaId, x.s.Def.PhenomenaId))
         .Select(g => new
         {
             phenomenaId = g.Key,

@@ -172,7 +172,7 @@ public sealed class Screen
 
         if (Property(element, "ItemsSource") is IList segments && Property(element, "ItemTemplate") == null && element.GetType().GetProperty("SelectedIndex") is { } selectedIndex)
         {
-            var texts = segments.Cast<object>().Select(item => Property(item, "Text")?.ToString() ?? item.ToString()).ToList();
+            var texts = segments.Cast<object>().Select(item => Property(item, Property(element, "DisplayMemberPath") as string ?? "Text")?.ToString() ?? item.ToString()).ToList();
             var selected = selectedIndex.GetValue(element) as int?;
             Add(depth, "[segments] " + string.Join(" | ", texts.Select((text, i) => i == selected ? text + " *" : text)));
             for (var i = 0; i < texts.Count; i++)
@@ -243,7 +243,10 @@ public sealed class Screen
                 if (view != null)
                 {
                     var selected = item;
-                    taps.Add((FirstText(view), () => SelectItem(element, selected)));
+                    if (element is not SelectableItemsView { SelectionMode: SelectionMode.None })
+                    {
+                        taps.Add((FirstText(view), () => SelectItem(element, selected)));
+                    }
                     yield return view;
                 }
             }
@@ -343,6 +346,11 @@ public sealed class Screen
 
     private static string FirstText(Element element)
     {
+        if (element is VisualElement { IsVisible: false })
+        {
+            return null;
+        }
+
         if (element is Label { Text: { Length: > 0 } text })
         {
             return text;

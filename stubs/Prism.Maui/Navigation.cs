@@ -376,6 +376,10 @@ namespace Prism.Navigation
             SetActive(RootOf(tab), isActive);
         }
 
+        /// <summary>A tab's root page in the selected tab: it is active while it shows, not while a page is pushed over it.</summary>
+        private static bool IsSelectedTab(Page page) =>
+            page.Parent is NavigationPage navigationPage && navigationPage.Parent is TabbedPage tabbedPage && tabbedPage.CurrentPage == navigationPage;
+
         private static void SetActive(Page page, bool isActive)
         {
             ForEachTarget<IActiveAware>(page, aware => aware.IsActive = isActive);
@@ -412,7 +416,7 @@ namespace Prism.Navigation
                 page.Appearing += (_, _) =>
                 {
                     ForEachTarget<IPageLifecycleAware>(page, aware => aware.OnAppearing());
-                    if (!isTab)
+                    if (!isTab || IsSelectedTab(page))
                     {
                         SetActive(page, true);
                     }
@@ -420,7 +424,7 @@ namespace Prism.Navigation
                 page.Disappearing += (_, _) =>
                 {
                     ForEachTarget<IPageLifecycleAware>(page, aware => aware.OnDisappearing());
-                    if (!isTab)
+                    if (!isTab || IsSelectedTab(page))
                     {
                         SetActive(page, false);
                     }
