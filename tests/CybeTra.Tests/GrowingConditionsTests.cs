@@ -1,0 +1,97 @@
+using System.Globalization;
+using System.Text.Json.Nodes;
+using Microsoft.Extensions.DependencyInjection;
+using CybeTra.Core.Managers.Interfaces;
+using Xunit;
+
+namespace CybeTra.Tests;
+
+// The Growing Conditions tab's 7-day segments and the Locations page, from the start, on the server's data.
+[Collection("App")]
+public class GrowingConditionsTests(AppHarness app)
+{
+    const string Rain = "abf4dc15-6a36-3414-9d92-935c545c9dae", WaterBalance = "18324bba-cf1a-306f-86c7-3e8125cd73bd";
+
+    IUserDataManager User => app.Session.App.Services.GetRequiredService<IUserDataManager>();
+
+    string OnTab()
+    {
+        // On a slow start the sign-in page may open only after the first screen settled.
+        for (var i = 0; i < 10 && !app.SignedIn().Contains("[tabs]"); i++) app.Do("tap Growing Conditions");
+        return app.Do("tap Growing Conditions");
+    }
+
+    /// <summary>The server's daily rain and water balance for the selected location over the site-local days [fromDay, fromDay + 7).</summary>
+    (JsonArray Rain, JsonArray WaterBalance) Daily(int fromDay)
+    {
+        var midnight = new DateTimeOffset(DateTimeOffset.UtcNow.ToOffset(User.SiteTimeZoneOffset).Date, User.SiteTimeZoneOffset);
+        var url = $"{app.Server.BaseUrl}/api/V1/PhenomenaStreamGroup/{User.WeatherLocation.PhenomenaStreamGroups[0].Id}/Reading?frequency=daily"
+                  + $"&timeStart={midnight.AddDays(fromDay).ToUnixTimeMilliseconds()}&timeEnd={midnight.AddDays(fromDay + 7).ToUnixTimeMilliseconds()}&phenomena={Rain}&phenomena={WaterBalance}";
+        using var http = new HttpClient();
+        var readings = JsonNode.Parse(http.GetStringAsync(url).Result)!["readings"]!.AsArray();
+        JsonArray Of(string id) => readings.First(r => (string)r!["phenomena"]!["id"] == id)!["data"]!.AsArray();
+        return (Of(Rain), Of(WaterBalance));
+    }
+
+    static double Sum(JsonArray data) => data.Sum(d => (double)d!["value"]!["sum"]!);
+
+    string Points(JsonArray data) => string.Join(" ", data.Select(d =>
+        $"({DateTimeOffset.FromUnixTimeMilliseconds((long)d!["timeStart"]!).ToOffset(User.SiteTimeZoneOffset):dd/MM HH:mm} {((double)d["value"]!["sum"]!).ToString("0.##", CultureInfo.InvariantCulture)})"));
+
+    [Fact]
+    public void Past_seven_days_charts_carry_the_servers_week_of_readings()
+    {
+        OnTab();
+        var screen = app.Do("tap Past 7 days");
+        var (rain, waterBalance) = Daily(-7);
+
+        Assert.Contains("[segments] Past 7 days *", screen);
+        Assert.Equal(10, screen.Split('\n').Count(l => l.TrimStart().StartsWith("[chart]")));
+        Assert.Contains($"{Sum(rain):F1} mm Total", screen);
+        Assert.Contains($"{Sum(waterBalance):F2} mm Total", screen);
+        Assert.Contains("[series ColumnSeries] 7 points: " + Points(rain), screen);
+    }
+
+    [Fact]
+    public void Next_seven_days_shows_the_eight_prediction_charts_from_tomorrow()
+    {
+        OnTab();
+        var screen = app.Do("tap Next 7 days");
+        var (rain, waterBalance) = Daily(1);
+
+        Assert.Contains("[segments] Past 7 days | Next 7 days *", screen);
+        Assert.Equal(8, screen.Split('\n').Count(l => l.TrimStart().StartsWith("[chart]")));
+        Assert.Contains($"{Sum(waterBalance):F2} mm Total", screen);
+        Assert.Contains("[series ColumnSeries] 7 points: " + Points(rain), screen);
+    }
+
+    [Fact]
+    public void Locations_are_listed_with_latest_readings_searched_and_one_selected_for_the_tab()
+    {
+        OnTab();
+        app.Do("tap Past 7 days");
+        var current = User.WeatherLocation.Name;
+        var screen = app.Do("tap " + current);
+        Assert.Contains("[page] Locations", screen);
+
+        // Each location's latest temperature, as the server's latest readings give it.
+        using var http = new HttpClient();
+        var latest = JsonNode.Parse(http.GetStringAsync($"{app.Server.BaseUrl}/api/v1/Reading/Latest?placeId={User.Site.Id}&unitOfMeasure=Temperature:degC").Result)!.AsArray();
+        var temperatures = latest.First(p => (string)p!["phenomenaId"] == "Temperature")!["readings"]!.AsArray();
+        Assert.All(temperatures, r => Assert.Contains($"{(double)r!["value"]!["average"]!:F1}°C", screen));
+
+        var other = User.Site.Locations.First(l => l.Name != current).Name;
+        screen = app.Do("type LocationsSearchBar " + other[..4]);
+        Assert.Contains(other.ToUpperInvariant(), screen);
+        Assert.DoesNotContain(current.ToUpperInvariant(), screen);
+        Assert.Contains("No locations match your search.", app.Do("type LocationsSearchBar zzzz"));
+
+        app.Do("tap LocationsPageClearSearchButton");
+        screen = app.Do("tap " + other.ToUpperInvariant());
+        var rainTotal = Sum(Daily(-7).Rain);
+
+        Assert.Contains("[page] Growing Conditions", screen);
+        Assert.Contains("[tap] " + other, screen);
+        Assert.Contains($"{rainTotal:F1} mm Total", screen);
+    }
+}
