@@ -206,7 +206,7 @@ public sealed class Screen
 
         if (Property(element, "ItemsSource") is IList segments && Property(element, "ItemTemplate") == null && element.GetType().GetProperty("SelectedIndex") is { } selectedIndex)
         {
-            var texts = segments.Cast<object>().Select(item => Property(item, "Text")?.ToString() ?? item.ToString()).ToList();
+            var texts = segments.Cast<object>().Select(item => Property(item, Property(element, "DisplayMemberPath") as string ?? "Text")?.ToString() ?? item.ToString()).ToList();
             var selected = selectedIndex.GetValue(element) as int?;
             Add(depth, "[segments] " + string.Join(" | ", texts.Select((text, i) => i == selected ? text + " *" : text)));
             for (var i = 0; i < texts.Count; i++)
@@ -291,7 +291,10 @@ public sealed class Screen
                     drags.Add((FirstText(view), element, index));
                     yield return view;
                     // After the item's own views: a tap recognizer inside the item takes the tap first, as on the phone.
-                    taps.Add((FirstText(view), () => SelectItem(element, selected)));
+                    if (element is not SelectableItemsView { SelectionMode: SelectionMode.None })
+                    {
+                        taps.Add((FirstText(view), () => SelectItem(element, selected)));
+                    }
                 }
 
                 index++;
@@ -393,6 +396,11 @@ public sealed class Screen
 
     private static string FirstText(Element element)
     {
+        if (element is VisualElement { IsVisible: false })
+        {
+            return null;
+        }
+
         if (element is Label { Text: { Length: > 0 } text })
         {
             return text;
