@@ -21,6 +21,8 @@ public sealed class HostSession
     private readonly BlockingCollection<(string Command, TaskCompletionSource<string> Screen)> input = new();
     private readonly Screen screen = new() { Overlays = Dialogs.Lines };
     private Window window;
+    private Page first;
+    private List<Page> visible = new();
 
     /// <summary>Starts the app as Android does (one phone a process: MAUI's platform state is static); <paramref name="folder"/> holds its preferences, secure storage and files.</summary>
     public HostSession(string folder)
@@ -32,10 +34,10 @@ public sealed class HostSession
 
     public MauiApp App { get; private set; }
 
-    /// <summary>The screen as it stood after the last step.</summary>
+    /// <summary>The screen as it stood after the last step (at the start: the first page the window showed).</summary>
     public string Screen { get; private set; }
 
-    /// <summary>One line of the user's input (tap TEXT, type NAME TEXT, pull, back, sleep, resume, quit); returns the screen once the app settled.</summary>
+    /// <summary>One line of the user's input (tap TEXT, type NAME TEXT, drag ITEM to ITEM, pull [NAME], back, sleep, resume, quit; empty: only wait); returns the screen once the app settled.</summary>
     public string Do(string command)
     {
         var reply = new TaskCompletionSource<string>();
@@ -58,6 +60,7 @@ public sealed class HostSession
 
             App = MauiProgram.CreateMauiApp();
             var application = (IApplication)App.Services.GetRequiredService<IApplication>();
+            ((Application)application).DescendantAdded += (_, e) => first ??= e.Element is Page page && page.GetType().Assembly == typeof(App).Assembly ? page : null;
             window = (Window)application.CreateWindow(new ActivationState(new MauiContext(App.Services)));
             ((IWindow)window).Created();
             ((IWindow)window).Activated();
@@ -68,7 +71,8 @@ public sealed class HostSession
             return;
         }
 
-        started.SetResult(Settle());
+        // The first page the window showed (the splash), however briefly.
+        started.SetResult(screen.Render(first ?? window.Page));
         while (true)
         {
             // Between the user's steps the main thread goes on running what was posted to it (awaited delays, timers); the user acts on the screen as it is then.
@@ -92,6 +96,7 @@ public sealed class HostSession
                 "sleep" => Lifecycle(w => { w.Deactivated(); w.Stopped(); }),
                 "resume" => Lifecycle(w => { w.Resumed(); w.Activated(); }),
                 "quit" => Lifecycle(w => { w.Deactivated(); w.Stopped(); w.Destroying(); }),
+                "" => true,
                 _ => false
             };
             if (!done)
@@ -103,11 +108,45 @@ public sealed class HostSession
         }
     }
 
-    /// <summary>Lets the app settle, then reads the screen.</summary>
+    /// <summary>Lets the app settle, telling pages that came into view or left it as the platform does, then reads the screen.</summary>
     private string Settle()
     {
-        loop.RunUntilIdle(TimeSpan.FromMilliseconds(700), TimeSpan.FromSeconds(60));
+        for (var i = 0; i < 10; i++)
+        {
+            loop.RunUntilIdle(TimeSpan.FromMilliseconds(700), TimeSpan.FromSeconds(60));
+            var shown = Shown(window.Page).ToList();
+            if (shown.SequenceEqual(visible))
+            {
+                break;
+            }
+
+            foreach (var page in visible.Except(shown).Reverse())
+            {
+                page.SendDisappearing();
+            }
+
+            foreach (var page in shown.Except(visible))
+            {
+                page.SendAppearing();
+            }
+
+            visible = shown;
+        }
+
         return screen.Render(window, MopupService.Instance.PopupStack.Cast<Page>().ToList());
+    }
+
+    /// <summary>The pages in view: the window's page, through tabs, navigation stacks and modal pages.</summary>
+    private static IEnumerable<Page> Shown(Page root)
+    {
+        var page = root.Navigation.ModalStack.Count > 0 ? root.Navigation.ModalStack[^1] : root;
+        while (page != null)
+        {
+            yield return page;
+            page = page is NavigationPage navigation ? navigation.CurrentPage
+                : page is TabbedPage tabs ? tabs.CurrentPage
+                : null;
+        }
     }
 
     /// <summary>The hardware back button: the browser or the top popup first, else the window's page.</summary>

@@ -8,6 +8,7 @@ public static class Program
     {
         var session = new HostSession(args.Length > 0 ? args[0] : ".cybetra-host");
         var last = Show(session.Screen, null);
+        last = Show(session.Do(""), last);
         string input;
         while ((input = Console.ReadLine()) != null)
         {

@@ -41,6 +41,15 @@ public sealed class Screen
         return string.Join(Environment.NewLine, lines);
     }
 
+    public string Render(Page page)
+    {
+        taps.Clear();
+        inputs.Clear();
+        lines.Clear();
+        Walk(page, 0);
+        return string.Join(Environment.NewLine, lines);
+    }
+
     public bool Tap(string text)
     {
         var target = taps.FirstOrDefault(t => t.Text == text);
