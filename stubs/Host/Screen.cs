@@ -243,8 +243,9 @@ public sealed class Screen
                 if (view != null)
                 {
                     var selected = item;
-                    taps.Add((FirstText(view), () => SelectItem(element, selected)));
                     yield return view;
+                    // After the item's own taps: a tap gesture inside the item takes the touch first, as on the phone.
+                    taps.Add((FirstText(view), () => SelectItem(element, selected)));
                 }
             }
 

@@ -38,16 +38,16 @@ public partial class WeatherForecastSubForecastView : ContentView
             // Nine columns, indexed 0 to 8. Columns 0 and 8 are edge padding, sized by the same
             // spacing resource. Columns 2 and 4 take the icon size but get no child here. Columns
             // 5 and 6 split the remaining width equally.
-            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = (GridLength)FindResource("WeatherForecastColumnSpacing") });
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = (GridLength)(double)FindResource("WeatherForecastColumnSpacing") });
             grid.ColumnDefinitions.Add(new ColumnDefinition { Width = (GridLength)FindResource("WeatherForecastDateColumnWidth") });
-            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = (GridLength)FindResource("WeatherIconSize") });
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = (GridLength)(double)FindResource("WeatherIconSize") });
             grid.ColumnDefinitions.Add(new ColumnDefinition { Width = (GridLength)FindResource("WeatherForecastTempColumnWidth") });
-            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = (GridLength)FindResource("WeatherIconSize") });
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = (GridLength)(double)FindResource("WeatherIconSize") });
             // Precipitation and wind sit in these star columns, so they absorb any spare width.
             grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
             grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
             grid.ColumnDefinitions.Add(new ColumnDefinition { Width = (GridLength)FindResource("WeatherForecastHumidityColumnWidth") });
-            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = (GridLength)FindResource("WeatherForecastColumnSpacing") });
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = (GridLength)(double)FindResource("WeatherForecastColumnSpacing") });
 
             // Time frame
             var timeFrameLabel = new Label();
