@@ -77,6 +77,7 @@ public sealed class HostSession
                 "tap" => Dialogs.Answer(rest) || screen.Tap(rest),
                 "type" => rest.Split(' ', 2) is { Length: 2 } parts && screen.Type(parts[0], parts[1]),
                 "back" => Back(),
+                "pull" => screen.Pull(),
                 "sleep" => Lifecycle(w => { w.Deactivated(); w.Stopped(); }),
                 "resume" => Lifecycle(w => { w.Resumed(); w.Activated(); }),
                 "quit" => Lifecycle(w => { w.Deactivated(); w.Stopped(); w.Destroying(); }),

@@ -10,6 +10,7 @@ public sealed class Screen
     private readonly List<(string Text, Action Act)> taps = new();
     private readonly List<(string Name, Action<string> Type)> inputs = new();
     private readonly List<string> lines = new();
+    private readonly List<Action> pulls = new();
 
     /// <summary>Extra lines shown above the page (dialogs, toasts, popups), collected by the host.</summary>
     public Func<IEnumerable<string>> Overlays { get; set; } = () => Array.Empty<string>();
@@ -18,6 +19,7 @@ public sealed class Screen
     {
         taps.Clear();
         inputs.Clear();
+        pulls.Clear();
         lines.Clear();
         foreach (var line in Overlays())
         {
@@ -47,6 +49,13 @@ public sealed class Screen
 
         target.Act?.Invoke();
         return target.Act != null;
+    }
+
+    /// <summary>The user's pull on the first pull-to-refresh on the screen.</summary>
+    public bool Pull()
+    {
+        pulls.FirstOrDefault()?.Invoke();
+        return pulls.Count > 0;
     }
 
     public bool Type(string name, string text)
@@ -96,6 +105,11 @@ public sealed class Screen
                 }
 
                 return;
+        }
+
+        if (Property(element, "PullableContent") != null && element.GetType().GetMethod("Refresh", System.Type.EmptyTypes) is { } pull)
+        {
+            pulls.Add(() => pull.Invoke(element, null));
         }
 
         var gestureTap = (element as View)?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
@@ -344,6 +358,11 @@ public sealed class Screen
 
     private static string FirstText(Element element)
     {
+        if (element is VisualElement { IsVisible: false })
+        {
+            return null;
+        }
+
         if (element is Label { Text: { Length: > 0 } text })
         {
             return text;

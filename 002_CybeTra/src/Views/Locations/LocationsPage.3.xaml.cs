@@ -13,10 +13,9 @@ public partial class LocationsPage : BaseContentPage
 
 	private static object LoadDataTemplate()
 	{
-		LocationItem item = new LocationItem
-		{
-			AutomationId = "LocationsPageListItem"
-		};
+		LocationItem item = new LocationItem();
+		// Through the property, as XAML sets it: LocationItem's own XAML has set AutomationId already.
+		item.SetValue(AutomationIdProperty, "LocationsPageListItem");
 		// Hide the entry itself from screen readers.
 		AutomationProperties.SetIsInAccessibleTree(item, false);
 		return item;
