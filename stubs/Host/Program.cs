@@ -62,7 +62,7 @@ public static class Program
                 var done = verb switch
                 {
                     "tap" => Dialogs.Answer(rest) || screen.Tap(rest),
-                    "type" => rest.Split(' ', 2) is { Length: 2 } parts && screen.Type(parts[0], parts[1]),
+                    "type" => rest.Split(' ', 2) is var parts && screen.Type(parts[0], parts.Length == 2 ? parts[1] : ""),
                     "back" => Back(window),
                     "sleep" => Lifecycle(window, w => { w.Deactivated(); w.Stopped(); }),
                     "resume" => Lifecycle(window, w => { w.Resumed(); w.Activated(); }),
