@@ -243,7 +243,10 @@ public sealed class Screen
                 if (view != null)
                 {
                     var selected = item;
-                    taps.Add((FirstText(view), () => SelectItem(element, selected)));
+                    if (element is not SelectableItemsView { SelectionMode: SelectionMode.None })
+                    {
+                        taps.Add((FirstText(view), () => SelectItem(element, selected)));
+                    }
                     yield return view;
                 }
             }

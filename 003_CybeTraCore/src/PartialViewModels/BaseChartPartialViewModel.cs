@@ -180,17 +180,12 @@ namespace CybeTra.Core.PartialViewModels
 
         /// <summary>
         /// async void, so an exception thrown here cannot be awaited by the caller. Listeners are
-        /// told first; the stored site and location are then refreshed only when the view becomes
-        /// active and the user's site differs from the one last recorded.
+        /// told; the stored site and location stay as last loaded, so a switched site is seen as a
+        /// change by the view's own checks.
         /// </summary>
         protected virtual async void OnIsActiveChanged()
         {
             IsActiveChanged?.Invoke(this, EventArgs.Empty);
-
-            if (IsActive && CurrentSiteId.HasSiteChanged(UserDataManager))
-            {
-                EnsureCurrentSiteAndLocationUpdated();
-            }
         }
 
         /// <summary>
