@@ -25,8 +25,7 @@ public partial class UnitMeasurementsPage : BaseContentPage
             viewModel.ExecuteGoBackCommand();
         }
 
-        // Returning false lets the default back navigation still run after the view model's
-        // command.
-        return false;
+        // The view model's command goes back, so the default back navigation must not run too.
+        return true;
     }
 }
