@@ -197,14 +197,31 @@ internal sealed class HostVersionTracking : IVersionTracking
     public IReadOnlyList<string> BuildHistory => new[] { CurrentBuild };
 }
 
+/// <summary>The phone's network: reachable while the API host (CYBETRA_API_BASE_URL) answers, none when it doesn't; unset, always reachable.</summary>
 internal sealed class HostConnectivity : IConnectivity
 {
+    private static readonly Uri Api = Environment.GetEnvironmentVariable("CYBETRA_API_BASE_URL") is { Length: > 0 } url ? new Uri(url) : null;
+
     public IEnumerable<ConnectionProfile> ConnectionProfiles => new[] { ConnectionProfile.WiFi };
-    public NetworkAccess NetworkAccess => NetworkAccess.Internet;
+    public NetworkAccess NetworkAccess => Api == null || Answers() ? NetworkAccess.Internet : NetworkAccess.None;
+
+    private static bool Answers()
+    {
+        try
+        {
+            using var tcp = new System.Net.Sockets.TcpClient();
+            return tcp.ConnectAsync(Api.Host, Api.Port).Wait(500);
+        }
+        catch (AggregateException)
+        {
+            return false;
+        }
+    }
+
     public event EventHandler<ConnectivityChangedEventArgs> ConnectivityChanged { add { } remove { } }
 }
 
-/// <summary>The phone's browser during sign-in: shown over the app until the user signs in (the redirects are followed to the app's callback) or cancels.</summary>
+/// <summary>The phone's browser during sign-in: shown over the app until the user signs in (the redirects are followed to the app's callback) or cancels; other pages are followed at once.</summary>
 internal sealed class HostWebAuthenticator : IWebAuthenticator
 {
     public static HostWebAuthenticator Open { get; private set; }
@@ -219,7 +236,16 @@ internal sealed class HostWebAuthenticator : IWebAuthenticator
     public Task<WebAuthenticatorResult> AuthenticateAsync(WebAuthenticatorOptions options, CancellationToken cancellationToken)
     {
         var browser = new HostWebAuthenticator { options = options, result = new TaskCompletionSource<WebAuthenticatorResult>() };
-        Open = browser;
+        // Only a sign-in (an authorize request) waits for the user; any other page (e.g. sign-out) goes back to the app by itself.
+        if (HttpUtility.ParseQueryString(options.Url.Query)["response_type"] != null)
+        {
+            Open = browser;
+        }
+        else
+        {
+            browser.SignIn();
+        }
+
         return browser.result.Task;
     }
 

@@ -35,7 +35,7 @@ public sealed class HostSession
     /// <summary>The screen as it stood after the last step.</summary>
     public string Screen { get; private set; }
 
-    /// <summary>One line of the user's input (tap TEXT, type NAME TEXT, back, sleep, resume, quit); returns the screen once the app settled.</summary>
+    /// <summary>One line of the user's input (tap TEXT, type NAME TEXT, pull, back, sleep, resume, quit); returns the screen once the app settled.</summary>
     public string Do(string command)
     {
         var reply = new TaskCompletionSource<string>();
@@ -51,6 +51,7 @@ public sealed class HostSession
             loop = new MainLoop();
             SynchronizationContext.SetSynchronizationContext(loop);
             DispatcherProvider.SetCurrent(new HostDispatcher(loop));
+            DependencyService.Register<Microsoft.Maui.Controls.Internals.IFontNamedSizeService, HostFontNamedSizes>();
             var version = typeof(App).Assembly.GetCustomAttribute<AssemblyInformationalVersionAttribute>()?.InformationalVersion.Split('+')[0] ?? "1.0.0";
             Essentials.Install(folder, version);
             PatchMainThread();
@@ -68,15 +69,26 @@ public sealed class HostSession
         }
 
         started.SetResult(Settle());
-        foreach (var (command, reply) in input.GetConsumingEnumerable())
+        while (true)
         {
+            // Between the user's steps the main thread goes on running what was posted to it (awaited delays, timers); the user acts on the screen as it is then.
+            (string Command, TaskCompletionSource<string> Screen) next;
+            while (!input.TryTake(out next))
+            {
+                loop.RunUntilIdle(TimeSpan.FromMilliseconds(50), TimeSpan.FromMilliseconds(50));
+            }
+
+            var (command, reply) = next;
+            screen.Render(window, MopupService.Instance.PopupStack.Cast<Page>().ToList());
             var verb = command.Split(' ', 2)[0];
             var rest = command.Length > verb.Length ? command[(verb.Length + 1)..] : "";
             var done = verb switch
             {
                 "tap" => Dialogs.Answer(rest) || screen.Tap(rest),
                 "type" => rest.Split(' ', 2) is var parts && screen.Type(parts[0], parts.Length == 2 ? parts[1] : ""),
+                "drag" => rest.Split(" to ", 2) is { Length: 2 } ends && screen.Drag(ends[0], ends[1]),
                 "back" => Back(),
+                "pull" => screen.Pull(rest),
                 "sleep" => Lifecycle(w => { w.Deactivated(); w.Stopped(); }),
                 "resume" => Lifecycle(w => { w.Resumed(); w.Activated(); }),
                 "quit" => Lifecycle(w => { w.Deactivated(); w.Stopped(); w.Destroying(); }),
@@ -163,4 +175,14 @@ public sealed class HostSession
 
         return false;
     }
+}
+
+/// <summary>Android's named font sizes (FontSize="Subtitle" and the like), as the platform layer registers them.</summary>
+internal sealed class HostFontNamedSizes : Microsoft.Maui.Controls.Internals.IFontNamedSizeService
+{
+    public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => size switch
+    {
+        NamedSize.Micro => 10, NamedSize.Medium => 17, NamedSize.Large => 22, NamedSize.Body or NamedSize.Subtitle => 16,
+        NamedSize.Caption => 12, NamedSize.Header => 96, NamedSize.Title => 24, _ => 14
+    };
 }

@@ -9,7 +9,9 @@ public sealed class Screen
 {
     private readonly List<(string Text, Action Act)> taps = new();
     private readonly List<(string Name, Action<string> Type)> inputs = new();
+    private readonly List<(string Text, Element List, int Index)> drags = new();
     private readonly List<string> lines = new();
+    private readonly List<(string Name, Action Pull)> pulls = new();
 
     /// <summary>Extra lines shown above the page (dialogs, toasts, popups), collected by the host.</summary>
     public Func<IEnumerable<string>> Overlays { get; set; } = () => Array.Empty<string>();
@@ -18,6 +20,8 @@ public sealed class Screen
     {
         taps.Clear();
         inputs.Clear();
+        drags.Clear();
+        pulls.Clear();
         lines.Clear();
         foreach (var line in Overlays())
         {
@@ -49,11 +53,29 @@ public sealed class Screen
         return target.Act != null;
     }
 
+    /// <summary>Drags a list item by its text onto the place of another item of the same list.</summary>
+    public bool Drag(string from, string to)
+    {
+        var source = drags.FirstOrDefault(d => d.Text == from);
+        var target = drags.FirstOrDefault(d => d.Text == to && d.List == source.List);
+        var drag = source.List?.GetType().GetMethod("DragItem");
+        drag?.Invoke(source.List, new object[] { source.Index, target.List == null ? -1 : target.Index });
+        return drag != null && target.List != null;
+    }
+
     public bool Type(string name, string text)
     {
         var target = inputs.FirstOrDefault(t => string.Equals(t.Name, name, StringComparison.OrdinalIgnoreCase));
         target.Type?.Invoke(text);
         return target.Type != null;
+    }
+
+    /// <summary>The user pulls down the refreshable content (by AutomationId, or the first on the screen).</summary>
+    public bool Pull(string name)
+    {
+        var target = pulls.FirstOrDefault(p => name.Length == 0 || p.Name == name);
+        target.Pull?.Invoke();
+        return target.Pull != null;
     }
 
     private void Add(int depth, string text) => lines.Add(new string(' ', depth * 2) + text);
@@ -98,11 +120,16 @@ public sealed class Screen
                 return;
         }
 
+        if (element is Syncfusion.Maui.PullToRefresh.SfPullToRefresh pullable)
+        {
+            pulls.Add((pullable.AutomationId, pullable.Refresh));
+        }
+
         var gestureTap = (element as View)?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
         var shown = Describe(element, depth);
         if (gestureTap != null)
         {
-            var key = FirstText(element) ?? (element as VisualElement)?.AutomationId;
+            var key = FirstText(element) ?? (element as VisualElement)?.AutomationId ?? Icon(element) ?? CellText(element);
             taps.Add((key, () => SendTapped(gestureTap, (View)element)));
             if (element is VisualElement { AutomationId: { Length: > 0 } id } && id != key)
             {
@@ -165,6 +192,13 @@ public sealed class Screen
                 Add(depth, $"[{(check.IsChecked ? "x" : " ")}] {check.AutomationId}");
                 taps.Add((check.AutomationId, () => check.IsChecked = !check.IsChecked));
                 return true;
+            case Syncfusion.Maui.Picker.SfDatePicker { IsOpen: true } datePicker:
+                // The open date picker's dialog: the date its columns show (turned with `type date DATE`) and its OK button.
+                Add(depth, $"[date picker {datePicker.HeaderView?.Text}] {datePicker.FormattedDate}");
+                inputs.Add(("date", value => datePicker.SelectedDate = DateTime.Parse(value, System.Globalization.CultureInfo.InvariantCulture)));
+                Add(depth + 1, "[button] OK");
+                taps.Add(("OK", datePicker.ClickOkButton));
+                return true;
             case ActivityIndicator { IsRunning: true }:
                 Add(depth, "(busy)");
                 return true;
@@ -172,7 +206,7 @@ public sealed class Screen
 
         if (Property(element, "ItemsSource") is IList segments && Property(element, "ItemTemplate") == null && element.GetType().GetProperty("SelectedIndex") is { } selectedIndex)
         {
-            var texts = segments.Cast<object>().Select(item => Property(item, "Text")?.ToString() ?? item.ToString()).ToList();
+            var texts = segments.Cast<object>().Select(item => Property(item, Property(element, "DisplayMemberPath") as string ?? "Text")?.ToString() ?? item.ToString()).ToList();
             var selected = selectedIndex.GetValue(element) as int?;
             Add(depth, "[segments] " + string.Join(" | ", texts.Select((text, i) => i == selected ? text + " *" : text)));
             for (var i = 0; i < texts.Count; i++)
@@ -237,18 +271,33 @@ public sealed class Screen
         var source = Property(element, "ItemsSource") as IEnumerable;
         if (template != null && source != null)
         {
-            foreach (var item in source.Cast<object>().ToList())
+            var index = 0;
+            // A grouped list shows each group's header (GroupHeaderTemplate over the group) before its items.
+            var header = Property(element, "GroupHeaderTemplate") as DataTemplate;
+            var groups = header != null && Property(element, "DataSource") is { } data && Property(data, "Groups") is IEnumerable grouped
+                ? grouped.Cast<object>().ToList() : new List<object>();
+            foreach (var item in groups.Count > 0 ? groups.SelectMany(g => ((IEnumerable)Property(g, "Items")).Cast<object>().Prepend(g)).ToList() : source.Cast<object>().ToList())
             {
+                if (groups.Contains(item))
+                {
+                    yield return Materialize(element, header, item);
+                    continue;
+                }
+
                 var view = Materialize(element, template, item);
                 if (view != null)
                 {
                     var selected = item;
+                    drags.Add((FirstText(view), element, index));
+                    yield return view;
+                    // After the item's own views: a tap recognizer inside the item takes the tap first, as on the phone.
                     if (element is not SelectableItemsView { SelectionMode: SelectionMode.None })
                     {
                         taps.Add((FirstText(view), () => SelectItem(element, selected)));
                     }
-                    yield return view;
                 }
+
+                index++;
             }
 
             yield break;
@@ -287,18 +336,19 @@ public sealed class Screen
         }
     }
 
-    private readonly Dictionary<(Element, object), Element> itemViews = new();
+    private readonly Dictionary<(Element, object, DataTemplate), Element> itemViews = new();
 
     private Element Materialize(Element container, DataTemplate template, object item)
     {
-        if (itemViews.TryGetValue((container, item), out var cached))
-        {
-            return cached;
-        }
-
         if (template is DataTemplateSelector selector)
         {
             template = selector.SelectTemplate(item, container);
+        }
+
+        // An item whose template changed (a list set anew after its items changed) gets a new view.
+        if (itemViews.TryGetValue((container, item, template), out var cached))
+        {
+            return cached;
         }
 
         var content = template?.CreateContent();
@@ -310,7 +360,7 @@ public sealed class Screen
 
         view.Parent = container;
         view.BindingContext = item;
-        itemViews[(container, item)] = view;
+        itemViews[(container, item, template)] = view;
         return view;
     }
 
@@ -346,9 +396,19 @@ public sealed class Screen
 
     private static string FirstText(Element element)
     {
+        if (element is VisualElement { IsVisible: false })
+        {
+            return null;
+        }
+
         if (element is Label { Text: { Length: > 0 } text })
         {
             return text;
+        }
+
+        if (element is Label { FormattedText: { } formatted } && string.Concat(formatted.Spans.Select(s => s.Text)) is { Length: > 0 } spans)
+        {
+            return spans;
         }
 
         if (element is Button { Text: { Length: > 0 } buttonText })
@@ -367,6 +427,15 @@ public sealed class Screen
 
         return null;
     }
+
+    /// <summary>An icon without text is known by its image file, e.g. "expand_chart".</summary>
+    private static string Icon(Element element) => (element as Image)?.Source is FileImageSource file ? file.File : null;
+
+    /// <summary>A bare tap area laid over text in a grid cell is known by that text, as the user sees it.</summary>
+    private static string CellText(Element element) => element.Parent is Grid grid
+        ? grid.Children.OfType<Element>().Where(c => c != element && Grid.GetRow((BindableObject)c) == Grid.GetRow(element) && Grid.GetColumn((BindableObject)c) == Grid.GetColumn(element))
+            .Select(FirstText).FirstOrDefault(t => t != null)
+        : null;
 
     private static object Property(object target, string name)
     {
