@@ -89,7 +89,7 @@ public sealed class HostSession
             var done = verb switch
             {
                 "tap" => Dialogs.Answer(rest) || screen.Tap(rest),
-                "type" => rest.Split(' ', 2) is { Length: 2 } parts && screen.Type(parts[0], parts[1]),
+                "type" => rest.Split(' ', 2) is var parts && screen.Type(parts[0], parts.Length == 2 ? parts[1] : ""),
                 "drag" => rest.Split(" to ", 2) is { Length: 2 } ends && screen.Drag(ends[0], ends[1]),
                 "back" => Back(),
                 "pull" => screen.Pull(rest),
