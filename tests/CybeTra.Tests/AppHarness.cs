@@ -27,8 +27,17 @@ public sealed class AppHarness : IDisposable
     /// <summary>One user step (tap TEXT, type NAME TEXT, back, sleep, resume); returns the settled screen.</summary>
     public string Do(string command) => Session.Do(command);
 
-    /// <summary>Signs in through the sign-in page the app opens, when it is open.</summary>
-    public string SignedIn() => Screen.Contains("[browser] sign-in page") ? Do("tap Sign in") : Screen;
+    /// <summary>Signs in through the sign-in page the app opens at the start, once the app shows it or the tabs.</summary>
+    public string SignedIn()
+    {
+        for (var i = 0; i < 50 && !Screen.Contains("[browser] sign-in page") && !Screen.Contains("[tabs]"); i++)
+        {
+            Thread.Sleep(100);
+            Do("");
+        }
+
+        return Screen.Contains("[browser] sign-in page") ? Do("tap Sign in") : Screen;
+    }
 
     public void Dispose() => Server.Dispose();
 }

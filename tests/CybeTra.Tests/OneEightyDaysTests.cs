@@ -19,6 +19,8 @@ public class OneEightyDaysTests(AppHarness app)
         return Lines(app.Do("tap 180 days"));
     }
 
+    private static int SiteHour => TimeZoneInfo.ConvertTime(DateTimeOffset.UtcNow, TimeZoneInfo.FindSystemTimeZoneById("Australia/Sydney")).Hour;
+
     private static List<string> Lines(string screen) => screen.Split('\n').Select(l => l.Trim()).ToList();
 
     private static string After(List<string> lines, string line) => lines[lines.IndexOf(line) + 1];
@@ -40,7 +42,8 @@ public class OneEightyDaysTests(AppHarness app)
         var now = DateTimeOffset.UtcNow;
         var current = Readings("raw", now.AddHours(-2), now).Last(r => (long)r!["timeStart"]! < now.ToUnixTimeMilliseconds())!;
         Assert.Contains("Today", lines);
-        Assert.Contains(lines, l => l.StartsWith("[series TempPredictionSeries] 24 points"));
+        // Predictions run hourly from the current hour to the end of the site's day.
+        Assert.Contains(lines, l => l.StartsWith($"[series TempPredictionSeries] {25 - SiteHour} points"));
         Assert.Equal(((double)current["value"]!["average"]!).ToString("F1"), After(lines, "Avg temperature"));
         Assert.Contains("Tomorrow", lines);
     }
@@ -93,12 +96,12 @@ public class OneEightyDaysTests(AppHarness app)
         Open180Days();
         var chart = app.Do("tap expand_chart");
         Assert.Contains("[page] Next Fourteen Days Chart", chart);
-        Assert.Contains("[series TempPredictionSeries] 336 points", chart);
+        Assert.Contains($"[series TempPredictionSeries] {14 * 24 + 1 - SiteHour} points", chart);
 
         Assert.DoesNotContain("TempPredictionSeries", app.Do("tap Temp"));
         Assert.DoesNotContain("[series ColumnSeries]", app.Do("tap Rain"));
         Assert.DoesNotContain("WindPredictionSeries", app.Do("tap Wind"));
-        Assert.Contains("[series TempPredictionSeries] 336 points", app.Do("tap Temp"));
+        Assert.Contains($"[series TempPredictionSeries] {14 * 24 + 1 - SiteHour} points", app.Do("tap Temp"));
         app.Do("tap Rain");
         app.Do("tap Wind");
 

@@ -74,7 +74,7 @@ public class SignInTests(AppHarness app)
 
         var output = Phone(server.BaseUrl, folder);
 
-        Assert.StartsWith("---\n[tabs]", output[output.IndexOf("---")..].ReplaceLineEndings("\n"));
+        Assert.StartsWith("---\n[page] Splash\n---\n---\n[tabs]", output[output.IndexOf("---")..].ReplaceLineEndings("\n"));
         var requests = server.Log.Skip(seen).Where(l => l.StartsWith("POST") || l.StartsWith("GET")).ToList();
         Assert.StartsWith("POST /oauth/token -> 200", requests[0]);
     }
@@ -104,7 +104,7 @@ public class SignInTests(AppHarness app)
         for (var i = 0; i < 25 && !app.Screen.Contains(text); i++)
         {
             Thread.Sleep(200);
-            app.Do("look");
+            app.Do("");
         }
 
         return app.Screen;
