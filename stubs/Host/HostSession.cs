@@ -190,10 +190,7 @@ public sealed class HostSession
         var harmony = new Harmony("cybetra.host");
         harmony.Patch(AccessTools.PropertyGetter(typeof(MainThread), nameof(MainThread.IsMainThread)), prefix: new HarmonyMethod(typeof(HostSession), nameof(IsMainThread)));
         harmony.Patch(AccessTools.Method(typeof(MainThread), nameof(MainThread.BeginInvokeOnMainThread)), prefix: new HarmonyMethod(typeof(HostSession), nameof(BeginInvokeOnMainThread)));
-        if (Environment.GetEnvironmentVariable("HOST_DEBUG") == "1") harmony.Patch(AccessTools.Method(typeof(CybeTra.Core.Services.DiagnosticsService), "TrackError"), prefix: new HarmonyMethod(typeof(HostSession), nameof(DebugError)));
     }
-
-    private static void DebugError(Exception exception) => Console.WriteLine("#ERR " + exception);
 
     private static bool IsMainThread(ref bool __result)
     {

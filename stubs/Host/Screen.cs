@@ -91,7 +91,6 @@ public sealed class Screen
 
     private void Walk(Element element, int depth)
     {
-        if (Environment.GetEnvironmentVariable("HOST_DEBUG") == "1") Add(depth, "#" + element?.GetType().Name + " vis=" + (element as VisualElement)?.IsVisible + " bc=" + element?.BindingContext?.GetType().Name);
         if (element == null || element is VisualElement { IsVisible: false })
         {
             return;
