@@ -83,7 +83,7 @@ public sealed class HostSession
             }
 
             var (command, reply) = next;
-            screen.Render(window, MopupService.Instance.PopupStack.Cast<Page>().ToList());
+            Render();
             var verb = command.Split(' ', 2)[0];
             var rest = command.Length > verb.Length ? command[(verb.Length + 1)..] : "";
             var done = verb switch
@@ -133,13 +133,15 @@ public sealed class HostSession
             visible = shown;
         }
 
-        return screen.Render(window, MopupService.Instance.PopupStack.Cast<Page>().ToList());
+        return Render();
     }
+
+    private string Render() => screen.Render(window, MopupService.Instance.PopupStack.Cast<Page>().ToList());
 
     /// <summary>The pages in view: the window's page, through tabs, navigation stacks and modal pages.</summary>
     private static IEnumerable<Page> Shown(Page root)
     {
-        var page = root.Navigation.ModalStack.Count > 0 ? root.Navigation.ModalStack[^1] : root;
+        var page = CybeTra.Host.Screen.Top(root);
         while (page != null)
         {
             yield return page;

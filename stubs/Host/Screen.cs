@@ -2,6 +2,7 @@
 using System.Collections;
 using System.Reflection;
 using Microsoft.Maui.Controls;
+using SfListView = Syncfusion.Maui.ListView.SfListView;
 
 namespace CybeTra.Host;
 
@@ -16,39 +17,24 @@ public sealed class Screen
     /// <summary>Extra lines shown above the page (dialogs, toasts, popups), collected by the host.</summary>
     public Func<IEnumerable<string>> Overlays { get; set; } = () => Array.Empty<string>();
 
-    public string Render(Window window, IReadOnlyList<Page> popups)
+    /// <summary>The top popup, else the window's top page, under the overlays.</summary>
+    public string Render(Window window, IReadOnlyList<Page> popups) =>
+        Render(popups.Count > 0 ? popups[^1] : Top(window?.Page), Overlays());
+
+    public string Render(Page page, IEnumerable<string> overlays = null)
     {
         taps.Clear();
         inputs.Clear();
         drags.Clear();
         pulls.Clear();
         lines.Clear();
-        foreach (var line in Overlays())
-        {
-            lines.Add(line);
-        }
-
-        if (popups.Count > 0)
-        {
-            Walk(popups[^1], 0);
-        }
-        else if (window?.Page is Page root)
-        {
-            var page = root.Navigation.ModalStack.Count > 0 ? root.Navigation.ModalStack[^1] : root;
-            Walk(page, 0);
-        }
-
-        return string.Join(Environment.NewLine, lines);
-    }
-
-    public string Render(Page page)
-    {
-        taps.Clear();
-        inputs.Clear();
-        lines.Clear();
+        lines.AddRange(overlays ?? Array.Empty<string>());
         Walk(page, 0);
         return string.Join(Environment.NewLine, lines);
     }
+
+    /// <summary>The page shown over <paramref name="root"/>: its top modal page, else itself.</summary>
+    public static Page Top(Page root) => root?.Navigation.ModalStack.Count > 0 ? root.Navigation.ModalStack[^1] : root;
 
     public bool Tap(string text)
     {
@@ -67,9 +53,13 @@ public sealed class Screen
     {
         var source = drags.FirstOrDefault(d => d.Text == from);
         var target = drags.FirstOrDefault(d => d.Text == to && d.List == source.List);
-        var drag = source.List?.GetType().GetMethod("DragItem");
-        drag?.Invoke(source.List, new object[] { source.Index, target.List == null ? -1 : target.Index });
-        return drag != null && target.List != null;
+        if (source.List is not SfListView list || target.List == null)
+        {
+            return false;
+        }
+
+        list.DragItem(source.Index, target.Index);
+        return true;
     }
 
     public bool Type(string name, string text)
@@ -162,7 +152,7 @@ public sealed class Screen
         switch (element)
         {
             case Label label:
-                var text = label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text;
+                var text = Text(label);
                 if (string.IsNullOrWhiteSpace(text))
                 {
                     return false;
@@ -311,38 +301,21 @@ public sealed class Screen
             yield break;
         }
 
-        switch (element)
+        foreach (var child in Inner(element))
         {
-            case Layout layout:
-                foreach (var child in layout.Children.OfType<Element>())
-                {
-                    yield return child;
-                }
-
-                yield break;
-            case ContentView contentView when contentView.Content != null:
-                yield return contentView.Content;
-                yield break;
-            case ScrollView scroll:
-                yield return scroll.Content;
-                yield break;
-            case Border border:
-                yield return border.Content;
-                yield break;
-            case RefreshView refresh:
-                yield return refresh.Content;
-                yield break;
-        }
-
-        foreach (var name in new[] { "PullableContent", "Content" })
-        {
-            if (Property(element, name) is Element inner)
-            {
-                yield return inner;
-                yield break;
-            }
+            yield return child;
         }
     }
+
+    /// <summary>What an element holds: a layout's children, or the content of a content view (a refresh view is one), scroll view or border (or of a view with such a content property).</summary>
+    private static IEnumerable<Element> Inner(Element element) => element switch
+    {
+        Layout layout => layout.Children.OfType<Element>(),
+        ContentView { Content: { } content } => new[] { content },
+        ScrollView { Content: { } content } => new[] { content },
+        Border { Content: { } content } => new[] { content },
+        _ => new[] { "PullableContent", "Content" }.Select(name => Property(element, name) as Element).Where(inner => inner != null).Take(1)
+    };
 
     private readonly Dictionary<(Element, object, DataTemplate), Element> itemViews = new();
 
@@ -390,10 +363,10 @@ public sealed class Screen
                 typeof(ListView).GetMethod("NotifyRowTapped", BindingFlags.Instance | BindingFlags.NonPublic, new[] { typeof(int), typeof(int), typeof(Cell) })
                     ?.Invoke(listView, new object[] { 0, listView.ItemsSource.Cast<object>().ToList().IndexOf(item), null });
                 return;
+            case SfListView sfListView:
+                sfListView.TapItem(item);
+                return;
         }
-
-        var tap = list.GetType().GetMethod("RaiseItemTapped") ?? list.GetType().GetMethod("TapItem");
-        tap?.Invoke(list, new[] { item });
     }
 
     private static void SendTapped(TapGestureRecognizer tap, View view)
@@ -409,14 +382,9 @@ public sealed class Screen
             return null;
         }
 
-        if (element is Label { Text: { Length: > 0 } text })
+        if (element is Label label && Text(label) is { Length: > 0 } text)
         {
             return text;
-        }
-
-        if (element is Label { FormattedText: { } formatted } && string.Concat(formatted.Spans.Select(s => s.Text)) is { Length: > 0 } spans)
-        {
-            return spans;
         }
 
         if (element is Button { Text: { Length: > 0 } buttonText })
@@ -424,7 +392,7 @@ public sealed class Screen
             return buttonText;
         }
 
-        foreach (var child in element.LogicalChildrenOrChildren())
+        foreach (var child in Inner(element))
         {
             var found = FirstText(child);
             if (found != null)
@@ -435,6 +403,8 @@ public sealed class Screen
 
         return null;
     }
+
+    private static string Text(Label label) => label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text;
 
     /// <summary>An icon without text is known by its image file, e.g. "expand_chart".</summary>
     private static string Icon(Element element) => (element as Image)?.Source is FileImageSource file ? file.File : null;
@@ -456,16 +426,4 @@ public sealed class Screen
             return target.GetType().GetProperties().First(p => p.Name == name && p.DeclaringType == target.GetType()).GetValue(target);
         }
     }
-}
-
-internal static class ElementExtensions
-{
-    public static IEnumerable<Element> LogicalChildrenOrChildren(this Element element) => element switch
-    {
-        Layout layout => layout.Children.OfType<Element>(),
-        ContentView { Content: { } content } => new[] { content },
-        Border { Content: { } content } => new[] { content },
-        ScrollView { Content: { } content } => new[] { content },
-        _ => Array.Empty<Element>()
-    };
 }
