@@ -121,26 +121,9 @@ public class ChartLineStyle : Element
     }
 }
 
-/// <summary>Style of axis ticks.</summary>
-public class ChartAxisTickStyle : Element
+/// <summary>Style of axis ticks: a line's stroke.</summary>
+public class ChartAxisTickStyle : ChartLineStyle
 {
-    public static readonly BindableProperty StrokeProperty = BindableProperty.Create(
-        nameof(Stroke), typeof(Brush), typeof(ChartAxisTickStyle));
-
-    public static readonly BindableProperty StrokeWidthProperty = BindableProperty.Create(
-        nameof(StrokeWidth), typeof(double), typeof(ChartAxisTickStyle), 1d);
-
-    public Brush Stroke
-    {
-        get => (Brush)GetValue(StrokeProperty);
-        set => SetValue(StrokeProperty, value);
-    }
-
-    public double StrokeWidth
-    {
-        get => (double)GetValue(StrokeWidthProperty);
-        set => SetValue(StrokeWidthProperty, value);
-    }
 }
 
 /// <summary>Size of the markers on a line series' points.</summary>
