@@ -122,7 +122,7 @@ public static class Constants
                             UnitOfMeasure.Millimeters)
                     },
                     {
-                        "05c9d0fd-e669-38cb-9e01-ca2bc9c0dcda", (QuantityType.Length,
+                        "05c9d0fd-e669-38cb-9e01-ca2bc9c0dcda", (QuantityType.AreaDensity,
                             "kg m-2")
                     },
                     {

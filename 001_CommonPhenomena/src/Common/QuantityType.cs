@@ -8,6 +8,7 @@ namespace Common.Phenomena.Common
 	{
 		Undefined,
 		Angle,
+		AreaDensity,
 		Irradiance,
 		Length,
 		Pressure,
