@@ -187,13 +187,15 @@ namespace Common.Phenomena.Services
 			// options are sufficient.
 			var unitDetailsCollection = JsonSerializer.Deserialize<IReadOnlyCollection<UnitDetails>>(UnitMappingsJsonFile);
 
-			// The field is assigned before Populate runs, so a concurrent caller can briefly see
+			// The field is assigned only after Populate runs, so a concurrent caller never sees
 			// an empty or partly filled dictionary.
-			unitDetailsDictionary = new UnitDetailsDictionary();
+			var dictionary = new UnitDetailsDictionary();
 
-			unitDetailsDictionary.Populate(unitDetailsCollection);
+			dictionary.Populate(unitDetailsCollection);
 
-			return Task.FromResult(unitDetailsDictionary);
+			unitDetailsDictionary = dictionary;
+
+			return Task.FromResult(dictionary);
 		}
 	}
 }
