@@ -33,18 +33,18 @@ namespace CybeTra.ContentViews.Calendar
 		/// <summary>
 		/// Two-way by default, so a date picked in the calendar flows back to the page's bound
 		/// property without extra wiring. With no default given, an unset value reads as
-		/// default(DateTime).
+		/// null.
 		/// </summary>
 		public static BindableProperty SelectedDateProperty =
 		BindableProperty.Create(
 			nameof(SelectedDate),
-			typeof(DateTime),
+			typeof(DateTime?),
 			typeof(CalendarView),
 			defaultBindingMode: BindingMode.TwoWay);
 
 		public DateTime? SelectedDate
 		{
-			get => (DateTime)GetValue(SelectedDateProperty);
+			get => (DateTime?)GetValue(SelectedDateProperty);
 			set => SetValue(SelectedDateProperty, value);
 		}
 
