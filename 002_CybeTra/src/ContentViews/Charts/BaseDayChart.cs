@@ -112,8 +112,8 @@ public class BaseDayChart : BaseChart
             {
                 Binding = new Binding()
                 {
-                    Path = nameof(baseChartPartialViewModel.AvailablePhenomenaStreamIds),
-                    Source = baseChartPartialViewModel,
+                    Path = $"{nameof(BindingContext)}.{nameof(baseChartPartialViewModel.AvailablePhenomenaStreamIds)}",
+                    Source = RelativeBindingSource.Self,
                     Mode = BindingMode.OneWay,
                     Converter = availablePhenomenaStreamsConverter,
                     ConverterParameter = availablePhenomenaStreamId
