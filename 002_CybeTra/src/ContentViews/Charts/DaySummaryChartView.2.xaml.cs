@@ -22,11 +22,11 @@ namespace CybeTra.ContentViews.Charts
             temperatureAxis.Title.SetBinding(ChartAxisTitle.TextProperty, new Binding("SecondarySeries.Units", BindingMode.TwoWay));
 
             // Wind axis
-            var windAxis = new NumericalAxis { Title = new ChartAxisTitle() };
+            var windAxis = new NumericalAxis { Title = new ChartAxisTitle(), Name = "WindAxis" };
             windAxis.Title.SetBinding(ChartAxisTitle.TextProperty, new Binding("TertiarySeries.Units", BindingMode.TwoWay));
 
             // Rain axis
-            var rainAxis = new NumericalAxis { Title = new ChartAxisTitle() };
+            var rainAxis = new NumericalAxis { Title = new ChartAxisTitle(), Name = "RainAxis" };
             rainAxis.Title.SetBinding(ChartAxisTitle.TextProperty, new Binding("PrimarySeries.Units"));
 
             // Wind axis range and step follow TertiarySeries, so a null MaximumValue or
@@ -46,7 +46,7 @@ namespace CybeTra.ContentViews.Charts
             Chart.YAxes.Add(rainAxis);
 
             // Rain
-            var rainSeries = new ColumnSeries();
+            var rainSeries = new ColumnSeries { YAxisName = "RainAxis" };
             // Each actual series and its predictions counterpart share one visibility flag, so
             // toggling rain shows or hides both together.
             rainSeries.SetBinding(ChartSeries.EnableTooltipProperty, new Binding("PrimarySeries.CanSelectDataPoint"));
@@ -56,7 +56,7 @@ namespace CybeTra.ContentViews.Charts
             // and wind lines.
             Chart.Series.Add(rainSeries);
 
-            var rainPredictionsSeries = new ColumnSeries();
+            var rainPredictionsSeries = new ColumnSeries { YAxisName = "RainAxis" };
             rainPredictionsSeries.SetBinding(ChartSeries.EnableTooltipProperty, new Binding("PrimarySeriesPredictions.CanSelectDataPoint"));
             rainPredictionsSeries.SetBinding(ChartSeries.ItemsSourceProperty, new Binding("PrimarySeriesPredictions.DataPoints"));
             rainPredictionsSeries.SetBinding(ChartSeries.IsVisibleProperty, new Binding("IsRainVisible", BindingMode.TwoWay));
@@ -76,7 +76,7 @@ namespace CybeTra.ContentViews.Charts
             Chart.Series.Add(temperaturePredictionsSeries);
 
             // Wind
-            var windSeries = new LineSeries();
+            var windSeries = new LineSeries { YAxisName = "WindAxis" };
             windSeries.SetBinding(ChartSeries.EnableTooltipProperty, new Binding("TertiarySeries.CanSelectDataPoint"));
             windSeries.SetBinding(ChartSeries.ItemsSourceProperty, new Binding("TertiarySeries.DataPoints"));
             windSeries.SetBinding(ChartSeries.IsVisibleProperty, new Binding("IsWindVisible", BindingMode.TwoWay));
@@ -85,7 +85,7 @@ namespace CybeTra.ContentViews.Charts
             windSeries.SetBinding(ChartSeries.ShowDataLabelsProperty, new Binding("HasWindDirectionPoints", BindingMode.TwoWay));
             Chart.Series.Add(windSeries);
 
-            var windPredictionsSeries = new LineSeries();
+            var windPredictionsSeries = new LineSeries { YAxisName = "WindAxis" };
             windPredictionsSeries.SetBinding(ChartSeries.EnableTooltipProperty, new Binding("TertiarySeriesPredictions.CanSelectDataPoint"));
             windPredictionsSeries.SetBinding(ChartSeries.ItemsSourceProperty, new Binding("TertiarySeriesPredictions.DataPoints"));
             // Unlike the other visibility bindings this one is one-way, so hiding this series from
