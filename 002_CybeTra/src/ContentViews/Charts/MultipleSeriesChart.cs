@@ -83,6 +83,16 @@ public class MultipleSeriesChart : BaseSfChart
         CreateColorResourcesDictionary();
     }
 
+    protected override void OnPropertyChanging(string propertyName = null)
+    {
+        base.OnPropertyChanging(propertyName);
+        if (propertyName == "ItemsSource" && ItemsSource is ObservableCollection<INamedChartSeries> oldCollection)
+        {
+            oldCollection.CollectionChanged -= OnSeriesCollectionChanged;
+            base.Series.Clear();
+        }
+    }
+
     protected override void OnPropertyChanged(string propertyName = null)
     {
         base.OnPropertyChanged(propertyName);
