@@ -21,5 +21,5 @@ public partial class PastSevenDaysRainfallChart : BasePastSevenDaysChart
     /// <summary>
     /// Null while ViewModel is unset.
     /// </summary>
-    protected override IChart ChartModel => ViewModel?.WindChart;
+    protected override IChart ChartModel => ViewModel?.RainfallChart;
 }
