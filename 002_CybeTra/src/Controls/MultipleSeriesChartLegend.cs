@@ -67,11 +67,23 @@ namespace CybeTra.Controls
             }
 
             // Only an ObservableCollection of INamedChartSeries is listened to. Another
-            // ICollection leaves the legend empty. The handler stays on the old collection when
-            // the source is swapped.
+            // ICollection leaves the legend empty. The handler is moved from the old collection to
+            // the new one when the source is swapped.
+            if (oldValue is ObservableCollection<INamedChartSeries> oldIncc)
+            {
+                oldIncc.CollectionChanged -= multipleSeriesChartLegend.GridViewOnCollectionChanged;
+            }
+
+            multipleSeriesChartLegend.GridViewOnCollectionChanged(newValue, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+
             if (newValue is ObservableCollection<INamedChartSeries> incc)
             {
                 incc.CollectionChanged += multipleSeriesChartLegend.GridViewOnCollectionChanged;
+
+                for (var i = 0; i < incc.Count; i++)
+                {
+                    multipleSeriesChartLegend.GridViewOnCollectionChanged(incc, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, incc[i], i));
+                }
             }
         }
 
