@@ -29,7 +29,7 @@ public class TextSeparatorConverter : IValueConverter
         string[] parts = valueAsString.Split(this.Separator);
 
         // A negative or too-large index returns the whole input string rather than null.
-        if (parts.Length > paramIndex)
+        if (paramIndex >= 0 && parts.Length > paramIndex)
         {
             string result = parts[paramIndex];
             string resultWithUpperCase = result?.ToLower();
