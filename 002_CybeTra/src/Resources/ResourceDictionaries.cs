@@ -65,7 +65,7 @@ namespace CybeTra.Resources
 			/// </summary>
 			public static Microsoft.Maui.Graphics.Color PhenomenaStreamTimelineScrollStartShadowColor { get; } = (Microsoft.Maui.Graphics.Color)ColorResourcesDictionary[ResourceNames.DarkBlueColor];
 
-            public static Microsoft.Maui.Graphics.Color DarkBlueColorDropShadowStartColor { get; } = (Microsoft.Maui.Graphics.Color)ColorResourcesDictionary[ResourceNames.DarkBlueColorDropShadowEndColor];
+            public static Microsoft.Maui.Graphics.Color DarkBlueColorDropShadowStartColor { get; } = (Microsoft.Maui.Graphics.Color)ColorResourcesDictionary[ResourceNames.DarkBlueColorDropShadowStartColor];
 
             public static Microsoft.Maui.Graphics.Color DarkBlueColorDropShadowEndColor { get; } = (Microsoft.Maui.Graphics.Color)ColorResourcesDictionary[ResourceNames.DarkBlueColorDropShadowEndColor];
 
