@@ -35,7 +35,7 @@ namespace CybeTra
                     _webView.HeightRequest = 0;
 
                     // Complete the auth flow
-                    if (tcs.Task.Status != TaskStatus.RanToCompletion)
+                    if (!tcs.Task.IsCompleted)
                         tcs.SetResult(new BrowserResult()
                         {
                             ResultType = BrowserResultType.Success, // stands for the complete authentication flow
@@ -51,7 +51,8 @@ namespace CybeTra
             // Start the auth flow
             _webView.Source = new UrlWebViewSource { Url = options.StartUrl };
 
-            // The token is not observed, so this waits until the redirect address is reached.
+            // Waits until the redirect address is reached or the token is cancelled.
+            using var registration = cancellationToken.Register(() => tcs.TrySetCanceled(cancellationToken));
             return await tcs.Task;
         }
     }
