@@ -15,10 +15,10 @@ public class UnhandledException : Exception
     /// </summary>
     /// <param name="innerException">The inner exception that caused this unhandled exception.</param>
     public UnhandledException(Exception innerException)
+        : base(null, innerException)
     {
-        // This property hides Exception.InnerException. The base value stays null because nothing
-        // is passed to the base constructor, so code reading it through an Exception reference
-        // sees null.
+        // This property hides Exception.InnerException. The base value is also set through the base
+        // constructor, so code reading it through an Exception reference sees the same exception.
         InnerException = innerException;
     }
 }
