@@ -103,10 +103,10 @@ namespace CybeTra.Core.Helpers
             // Both are present in the user stored tile settings
             if (xExists && yExists)
             {
-                // Equal positions never return 0, so two tiles sharing a position have no stable
-                // relative order.
+                // Equal positions compare as equal.
                 if (xPosition < yPosition) return -1;
-                return 1;
+                if (xPosition > yPosition) return 1;
+                return 0;
             }
 
             // y is present but x is not in the user stored tile settings
@@ -137,19 +137,23 @@ namespace CybeTra.Core.Helpers
             // Use the depth for comparison
             if (x.TileType == y.TileType)
             {
-                // Within the same tile type the shallower depth comes first; a missing depth on
-                // either side puts x after y.
+                // Within the same tile type the shallower depth comes first; a missing depth
+                // sorts after a present one.
                 var xDepth = x.Depth?.Value;
                 var yDepth = y.Depth?.Value;
+                if (xDepth == yDepth) return 0;
+                if (xDepth == null) return 1;
+                if (yDepth == null) return -1;
                 // -1 means xDepth is lower
-                if (xDepth < yDepth && xDepth != null && yDepth != null) return -1;
+                if (xDepth < yDepth) return -1;
                 return 1;
             }
 
             var xDefaultPosition = RetrieveDefaultPosition(x.TileType) ?? 1;
-            var yDefaultPosition = RetrieveDefaultPosition(y.TileType) ?? -1;
+            var yDefaultPosition = RetrieveDefaultPosition(y.TileType) ?? 1;
             if (xDefaultPosition < yDefaultPosition) return -1;
-            return 1;
+            if (xDefaultPosition > yDefaultPosition) return 1;
+            return 0;
         }
 
         /// <summary>
