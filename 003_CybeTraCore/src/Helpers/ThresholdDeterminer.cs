@@ -100,8 +100,8 @@ namespace CybeTra.Core.Helpers
             var percentileMax = maxTemp - Math.Truncate(maxTemp);
 
             // For negatives the fraction is negative, so -1.5 has fraction -0.5 and floors to -2.
-            thresholdParam.MinTemp = percentileMin >= 0.5 ? Math.Ceiling(minTemp) : Math.Floor(minTemp);
-            thresholdParam.MaxTemp = percentileMax >= 0.5 ? Math.Ceiling(maxTemp) : Math.Floor(maxTemp);
+            thresholdParam.MinTemp = Math.Abs(percentileMin) >= 0.5 ? (minTemp < 0 ? Math.Floor(minTemp) : Math.Ceiling(minTemp)) : Math.Truncate(minTemp);
+            thresholdParam.MaxTemp = Math.Abs(percentileMax) >= 0.5 ? (maxTemp < 0 ? Math.Floor(maxTemp) : Math.Ceiling(maxTemp)) : Math.Truncate(maxTemp);
             thresholdParam.Precipitation = precipitation;
             return thresholdParam;
         }
