@@ -76,6 +76,9 @@ namespace CybeTra.Core.Managers
                 return;
             }
 
+            // Connection is down. Cancel any pending check for a stable connection.
+            cancellationTokenSource?.Cancel();
+
             // We've already started checking the connectivity after the connection loss.
             if (checkingForStableConnection)
             {
@@ -103,7 +106,7 @@ namespace CybeTra.Core.Managers
                 // A fresh source per check, since a cancelled source cannot be reused.
                 cancellationTokenSource = new CancellationTokenSource();
 
-                // Never reset to false, so once set, later disconnects skip the offline toast.
+                // Reset to false once the connection has proven stable.
                 checkingForStableConnection = true;
 
                 // The delay equals the toast duration, e.g. a 3 second toast means 3 seconds of
@@ -111,6 +114,8 @@ namespace CybeTra.Core.Managers
                 await Task.Delay(
                     (int)Constants.Connectivity.ToastDuration.TotalMilliseconds,
                     cancellationTokenSource.Token);
+
+                checkingForStableConnection = false;
 
                 inAppDialogService.ShowToast(
                     translateService.GetTranslatedString("OnlineToastMessage"),
