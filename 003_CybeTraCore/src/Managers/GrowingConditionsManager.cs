@@ -335,7 +335,7 @@ public class GrowingConditionsManager : BaseManager, IGrowingConditionsManager
         // cached data.
         cacheKey = string.IsNullOrWhiteSpace(cacheKey)
             ? CreatePhenomenaStreamReadingsCacheKey(phenomenaStreamGroupId, from, to, frequency.ToString(), unitOfMeasure,
-                depthUnit, phenomenaIds.ToArray())
+                depthUnit, phenomenaIds.ToArray()) + $"-{string.Format(PlantingFormat, plantingId)}"
             : cacheKey;
 
         return cacheService.LocalMachineCache.GetAndFetchLatestKeyedData(
