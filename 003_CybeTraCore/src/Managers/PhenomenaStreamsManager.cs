@@ -81,6 +81,7 @@ namespace CybeTra.Core.Managers
                         .Catch((Exception exception) =>
                         {
                             diagnosticsService?.TrackError(exception);
+                            phenomenaGroupRetrievalFailureCallback?.Invoke();
                             return Observable.Return(PhenomenaStreamsGrouped.Empty);
                         })
                         .Select(phenomenaStreamsGrouped =>
@@ -91,7 +92,9 @@ namespace CybeTra.Core.Managers
             }
 
             // Zip waits for every group observable to produce a value before emitting once.
-            return Observable.Zip(phenomenaObservables)
+            return (phenomenaObservables.Any()
+                    ? Observable.Zip(phenomenaObservables)
+                    : Observable.Return<IList<PhenomenaStreamsGrouped>>(new List<PhenomenaStreamsGrouped>()))
                 .SelectMany(phenomenaStreamsGroupedCollection =>
                 {
                     // This is hit when every id was blank; Zip over no sources is expected to
