@@ -208,7 +208,7 @@ public class MultipleSeriesChart : BindableBase, IChart
         }
     }
 
-    private async Task ExecuteRefreshCommand() => await LoadData.Invoke();
+    private async Task ExecuteRefreshCommand() => await (LoadData?.Invoke() ?? Task.CompletedTask);
 }
 
 public class NamedChartSeries : ChartSeries, INamedChartSeries
