@@ -1,3 +1,4 @@
+using System.Text.Json;
 using System.Text.Json.Serialization;
 
 namespace CybeTra.Core.Models.WeatherForecast;
@@ -46,15 +47,17 @@ public class WeatherForecastsResult
     public List<string?> PrecipType { get; set; }
 
     /// <summary>
-    /// The non-nullable element lists fail to deserialize when the JSON holds a null entry.
+    /// Null entries in the non-nullable element lists are read as double.NaN.
     /// </summary>
     [JsonPropertyName("pressureMeanSeaLevel")]
+    [JsonConverter(typeof(NullAsNaNListConverter))]
     public List<double> PressureMeanSeaLevel { get; set; }
 
     [JsonPropertyName("qpf")]
     public List<double?> Qpf { get; set; }
 
     [JsonPropertyName("qpfSnow")]
+    [JsonConverter(typeof(NullAsNaNListConverter))]
     public List<double> QpfSnow { get; set; }
 
     [JsonPropertyName("relativeHumidity")]
@@ -85,6 +88,7 @@ public class WeatherForecastsResult
     public List<int?> ValidTimeUtc { get; set; }
 
     [JsonPropertyName("visibility")]
+    [JsonConverter(typeof(NullAsNaNListConverter))]
     public List<double> Visibility { get; set; }
 
     [JsonPropertyName("windDirection")]
@@ -109,4 +113,42 @@ public class WeatherForecastsResult
     public List<int?> WxSeverity { get; set; }
     
     #endregion
+
+    private sealed class NullAsNaNListConverter : JsonConverter<List<double>>
+    {
+        public override List<double>? Read(ref Utf8JsonReader reader, Type typeToConvert, JsonSerializerOptions options)
+        {
+            List<double?>? values = JsonSerializer.Deserialize<List<double?>>(ref reader, options);
+            if (values == null)
+            {
+                return null;
+            }
+
+            var result = new List<double>(values.Count);
+            foreach (double? value in values)
+            {
+                result.Add(value ?? double.NaN);
+            }
+
+            return result;
+        }
+
+        public override void Write(Utf8JsonWriter writer, List<double> value, JsonSerializerOptions options)
+        {
+            writer.WriteStartArray();
+            foreach (double item in value)
+            {
+                if (double.IsNaN(item))
+                {
+                    writer.WriteNullValue();
+                }
+                else
+                {
+                    writer.WriteNumberValue(item);
+                }
+            }
+
+            writer.WriteEndArray();
+        }
+    }
 }
