@@ -860,7 +860,7 @@ public class GrowingConditionsCurrentPartialViewModel : BaseChartPartialViewMode
                     MonthlySummaryList.Add(model);
                 }
                 
-                startOfMonth = timeEnd;
+                startOfMonth = startOfMonth.AddMonths(1);
                 timeEnd = startOfMonth.EndOfMonth();
             }
             
