@@ -49,6 +49,8 @@ namespace CybeTra.Core.PartialViewModels
 
         private bool isRefreshing;
 
+        private readonly SemaphoreSlim processReadingsLock = new(1, 1);
+
         private bool viewInUSUnits;
 
         private readonly List<string> usUnitsOfMeasure = [];
@@ -380,11 +382,30 @@ namespace CybeTra.Core.PartialViewModels
                 phenomenaStreamGroupReadingsObservables.Add(Observable.Catch<IPhenomenaStreamGroupReadings, Exception>(dailyReadings, ProcessGeneralPhenomenaStreamReadingsExceptions));
             }
 
-            // Zip emits once every request has produced a value. Items are ordered by group, with
-            // hourly before daily within each group. The readings are then processed off the
-            // calling thread.
+            // Zip emits once every request has produced a value, so with no stream groups the empty
+            // result is handled directly instead.
+            if (phenomenaStreamGroupReadingsObservables.Count == 0)
+            {
+                await ProcessReadings(new List<IPhenomenaStreamGroupReadings>());
+                return;
+            }
+
+            // Items are ordered by group, with hourly before daily within each group. The readings
+            // are then processed on the main thread, one result at a time, because processing
+            // updates bound chart state.
             Observable.Zip(phenomenaStreamGroupReadingsObservables)
-                    .Subscribe(async phenomenaStreamGroupReadingsCollection => await Task.Run(async () => await ProcessReadings(phenomenaStreamGroupReadingsCollection), cancellationToken),
+                    .Subscribe(async phenomenaStreamGroupReadingsCollection => await customDeviceService.BeginInvokeOnMainThreadAsync(async () =>
+                    {
+                        await processReadingsLock.WaitAsync();
+                        try
+                        {
+                            await ProcessReadings(phenomenaStreamGroupReadingsCollection);
+                        }
+                        finally
+                        {
+                            processReadingsLock.Release();
+                        }
+                    }),
                     DiagnosticsService, cancellationToken);
         }
 
