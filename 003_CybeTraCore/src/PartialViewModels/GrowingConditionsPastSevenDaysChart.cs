@@ -100,6 +100,7 @@ namespace CybeTra.Core.PartialViewModels
 
         private bool isRefreshing;
 
+        private readonly SemaphoreSlim processReadingsLock = new(1, 1);
 
         public bool IsRefreshing
         {
@@ -185,12 +186,30 @@ namespace CybeTra.Core.PartialViewModels
             }
 
             // Zip emits only once every request has produced a value; with no stream groups the
-            // list is empty and the readings are never processed.
+            // list is empty, so the empty result is handled directly instead.
+            if (weatherRequestObservables.Count == 0)
+            {
+                await ProcessReadings(new List<IPhenomenaStreamGroupReadings>());
+                return;
+            }
+
+            // The readings are processed on the main thread, one result at a time, because
+            // processing updates bound chart state.
             Observable.Zip(weatherRequestObservables).Subscribe(
                     async phenomenaStreamGroupReadingsCollection =>
                     {
-                        await Task.Run(
-                            async () => { await ProcessReadings(phenomenaStreamGroupReadingsCollection); });
+                        await deviceService.BeginInvokeOnMainThreadAsync(async () =>
+                        {
+                            await processReadingsLock.WaitAsync();
+                            try
+                            {
+                                await ProcessReadings(phenomenaStreamGroupReadingsCollection);
+                            }
+                            finally
+                            {
+                                processReadingsLock.Release();
+                            }
+                        });
                     },
                     DiagnosticsService, ct);
         }
