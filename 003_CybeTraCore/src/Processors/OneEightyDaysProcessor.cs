@@ -89,9 +89,8 @@ public class OneEightyDaysProcessor : IOneEightyDaysProcessor
 
     public async Task<DaySummary?> FetchTodayWeatherSummaryData(IPhenomenaStreamGroupReadings? psgReadings)
     {
-        // Null is returned only for a group that exists and is empty. A null group goes on to the
-        // summary builder.
-        if (psgReadings?.IsEmpty ?? false)
+        // Null is returned for a missing group or for a group that exists and is empty.
+        if (psgReadings?.IsEmpty ?? true)
         {
             return null;
         }
@@ -109,7 +108,7 @@ public class OneEightyDaysProcessor : IOneEightyDaysProcessor
     public async Task<DaySummary?> FetchWeatherSummaryData(
         IPhenomenaStreamGroupReadings? psgReadings, (DateTimeOffset start, DateTimeOffset end) timeRange)
     {
-        if (psgReadings?.IsEmpty ?? false)
+        if (psgReadings?.IsEmpty ?? true)
         {
             return null;
         }
@@ -127,7 +126,7 @@ public class OneEightyDaysProcessor : IOneEightyDaysProcessor
     public async Task<List<DaySummary>?> FetchDaySummaryTilesData(
         IPhenomenaStreamGroupReadings? psgReadings)
     {
-        if (psgReadings?.IsEmpty ?? false)
+        if (psgReadings?.IsEmpty ?? true)
         {
             return null;
         }
