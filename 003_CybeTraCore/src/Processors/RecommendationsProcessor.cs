@@ -79,9 +79,9 @@ namespace CybeTra.Core.Processors
                                 try
                                 {
                                     // Ranges carry day and month only, so ParseExact fills in the
-                                    // current year. A range whose end falls before its start wraps
-                                    // into the next year: 01-Nov to 28-Feb ends on 28-Feb of the
-                                    // following year.
+                                    // current year. A range whose end falls before its start spans
+                                    // the year end: when today is on or before its end it began in
+                                    // the previous year, otherwise it ends in the following year.
                                     var start = DateTime.ParseExact(dateRange.start, Common.Constants.DateTime.Formatting.DateMonthFormats, CultureInfo.InvariantCulture, DateTimeStyles.None);
                                     
                                     startDate = new DateTimeOffset(start, SiteTimeZoneOffset);
@@ -90,7 +90,15 @@ namespace CybeTra.Core.Processors
                                     
                                     if(end < start)
                                     {
-                                        end = end.AddYears(1);
+                                        if (todayDate.ToOffset(SiteTimeZoneOffset).Date <= end)
+                                        {
+                                            start = start.AddYears(-1);
+                                            startDate = new DateTimeOffset(start, SiteTimeZoneOffset);
+                                        }
+                                        else
+                                        {
+                                            end = end.AddYears(1);
+                                        }
                                     }
 
                                     endDate = new DateTimeOffset(end, SiteTimeZoneOffset).EndOfDay();
@@ -243,8 +251,8 @@ namespace CybeTra.Core.Processors
 
                                 // DailyMode picks the most frequent evaluation and breaks ties
                                 // with the greater string.
-                                var maxItems = groupedByValues.Max(tt => tt.Items.Count());
-                                var result = groupedByValues.Where(tt => tt.Items.Count() == maxItems).Aggregate((item1, item2) => string.Compare(item1.sopEvalValue, item2.sopEvalValue) > 0 ? item1 : item2).Items.FirstOrDefault();
+                                var maxItems = groupedByValues.Select(tt => tt.Items.Count()).DefaultIfEmpty().Max();
+                                var result = groupedByValues.Where(tt => tt.Items.Count() == maxItems).DefaultIfEmpty().Aggregate((item1, item2) => string.Compare(item1.sopEvalValue, item2.sopEvalValue) > 0 ? item1 : item2)?.Items.FirstOrDefault();
 
                                 if (result != null)
                                 {
@@ -256,7 +264,7 @@ namespace CybeTra.Core.Processors
                             {
                                 item.Hours = -1;
                                 // DailyLast takes the entry with the latest end time.
-                                var result = GetFilteredData(calculatedReading.Data, i).Aggregate((item1, item2) => item1.TimeEndInMilliSeconds > item2.TimeEndInMilliSeconds ? item1 : item2);
+                                var result = GetFilteredData(calculatedReading.Data, i).DefaultIfEmpty().Aggregate((item1, item2) => item1.TimeEndInMilliSeconds > item2.TimeEndInMilliSeconds ? item1 : item2);
                                 
                                 if (result != null)
                                 {
@@ -384,7 +392,7 @@ namespace CybeTra.Core.Processors
                 windDirectionItem.IsObservationItem = item.IsObservationItem;
                 if (item.Readings.ContainsKey("windDirectionDegrees") && item.Readings["windDirectionDegrees"] != null)
                 {
-                    windDirectionItem.Angle = Convert.ToDouble(item.Readings["windDirectionDegrees"]);
+                    windDirectionItem.Angle = Convert.ToDouble(item.Readings["windDirectionDegrees"], CultureInfo.InvariantCulture);
                 }
 
                 windDirectionItems.Add(windDirectionItem);
@@ -600,13 +608,12 @@ namespace CybeTra.Core.Processors
                         continue;
                     }
 
-                    // A prediction always ends up added; this branch also removes one existing
-                    // entry for the same day and hour that was recorded later than it. Two
-                    // forecasts for one hour therefore never collapse into one here, and each adds
-                    // to that day's hour count.
-                    if (phenomenaReadings.Data.Exists(d => d.Day == day && d.StartHour == predictionStartDate.Hour && d.TimeRecordedInMilliSeconds > prediction.TimeRecordedInMilliSeconds))
+                    // An existing entry for the same day and hour recorded no later than this
+                    // prediction is replaced by it; when a later-recorded entry exists the
+                    // prediction is skipped, so each hour keeps only its newest forecast.
+                    if (phenomenaReadings.Data.Exists(d => d.Day == day && d.StartHour == predictionStartDate.Hour && d.TimeRecordedInMilliSeconds <= prediction.TimeRecordedInMilliSeconds))
                     {
-                        var existingHour = phenomenaReadings.Data.Where(d => d.Day == day && d.StartHour == predictionStartDate.Hour && d.TimeRecordedInMilliSeconds > prediction.TimeRecordedInMilliSeconds)!.FirstOrDefault();
+                        var existingHour = phenomenaReadings.Data.Where(d => d.Day == day && d.StartHour == predictionStartDate.Hour && d.TimeRecordedInMilliSeconds <= prediction.TimeRecordedInMilliSeconds)!.FirstOrDefault();
                         
                         if (existingHour != null)
                         {
@@ -623,6 +630,11 @@ namespace CybeTra.Core.Processors
                     }
                     else
                     {
+                        if (phenomenaReadings.Data.Exists(d => d.Day == day && d.StartHour == predictionStartDate.Hour))
+                        {
+                            continue;
+                        }
+
                         prediction.Day = day;
                         prediction.StartHour = predictionStartDate.Hour;
                         prediction.Minute = predictionStartDate.Minute;
@@ -669,19 +681,19 @@ namespace CybeTra.Core.Processors
             // has no score rule here and yields 0.
             if (ruleInfo.Config?.DisplayMode?.Method == "DailyMax")
             {
-                return validData.Max(d => Convert.ToDouble(d.Value["sopScore"]));
+                return validData.Max(d => Convert.ToDouble(d.Value["sopScore"], CultureInfo.InvariantCulture));
             }
             else if (ruleInfo.Config?.DisplayMode?.Method == "DailyMin")
             {
-                return validData.Min(d => Convert.ToDouble(d.Value["sopScore"]));
+                return validData.Min(d => Convert.ToDouble(d.Value["sopScore"], CultureInfo.InvariantCulture));
             }
             else if (ruleInfo.Config?.DisplayMode?.Method == "DailyMode")
             {
-                return validData.Average(d => Convert.ToDouble(d.Value["sopScore"]));
+                return validData.Average(d => Convert.ToDouble(d.Value["sopScore"], CultureInfo.InvariantCulture));
             }
             else if (ruleInfo.Config?.DisplayMode?.Method == "DailySum")
             {
-                return validData.Sum(d => Convert.ToDouble(d.Value["sopScore"]));
+                return validData.Sum(d => Convert.ToDouble(d.Value["sopScore"], CultureInfo.InvariantCulture));
             }
 
             return 0;
