@@ -183,7 +183,7 @@ public class TimeZoneService : ITimeZoneService
 
     /// <summary>
     /// Finds the Nth given weekday of the month; Week 5 means the last, and when the month has only
-    /// four such days the loop ends without a match and returns null.
+    /// four such days the fourth one is taken.
     /// </summary>
     private static DateTime? CreateFluentTransitionTimeZoneDate(DateTime siteTime, TimeZoneInfo.TransitionTime transitionTime)
     {
@@ -204,6 +204,14 @@ public class TimeZoneService : ITimeZoneService
             {
                 currentWeek++;
             }
+        }
+
+        if (transitionTime.Week == 5)
+        {
+            var last = end.AddDays(-1);
+            while (last.DayOfWeek != transitionTime.DayOfWeek)
+                last = last.AddDays(-1);
+            return new DateTime(siteTime.Year, transitionTime.Month, last.Day, transitionTime.TimeOfDay.Hour, transitionTime.TimeOfDay.Minute, transitionTime.TimeOfDay.Second);
         }
         return null;
     }
