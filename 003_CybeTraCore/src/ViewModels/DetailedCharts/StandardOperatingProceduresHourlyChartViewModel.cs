@@ -456,7 +456,7 @@ namespace CybeTra.Core.ViewModels.DetailedCharts
                 {
                     if (hourlyReadingsItem.Readings != null && hourlyReadingsItem.Readings.ContainsKey("sopScore"))
                     {
-                        var readingValue = Convert.ToDouble(hourlyReadingsItem.Readings["sopScore"]);
+                        var readingValue = Convert.ToDouble(hourlyReadingsItem.Readings["sopScore"], System.Globalization.CultureInfo.InvariantCulture);
                         item.Value = MathsHelper.Round(readingValue, 2);
                     }
                 }
