@@ -27,6 +27,7 @@ namespace CybeTra.Core.ViewModels.GrowingConditions
         private DelegateAsyncCommand goBackCommand;
 
         private bool tileConfigurationChanged;
+        private int loadGeneration;
         private EditOptionspageFlow flow;
 
         IDictionary<string, TileConfiguration> tileConfigurationDictionary = new Dictionary<string, TileConfiguration>();
@@ -105,6 +106,7 @@ namespace CybeTra.Core.ViewModels.GrowingConditions
         {
             // Both collections are cleared first because loading runs on both OnNavigatingTo and
             // OnNavigatedTo; without this every tile would appear twice.
+            var generation = ++loadGeneration;
             PhenomenaStreamTileConfigurations.Clear();
             tileConfigurationDictionary.Clear();
 
@@ -123,6 +125,10 @@ namespace CybeTra.Core.ViewModels.GrowingConditions
             {
                 string uniquePhenomenaKey = phenomenaStreamWithMetadata.ToUniqueTileConfigKey();
                 var formattedName = await phenomenaStreamWithMetadata.ToFormattedName(growingConditionsDataStore, translateService, unitDetailsManager);
+                if (generation != loadGeneration)
+                {
+                    return;
+                }
                 var config = new TileConfiguration(phenomenaStreamWithMetadata.TileType, formattedName, phenomenaStreamWithMetadata.NormalisedPhenomena.Id, phenomenaStreamWithMetadata.PhenomenaStreamGroupId, phenomenaStreamWithMetadata.Metadata?.Depth); 
                 PhenomenaStreamTileConfigurations.Add(config);
 
