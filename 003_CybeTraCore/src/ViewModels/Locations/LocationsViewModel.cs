@@ -408,10 +408,10 @@ public class LocationsViewModel : BaseViewModel, ISiteDetailsAware, IActiveAware
 
         await DeviceService.BeginInvokeOnMainThreadAsync(async () =>
         {
-            // ForEach with an async lambda does not wait for each add or remove, so
-            // ReorderLocations can start before all of them have finished.
-            addedLocations.ToList().ForEach(async location => await Locations.AddAsync(location));
-            removedLocations.ToList().ForEach(async location => await Locations.RemoveAsync(location));
+            // Each add and remove is awaited, so ReorderLocations starts only after all of them
+            // have finished.
+            foreach (var location in addedLocations) await Locations.AddAsync(location);
+            foreach (var location in removedLocations) await Locations.RemoveAsync(location);
             await ReorderLocations();
             RaisePropertyChanged(nameof(SearchLocationsState));
         });
@@ -1069,10 +1069,11 @@ public class LocationsViewModel : BaseViewModel, ISiteDetailsAware, IActiveAware
         // NOTE: Don't bother calling `Intersect` as these are the same exact objects if they also exist in the `allLocations` collection
         var locationsToRemove = allLocations.Except(orderedLocations).ToArray();
 
-        // Kept locations are keyed by Id so their existing instances can copy the new data;
-        // ToSafeDictionary is used because Ids can repeat.
+        // Kept locations are keyed by Id and PlantingId so their existing instances can copy the new data;
+        // grouping is used because keys can repeat.
         var locationsToUpdateDict = orderedLocations.Except(locationsToAdd).Except(locationsToRemove)
-                                                    .ToSafeDictionary(location => location.Id);
+                                                    .GroupBy(location => (location.Id, location.PlantingId))
+                                                    .ToDictionary(group => group.Key, group => group.First());
 
         locationsToAdd.ForEach(location =>
         {
@@ -1088,7 +1089,7 @@ public class LocationsViewModel : BaseViewModel, ISiteDetailsAware, IActiveAware
         {
             allLocations.ForEach(location =>
             {
-                if (locationsToUpdateDict.TryGetValue(location.Id, out var updatedLocation))
+                if (locationsToUpdateDict.TryGetValue((location.Id, location.PlantingId), out var updatedLocation))
                 {
                     location.Update(updatedLocation);
                 }
@@ -1112,14 +1113,15 @@ public class LocationsViewModel : BaseViewModel, ISiteDetailsAware, IActiveAware
         {
             try
             {
-                addedLocations.ToList().ForEach(async location => await Locations.AddAsync(location));
-                removedLocations.ToList().ForEach(async location => await Locations.RemoveAsync(location));
+                foreach (var location in addedLocations) await Locations.AddAsync(location);
+                foreach (var location in removedLocations) await Locations.RemoveAsync(location);
                 await ReorderLocations();
             }
             finally
             {
                 // Set in finally so the loading state ends even if adding or reordering throws.
                 DataAvailabilityState = DataAvailability.Loaded;
+                RaisePropertyChanged(nameof(SearchLocationsState));
             }
         });
 
