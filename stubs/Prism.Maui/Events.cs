@@ -1,4 +1,4 @@
-// Stand-in for Prism (Prism.Events): IEventAggregator, EventAggregator, PubSubEvent, PubSubEvent<T>, ThreadOption, written from the project's callers.
+// Stand-in for Prism (Prism.Events): IEventAggregator, EventAggregator, PubSubEvent, PubSubEvent<T>, SubscriptionToken, ThreadOption, written from the project's callers.
 using System.Reflection;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Dispatching;
@@ -44,16 +44,27 @@ namespace Prism.Events
     {
         private readonly List<Subscription> subscriptions = new();
 
-        internal void AddSubscription(Delegate action, ThreadOption threadOption)
+        internal SubscriptionToken AddSubscription(Delegate action, ThreadOption threadOption)
         {
             if (action == null)
             {
                 throw new ArgumentNullException(nameof(action));
             }
 
+            var subscription = new Subscription(action, threadOption);
             lock (subscriptions)
             {
-                subscriptions.Add(new Subscription(action, threadOption));
+                subscriptions.Add(subscription);
+            }
+
+            return subscription.Token;
+        }
+
+        public void Unsubscribe(SubscriptionToken token)
+        {
+            lock (subscriptions)
+            {
+                subscriptions.RemoveAll(s => s.Token == token);
             }
         }
 
@@ -173,6 +184,8 @@ namespace Prism.Events
 
             public ThreadOption ThreadOption { get; }
 
+            public SubscriptionToken Token { get; } = new();
+
             public Delegate GetAction()
             {
                 if (targetReference == null)
@@ -192,11 +205,18 @@ namespace Prism.Events
         }
     }
 
+    /// <summary>
+    /// Names one subscription, so that it can be removed without its delegate.
+    /// </summary>
+    public sealed class SubscriptionToken
+    {
+    }
+
     public class PubSubEvent : EventBase
     {
-        public void Subscribe(Action action) => Subscribe(action, ThreadOption.PublisherThread);
+        public SubscriptionToken Subscribe(Action action) => Subscribe(action, ThreadOption.PublisherThread);
 
-        public void Subscribe(Action action, ThreadOption threadOption) => AddSubscription(action, threadOption);
+        public SubscriptionToken Subscribe(Action action, ThreadOption threadOption) => AddSubscription(action, threadOption);
 
         public void Unsubscribe(Action action) => RemoveSubscription(action);
 
@@ -205,9 +225,9 @@ namespace Prism.Events
 
     public class PubSubEvent<TPayload> : EventBase
     {
-        public void Subscribe(Action<TPayload> action) => Subscribe(action, ThreadOption.PublisherThread);
+        public SubscriptionToken Subscribe(Action<TPayload> action) => Subscribe(action, ThreadOption.PublisherThread);
 
-        public void Subscribe(Action<TPayload> action, ThreadOption threadOption) => AddSubscription(action, threadOption);
+        public SubscriptionToken Subscribe(Action<TPayload> action, ThreadOption threadOption) => AddSubscription(action, threadOption);
 
         public void Unsubscribe(Action<TPayload> action) => RemoveSubscription(action);
 

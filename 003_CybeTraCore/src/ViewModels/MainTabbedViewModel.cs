@@ -24,6 +24,7 @@ namespace CybeTra.Core.ViewModels
         #region Fields
 
         private readonly IYieldNavigationService yieldNavigationService;
+        private SubscriptionToken signOutSubscriptionToken;
 
         #endregion
 
@@ -37,7 +38,7 @@ namespace CybeTra.Core.ViewModels
                 IEventAggregator eventAggregator) : base(navigationService, baseViewModelServiceContainer)
         {
             // Runs on the UI thread because it navigates.
-            EventAggregator.GetEvent<SignOutEvent>().Subscribe(async () => await NavigateToWelcome(), ThreadOption.UIThread);
+            SubscribeToSignOut();
 
             yieldNavigationService = new YieldNavigationService(containerProvider, windowManager, eventAggregator, pageAccessor);
         }
@@ -49,12 +50,26 @@ namespace CybeTra.Core.ViewModels
             base.OnNavigatedFrom(parameters);
             // Stops a version request that is still running once the host is left.
             HandleDataCancellation();
+            if (signOutSubscriptionToken != null)
+            {
+                EventAggregator.GetEvent<SignOutEvent>().Unsubscribe(signOutSubscriptionToken);
+                signOutSubscriptionToken = null;
+            }
+        }
+
+        private void SubscribeToSignOut()
+        {
+            if (signOutSubscriptionToken == null)
+            {
+                signOutSubscriptionToken = EventAggregator.GetEvent<SignOutEvent>().Subscribe(async () => await NavigateToWelcome(), ThreadOption.UIThread);
+            }
         }
 
         public override async void OnNavigatedTo(INavigationParameters parameters)
         {
             // Runs without being awaited because the base method is async void.
             base.OnNavigatedTo(parameters);
+            SubscribeToSignOut();
             await InitAppUpdateFlow();
         }
 
