@@ -1,4 +1,6 @@
 using System.Diagnostics;
+using Microsoft.Maui.Controls;
+using CybeTra.Views.Welcome;
 using Xunit;
 
 namespace CybeTra.Tests;
@@ -46,6 +48,14 @@ public class SignInTests(AppHarness app)
         Assert.Contains("[browser] sign-in page", screen);
         Assert.Contains("[page] Welcome", screen);
         Assert.Contains("[tab] Growing Conditions *", app.Do("tap Sign in"));
+
+        // The tabs left at the first sign-out no longer answer a later one: one Welcome page a sign-out.
+        var welcomePages = WelcomePages();
+        SignOut();
+        Assert.Equal(welcomePages + 1, WelcomePages());
+        app.Do("tap Login");
+        Showing("[browser] sign-in page");
+        app.Do("tap Sign in");
     }
 
     [Fact]
@@ -97,6 +107,10 @@ public class SignInTests(AppHarness app)
         Thread.Sleep(6000);
         return Logged(seen);
     }
+
+    /// <summary>The Welcome pages the window holds open over one another.</summary>
+    private static int WelcomePages() =>
+        Application.Current!.Windows[0].Page!.Navigation.ModalStack.Count(page => page is NavigationPage { CurrentPage: WelcomePage });
 
     /// <summary>The screen once it shows <paramref name="text"/>: a step settles while the app may still wait on the server.</summary>
     private string Showing(string text)
