@@ -52,7 +52,7 @@ object PhenomenonJson(string id, string fallbackName) => farm.Phenomena.TryGetVa
     ? new { id = p.Id, name = p.Name, description = p.Description, aliases = p.Aliases ?? new List<string>(), validUnitsOfMeasure = p.ValidUnitsOfMeasure ?? new List<string>(), measurementType = p.MeasurementType }
     : new { id, name = fallbackName, description = fallbackName, aliases = new List<string>(), validUnitsOfMeasure = new List<string>(), measurementType = (string)null };
 
-// The value of one reading in the requested units (E5, E6, E8).
+// The value of one reading in the requested units (stream group readings, 180-day outlook, latest readings).
 object ValueJson(StreamRt s, Reading r, (string Unit, Func<double, double> Convert, int Decimals) u, (double? Min, double? Max, double? Precip)? climo = null)
 {
     double? C(double? x) => x == null ? null : Math.Round(u.Convert(x.Value), u.Decimals + 1);
@@ -74,7 +74,7 @@ object ValueJson(StreamRt s, Reading r, (string Unit, Func<double, double> Conve
     };
 }
 
-// The E5/E6 reading shape of one stream's readings, converted to the requested units.
+// The reading shape of one stream's readings (stream group readings, 180-day outlook), converted to the requested units.
 object ReadingsJson(StreamRt s, IEnumerable<Reading> readings, Dictionary<string, string> targets, string depthUnit, string type = null, Func<Reading, (double? Min, double? Max, double? Precip)> climo = null)
 {
     var u = farm.UnitFor(s, targets);
@@ -100,7 +100,7 @@ object ReadingsJson(StreamRt s, IEnumerable<Reading> readings, Dictionary<string
     };
 }
 
-// ------------------------------------------------------------------ E1, E2, E3, E4
+// ------------------------------------------------------------------ app version, app metadata, sites, user events
 
 app.MapGet("/api/v1/versions", (HttpContext ctx) =>
 {
@@ -155,7 +155,7 @@ app.MapPost("/api/v1/UserEvent/NotifyUserEvent", async (HttpContext ctx) =>
 });
 app.MapGet("/api/v1/UserEvent", () => Results.Json(userEvents.ToArray()));
 
-// ------------------------------------------------------------------ E5 / E12 (same path)
+// ------------------------------------------------------------------ stream group readings and SOP evaluations (same path)
 
 app.MapGet("/api/v1/PhenomenaStreamGroup/{psgId}/Reading", (HttpContext ctx, string psgId) =>
 {
@@ -167,7 +167,7 @@ app.MapGet("/api/v1/PhenomenaStreamGroup/{psgId}/Reading", (HttpContext ctx, str
 
     if (ctx.Request.Query.ContainsKey("actuals") || ctx.Request.Query.ContainsKey("predictions"))
     {
-        // E12: hourly SOP evaluations, or plain values for streams (wind direction with sops=false).
+        // Hourly SOP evaluations, or plain values for streams (wind direction with sops=false).
         var sops = QBool(ctx, "sops") ?? true;
         var hours = Farm.Hours(from, to).Where(h => (h + 1) * 3600_000L <= Farm.NowMs ? actuals == true : predictions == true).ToList();
         var result = new List<object>();
@@ -202,7 +202,7 @@ app.MapGet("/api/v1/PhenomenaStreamGroup/{psgId}/Reading", (HttpContext ctx, str
         return Results.Json(new { readings = result });
     }
 
-    // E5: filtered by phenomena and time, aggregated to the frequency, converted to the units asked.
+    // Stream group readings: filtered by phenomena and time, aggregated to the frequency, converted to the units asked.
     var targets = farm.TargetUnits(ctx.Request.Query["unitOfMeasure"].Where(v => v != null));
     var sumUp = QBool(ctx, "sumUp") ?? false;
     var limit = (int)QLong(ctx, "limit", 0);
@@ -214,7 +214,7 @@ app.MapGet("/api/v1/PhenomenaStreamGroup/{psgId}/Reading", (HttpContext ctx, str
     return Results.Json(new { readings });
 });
 
-// ------------------------------------------------------------------ E6: 180-day outlook
+// ------------------------------------------------------------------ 180-day outlook
 
 app.MapGet("/api/v1/180dayweather/reading", (HttpContext ctx) =>
 {
@@ -243,7 +243,7 @@ app.MapGet("/api/v1/180dayweather/reading", (HttpContext ctx) =>
     return Results.Json(new { readings });
 });
 
-// ------------------------------------------------------------------ E7, E8, E9, E10
+// ------------------------------------------------------------------ streams, latest readings, stream groups
 
 object StreamJson(StreamRt s, string heightUnit)
 {
@@ -316,7 +316,7 @@ app.MapGet("/api/v1/PhenomenaStreamGroup/{psgId}", (string psgId) =>
 app.MapGet("/api/v1/PhenomenaStream/{id}", (HttpContext ctx, string id) =>
     farm.Streams.TryGetValue(id, out var s) ? Results.Json(StreamJson(s, Q(ctx, "heightUnit"))) : NotFound($"stream {id}"));
 
-// ------------------------------------------------------------------ E11: growth stages
+// ------------------------------------------------------------------ growth stages
 
 app.MapGet("/api/v1/plantings/{plantingId}/growth_stages", (string plantingId) =>
 {
@@ -335,7 +335,7 @@ app.MapGet("/api/v1/plantings/{plantingId}/growth_stages", (string plantingId) =
     }));
 });
 
-// ------------------------------------------------------------------ E13, E14, E15: SOP rules and config
+// ------------------------------------------------------------------ SOP rules and config
 
 app.MapGet("/api/v1/PhenomenaStreamGroup/{psgId}/SopsInfo", (string psgId) =>
 {
@@ -388,7 +388,7 @@ app.MapPost("/api/v1/PhenomenaStreamGroup/{psgId}/SopsConfig", async (HttpContex
     return Results.Ok();
 });
 
-// ------------------------------------------------------------------ E16: 15-day hourly forecast
+// ------------------------------------------------------------------ 15-day hourly forecast
 
 app.MapGet("/api/v1/weather/forecast/hourly/15day", (HttpContext ctx) =>
 {

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace CybeTra.Tests;
 
-// Weather Forecast tab: days built from the server's 15-day hourly forecast (E16), and the cached
+// Weather Forecast tab: days built from the server's 15-day hourly forecast, and the cached
 // forecast when the fetch fails.
 [Collection("App")]
 public class WeatherForecastTests(AppHarness app)
