@@ -11,7 +11,7 @@ namespace CybeTra.ContentViews;
 [XamlFilePath("ContentViews\\WeatherForecastSubForecastView.xaml")]
 public partial class WeatherForecastSubForecastView : ContentView
 {
-    private sealed partial class ci
+    private sealed partial class SubForecastItemLoader
     {
         internal object[] parentValues;
         internal WeatherForecastSubForecastView root;

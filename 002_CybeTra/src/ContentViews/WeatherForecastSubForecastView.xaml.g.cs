@@ -45,7 +45,7 @@ namespace CybeTra.ContentViews {
             SubForecastsStackLayout.SetBinding(BindableLayout.ItemsSourceProperty, new Binding("SubWeatherForecasts"));
 
             var SubForecastTemplate = new DataTemplate();
-            var SubForecastTemplateLoader = new ci();
+            var SubForecastTemplateLoader = new SubForecastItemLoader();
             SubForecastTemplateLoader.parentValues = new object[] { SubForecastTemplate, SubForecastsStackLayout, MainGrid, this };
             SubForecastTemplateLoader.root = this;
             SubForecastTemplate.LoadTemplate = SubForecastTemplateLoader.LoadDataTemplate;

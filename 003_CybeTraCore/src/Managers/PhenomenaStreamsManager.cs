@@ -107,7 +107,7 @@ namespace CybeTra.Core.Managers
                     }
 
                     // Now separate the phenomena streams out and pivot to be tied for each individual phenomena stream objects
-                    var phenomenaSweetStreams = new List<PhenomenaStream>();
+                    var allPhenomenaStreams = new List<PhenomenaStream>();
                     foreach (var phenomenaStreamsGrouped in phenomenaStreamsGroupedCollection)
                     {
                         phenomenaStreamsGrouped.ForEach(phenomenaStream =>
@@ -118,10 +118,10 @@ namespace CybeTra.Core.Managers
                             phenomenaTransformationService.NormalisePhenomenaId(phenomenaStream);
                         });
 
-                        phenomenaSweetStreams.AddRange(phenomenaStreamsGrouped);
+                        allPhenomenaStreams.AddRange(phenomenaStreamsGrouped);
                     }
 
-                    return Observable.Return(new Models.API.ResponseData.PhenomenaStream.PhenomenaStreams(phenomenaSweetStreams));
+                    return Observable.Return(new Models.API.ResponseData.PhenomenaStream.PhenomenaStreams(allPhenomenaStreams));
                 });
         }
 

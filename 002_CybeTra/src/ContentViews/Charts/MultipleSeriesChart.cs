@@ -148,7 +148,7 @@ public class MultipleSeriesChart : BaseSfChart
         ChartSeries chartSeries;
         // A prediction gets the dashed stroke and a colour only when its template yields a
         // LineSeries. If PredictionsSeriesTemplate is null, nothing is added.
-        if (viewModel is NamedPredictionsChartSeries chartSeries2)
+        if (viewModel is NamedPredictionsChartSeries predictionsChartSeries)
         {
             chartSeries = PredictionsSeriesTemplate?.CreateContent() as ChartSeries;
             if (chartSeries is LineSeries lineSeries)
@@ -156,7 +156,7 @@ public class MultipleSeriesChart : BaseSfChart
                 // Dash length and gap come from the dimensions resource dictionary; both keys must
                 // exist and hold doubles, or the casts fail.
                 lineSeries.StrokeDashArray = new DoubleCollection { ChartDashStrokeWidth, ChartDashStrokeSpacing };
-                RetrieveAndAssignSeriesColor(chartSeries2, lineSeries);
+                RetrieveAndAssignSeriesColor(predictionsChartSeries, lineSeries);
             }
         }
         else

@@ -6,7 +6,7 @@ namespace CybeTra.Views.DetailedCharts;
 
 public partial class StandardOperatingProceduresHourlyChartPage
 {
-	private sealed partial class ae
+	private sealed partial class DetailItemLoader
 	{
 		/// <summary>
 		/// Builds one expandable rule row: header in row 0, hourly strip in row 1, conditions in
@@ -111,7 +111,7 @@ public partial class StandardOperatingProceduresHourlyChartPage
 			conditionsStackLayout.SetBinding(BindableLayout.ItemsSourceProperty, new Binding("Conditions"));
 			// The condition template gets the same root so its resource lookups and page bindings
 			// resolve the same way as this one.
-			af conditionItemTemplate = new af();
+			ConditionItemLoader conditionItemTemplate = new ConditionItemLoader();
 			conditionItemTemplate.root = root;
 			BindableLayout.SetItemTemplate(conditionsStackLayout, new DataTemplate(conditionItemTemplate.LoadDataTemplate));
 

@@ -12,7 +12,7 @@ public partial class StandardOperatingProceduresHourlyChartPage : BaseContentPag
         IEventAggregator eventAggregator)
     {
         InitializeComponent();
-        BindableLayout.SetItemTemplate(DetailItemsStackLayout, new DataTemplate(new ae { root = this }.LoadDataTemplate));
+        BindableLayout.SetItemTemplate(DetailItemsStackLayout, new DataTemplate(new DetailItemLoader { root = this }.LoadDataTemplate));
         this.eventAggregator = eventAggregator;
 
         // Removes the OnSopExpanded event handler if it is already set.
@@ -31,7 +31,7 @@ public partial class StandardOperatingProceduresHourlyChartPage : BaseContentPag
         InvalidateMeasure();
     }
 
-    private sealed partial class ae
+    private sealed partial class DetailItemLoader
     {
         internal StandardOperatingProceduresHourlyChartPage root;
     }
@@ -39,7 +39,7 @@ public partial class StandardOperatingProceduresHourlyChartPage : BaseContentPag
     /// <summary>
     /// Builds one condition of an expanded rule row: its name above its hourly strip.
     /// </summary>
-    private sealed partial class af
+    private sealed partial class ConditionItemLoader
     {
         internal StandardOperatingProceduresHourlyChartPage root;
 
