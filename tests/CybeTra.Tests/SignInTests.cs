@@ -32,12 +32,7 @@ public class SignInTests(AppHarness app)
     [Fact]
     public void Signing_out_goes_back_to_welcome_which_waits_for_login()
     {
-        if (app.Screen.Contains("[page] Welcome"))
-        {
-            Showing("[browser] sign-in page");
-            app.Do("tap Sign in");
-        }
-
+        app.SignedIn();
         var whileSignedOut = SignOut();
         app.Do("tap Login");
         var screen = Showing("[browser] sign-in page");

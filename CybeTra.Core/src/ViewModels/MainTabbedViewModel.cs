@@ -37,9 +37,6 @@ namespace CybeTra.Core.ViewModels
                 IPageAccessor pageAccessor,
                 IEventAggregator eventAggregator) : base(navigationService, baseViewModelServiceContainer)
         {
-            // Runs on the UI thread because it navigates.
-            SubscribeToSignOut();
-
             yieldNavigationService = new YieldNavigationService(containerProvider, windowManager, eventAggregator, pageAccessor);
         }
 
@@ -61,6 +58,7 @@ namespace CybeTra.Core.ViewModels
         {
             if (signOutSubscriptionToken == null)
             {
+                // Runs on the UI thread because it navigates.
                 signOutSubscriptionToken = EventAggregator.GetEvent<SignOutEvent>().Subscribe(async () => await NavigateToWelcome(), ThreadOption.UIThread);
             }
         }
