@@ -1,7 +1,12 @@
 using System.Globalization;
+using System.Text.Json;
 using System.Text.Json.Nodes;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Maui;
+using Microsoft.Maui.Controls;
+using CybeTra.ContentViews.Charts;
 using CybeTra.Core.Managers.Interfaces;
+using Syncfusion.Maui.Charts;
 using Xunit;
 
 namespace CybeTra.Tests;
@@ -11,6 +16,7 @@ namespace CybeTra.Tests;
 public class GrowingConditionsTests(AppHarness app)
 {
     const string Rain = "abf4dc15-6a36-3414-9d92-935c545c9dae", WaterBalance = "18324bba-cf1a-306f-86c7-3e8125cd73bd";
+    const string Temperature = "ecaebe94-8ad8-321b-ac35-becc9c6961d3", Pressure = "5942441e-290d-3b17-b9f5-976ac306a9ac";
 
     IUserDataManager User => app.Session.App.Services.GetRequiredService<IUserDataManager>();
 
@@ -50,6 +56,13 @@ public class GrowingConditionsTests(AppHarness app)
         Assert.Contains($"{Sum(rain):F1} mm Total", screen);
         Assert.Contains($"{Sum(waterBalance):F2} mm Total", screen);
         Assert.Contains("[series ColumnSeries] 7 points: " + Points(rain), screen);
+
+        // The day labels end before today's midnight in site time, whatever the phone's time zone (the machine's).
+        var axis = Application.Current!.Windows[0].Navigation.ModalStack[^1].GetVisualTreeDescendants().OfType<PastSevenDaysRainfallChart>().Single()
+            .GetVisualTreeDescendants().OfType<SfCartesianChart>().Single().XAxes[0];
+        var today = DateTimeOffset.UtcNow.ToOffset(User.SiteTimeZoneOffset).Date;
+        Assert.Equal("", axis.CreateLabel(today.ToOADate()));
+        Assert.NotEqual("", axis.CreateLabel(today.AddDays(-1).ToOADate()));
     }
 
     [Fact]
@@ -63,6 +76,24 @@ public class GrowingConditionsTests(AppHarness app)
         Assert.Equal(8, screen.Split('\n').Count(l => l.TrimStart().StartsWith("[chart]")));
         Assert.Contains($"{Sum(waterBalance):F2} mm Total", screen);
         Assert.Contains("[series ColumnSeries] 7 points: " + Points(rain), screen);
+    }
+
+    [Fact]
+    public void Next_seven_days_shows_humidity_at_a_location_without_temperature_or_pressure()
+    {
+        var data = JsonNode.Parse(File.ReadAllText(Path.Combine(FarmApiServer.RepoRoot, "stubs", "FarmApi", "farmdata.json")),
+            documentOptions: new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip })!;
+        var weather = data["streamSets"]!["weather"]!.AsArray();
+        foreach (var stream in weather.Where(s => (string)s!["phenomenaId"] is Temperature or Pressure).ToList()) weather.Remove(stream);
+        var file = Path.Combine(Directory.CreateTempSubdirectory("cybetra-data-").FullName, "farmdata.json");
+        File.WriteAllText(file, data.ToJsonString());
+        using var server = new FarmApiServer(file);
+
+        var output = SignInTests.Phone(server.BaseUrl, Directory.CreateTempSubdirectory("cybetra-phone-").FullName, "tap Sign in", "tap Next 7 days");
+
+        var screen = output[output.LastIndexOf("> tap Next 7 days")..];
+        Assert.Contains("Humidity", screen);
+        Assert.DoesNotContain("Pressure", screen);
     }
 
     [Fact]

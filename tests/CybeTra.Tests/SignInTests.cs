@@ -120,7 +120,7 @@ public class SignInTests(AppHarness app)
     }
 
     /// <summary>The host (another phone, as the server is read at start) on <paramref name="folder"/>: its output for the steps.</summary>
-    private static string Phone(string apiBaseUrl, string folder, params string[] steps)
+    internal static string Phone(string apiBaseUrl, string folder, params string[] steps)
     {
         var host = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true };
         host.ArgumentList.Add(Path.Combine(FarmApiServer.RepoRoot, "stubs", "Host", "bin", "Debug", "net10.0", "CybeTra.Host.dll"));

@@ -70,11 +70,10 @@ namespace CybeTra.Resources
             public static Microsoft.Maui.Graphics.Color DarkBlueColorDropShadowEndColor { get; } = (Microsoft.Maui.Graphics.Color)ColorResourcesDictionary[ResourceNames.DarkBlueColorDropShadowEndColor];
 
             /// <summary>
-            /// The series order is reversed: index 0 holds the eighth series colour and index 7
-            /// holds the first. A chart that takes colours by index therefore starts from the
-            /// eighth entry. All callers share this one array instance.
+            /// In series order: index 0 holds the first series colour and index 7 the eighth. All
+            /// callers share this one array instance.
             /// </summary>
-            public static Microsoft.Maui.Graphics.Color[] DefaultMultipleSeriesChartColors { get; } = { (Microsoft.Maui.Graphics.Color)ColorResourcesDictionary[ResourceNames.MultipleSeriesChartEighthSeriesColor], (Microsoft.Maui.Graphics.Color)ColorResourcesDictionary[ResourceNames.MultipleSeriesChartSeventhSeriesColor], (Microsoft.Maui.Graphics.Color)ColorResourcesDictionary[ResourceNames.MultipleSeriesChartSixthSeriesColor], (Microsoft.Maui.Graphics.Color)ColorResourcesDictionary[ResourceNames.MultipleSeriesChartFifthSeriesColor], (Microsoft.Maui.Graphics.Color)ColorResourcesDictionary[ResourceNames.MultipleSeriesChartFourthSeriesColor], (Microsoft.Maui.Graphics.Color)ColorResourcesDictionary[ResourceNames.MultipleSeriesChartThirdSeriesColor], (Microsoft.Maui.Graphics.Color)ColorResourcesDictionary[ResourceNames.MultipleSeriesChartSecondSeriesColor], (Microsoft.Maui.Graphics.Color)ColorResourcesDictionary[ResourceNames.MultipleSeriesChartFirstSeriesColor] };
+            public static Microsoft.Maui.Graphics.Color[] DefaultMultipleSeriesChartColors { get; } = { (Microsoft.Maui.Graphics.Color)ColorResourcesDictionary[ResourceNames.MultipleSeriesChartFirstSeriesColor], (Microsoft.Maui.Graphics.Color)ColorResourcesDictionary[ResourceNames.MultipleSeriesChartSecondSeriesColor], (Microsoft.Maui.Graphics.Color)ColorResourcesDictionary[ResourceNames.MultipleSeriesChartThirdSeriesColor], (Microsoft.Maui.Graphics.Color)ColorResourcesDictionary[ResourceNames.MultipleSeriesChartFourthSeriesColor], (Microsoft.Maui.Graphics.Color)ColorResourcesDictionary[ResourceNames.MultipleSeriesChartFifthSeriesColor], (Microsoft.Maui.Graphics.Color)ColorResourcesDictionary[ResourceNames.MultipleSeriesChartSixthSeriesColor], (Microsoft.Maui.Graphics.Color)ColorResourcesDictionary[ResourceNames.MultipleSeriesChartSeventhSeriesColor], (Microsoft.Maui.Graphics.Color)ColorResourcesDictionary[ResourceNames.MultipleSeriesChartEighthSeriesColor] };
 
             public static Microsoft.Maui.Graphics.Color TemperatureSeriesColor { get; } = (Microsoft.Maui.Graphics.Color)ColorResourcesDictionary[ResourceNames.TemperatureSeriesColor];
 

@@ -30,10 +30,10 @@ namespace CybeTra.Common.Helpers
                     // threshold.
                     var isHighAboveThreshold = rangeDataPoint.High >= maxThreshold;
                     var isLowBelowThreshold = rangeDataPoint.Low <= minThreshold;
-                    // When a range crosses both thresholds, the bottom is red and the top blue;
+                    // When a range crosses both thresholds, the bottom is blue and the top red;
                     // otherwise both ends take the same colour.
-                    bottomColor = isHighAboveThreshold ? "#EB7A7A" : isLowBelowThreshold ? "#8ED4FC" : "#FFFFFF";
-                    topColor = isLowBelowThreshold ? "#8ED4FC" : isHighAboveThreshold ? "#EB7A7A" : "#FFFFFF";
+                    bottomColor = isLowBelowThreshold ? "#8ED4FC" : isHighAboveThreshold ? "#EB7A7A" : "#FFFFFF";
+                    topColor = isHighAboveThreshold ? "#EB7A7A" : isLowBelowThreshold ? "#8ED4FC" : "#FFFFFF";
                 }
                 var gradient = new LinearGradientBrush
                 {

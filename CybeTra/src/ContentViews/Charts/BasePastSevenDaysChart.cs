@@ -15,6 +15,6 @@ public class BasePastSevenDaysChart : BaseSevenDaysChart
             return false;
         }
 
-        return labelDateTimeInSiteTime < nowInSiteTime.Date;
+        return labelDateTimeInSiteTime < new DateTimeOffset(nowInSiteTime.Date, nowInSiteTime.Offset);
     }
 }

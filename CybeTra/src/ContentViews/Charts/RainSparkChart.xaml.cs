@@ -113,14 +113,14 @@ public partial class RainSparkChart : BaseDayChart
         // The comparison on a lifted int? is false when either series or its points are null, so a
         // missing series gets the wide layout. Long-term bars follow PrimarySeries and short-term
         // bars SecondarySeries; each is sized on its own count.
-        var showSeriesSparingly = Model.TemperatureChart?.PrimarySeries?.DataPoints.Count <= 10;
+        var showSeriesSparingly = Model.RainChart?.PrimarySeries?.DataPoints.Count <= 10;
 
         // Width and Spacing sum to 1.0 in both layouts, so a sparse series (10 or fewer points)
         // draws thin bars, 0.06 of each slot, instead of wide blocks.
         longTermColumnSeries.Width = showSeriesSparingly ? 0.06 : 0.8;
         longTermColumnSeries.Spacing = showSeriesSparingly ? 0.94 : 0.2;
         
-        showSeriesSparingly = Model.TemperatureChart?.SecondarySeries?.DataPoints.Count <= 10;
+        showSeriesSparingly = Model.RainChart?.SecondarySeries?.DataPoints.Count <= 10;
         
         columnSeries.Width = showSeriesSparingly ? 0.06 : 0.8;
         columnSeries.Spacing = showSeriesSparingly ? 0.94 : 0.2;
