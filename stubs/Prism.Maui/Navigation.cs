@@ -240,6 +240,7 @@ namespace Prism.Navigation
 
             foreach (var (page, pageParameters) in created)
             {
+                ForEachTarget<INavigationAware>(page, aware => aware.OnNavigatingTo(pageParameters));
                 ForEachTarget<INavigatedAware>(page, aware => aware.OnNavigatedTo(pageParameters));
             }
 
@@ -466,6 +467,7 @@ namespace Prism.Navigation
         {
             foreach (var target in LifecycleTargets(page))
             {
+                (target as INavigationAware)?.OnNavigatingTo(parameters);
                 (target as INavigatedAware)?.OnNavigatedTo(parameters);
             }
         }

@@ -167,6 +167,10 @@ namespace Prism.Navigation
 
     public interface INavigationAware : INavigatedAware
     {
+        /// <summary>Called with the navigation's parameters before <see cref="INavigatedAware.OnNavigatedTo"/>.</summary>
+        void OnNavigatingTo(INavigationParameters parameters)
+        {
+        }
     }
 
     /// <summary>What the global navigation observers are told about each navigation request.</summary>

@@ -17,6 +17,7 @@ public class GrowingConditionsTests(AppHarness app)
 {
     const string Rain = "abf4dc15-6a36-3414-9d92-935c545c9dae", WaterBalance = "18324bba-cf1a-306f-86c7-3e8125cd73bd";
     const string Temperature = "ecaebe94-8ad8-321b-ac35-becc9c6961d3", Pressure = "5942441e-290d-3b17-b9f5-976ac306a9ac";
+    const string LeafWetness = "bd26abf9-fd85-380e-892d-a6d32bb58717", SoilMoisture = "447fbc5f-8efb-34c4-842c-5aa25bcd1678";
 
     IUserDataManager User => app.Session.App.Services.GetRequiredService<IUserDataManager>();
 
@@ -78,22 +79,64 @@ public class GrowingConditionsTests(AppHarness app)
         Assert.Contains("[series ColumnSeries] 7 points: " + Points(rain), screen);
     }
 
-    [Fact]
-    public void Next_seven_days_shows_humidity_at_a_location_without_temperature_or_pressure()
+    /// <summary>Another phone on the server's data as <paramref name="change"/> leaves it: its output for the steps.</summary>
+    static string PhoneOn(Action<JsonNode> change, params string[] steps)
     {
         var data = JsonNode.Parse(File.ReadAllText(Path.Combine(FarmApiServer.RepoRoot, "stubs", "FarmApi", "farmdata.json")),
             documentOptions: new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip })!;
-        var weather = data["streamSets"]!["weather"]!.AsArray();
-        foreach (var stream in weather.Where(s => (string)s!["phenomenaId"] is Temperature or Pressure).ToList()) weather.Remove(stream);
+        change(data);
         var file = Path.Combine(Directory.CreateTempSubdirectory("cybetra-data-").FullName, "farmdata.json");
         File.WriteAllText(file, data.ToJsonString());
         using var server = new FarmApiServer(file);
+        return SignInTests.Phone(server.BaseUrl, Directory.CreateTempSubdirectory("cybetra-phone-").FullName, steps);
+    }
 
-        var output = SignInTests.Phone(server.BaseUrl, Directory.CreateTempSubdirectory("cybetra-phone-").FullName, "tap Sign in", "tap Next 7 days");
+    [Fact]
+    public void Next_seven_days_shows_humidity_at_a_location_without_temperature_or_pressure()
+    {
+        var output = PhoneOn(data =>
+        {
+            var weather = data["streamSets"]!["weather"]!.AsArray();
+            foreach (var stream in weather.Where(s => (string)s!["phenomenaId"] is Temperature or Pressure).ToList()) weather.Remove(stream);
+        }, "tap Sign in", "tap Next 7 days");
 
         var screen = output[output.LastIndexOf("> tap Next 7 days")..];
         Assert.Contains("Humidity", screen);
         Assert.DoesNotContain("Pressure", screen);
+    }
+
+    [Fact]
+    public void Sensor_depths_chart_apart_and_leave_no_series_behind_on_another_location()
+    {
+        // Broke Block (shown first) gets a second soil moisture sensor at 30 cm, kept at 45-50 %, and leaf wetness at 20 and 40 cm.
+        var output = PhoneOn(data =>
+        {
+            var streams = JsonNode.Parse(data["streamSets"]!["weather"]!.ToJsonString())!.AsArray();
+            var leafWetness = streams.First(s => (string)s!["phenomenaId"] == LeafWetness)!;
+            leafWetness["depth"] = new JsonObject { ["value"] = 20, ["units"] = "cm" };
+            var deeperLeafWetness = leafWetness.DeepClone();
+            deeperLeafWetness["depth"]!["value"] = 40;
+            var deeperSoilMoisture = streams.First(s => (string)s!["phenomenaId"] == SoilMoisture)!.DeepClone();
+            deeperSoilMoisture["depth"]!["value"] = 30;
+            deeperSoilMoisture["min"] = 45;
+            deeperSoilMoisture["base"] = 45;
+            streams.Add(deeperLeafWetness);
+            streams.Add(deeperSoilMoisture);
+            data["streamSets"]!["depths"] = streams;
+            data["sites"]![0]!["locations"]!.AsArray().First(l => (string)l!["place_id"] == "loc-broke")!["psgs"]![0]!["streamSet"] = "depths";
+        }, "tap Sign in", "tap 180 days", "tap EditTilesButton", "drag Soil Moisture Content 30 cm to Air Temperature",
+            "tap GrowingConditionsTilesConfigurationPageBackIconGrid", "tap Soil moisture 30 cm", "tap Close",
+            "tap Next 7 days", "tap Broke Block", "tap POKOLBIN BLOCK");
+
+        var tileChart = output[output.IndexOf("> tap Soil moisture 30 cm")..output.IndexOf("> tap Close")];
+        var values = System.Text.RegularExpressions.Regex.Matches(tileChart, @"\(\d\d/\d\d 00:00 ([\d.]+)\)").Select(m => double.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture)).ToList();
+        Assert.NotEmpty(values);
+        Assert.All(values, v => Assert.InRange(v, 45, 50));
+
+        var pokolbin = output[output.LastIndexOf("> tap POKOLBIN BLOCK")..];
+        Assert.Contains("[tap] Pokolbin Block", pokolbin);
+        Assert.DoesNotContain("Leaf wetness 20 cm", pokolbin);
+        Assert.DoesNotContain("Leaf wetness 40 cm", pokolbin);
     }
 
     [Fact]

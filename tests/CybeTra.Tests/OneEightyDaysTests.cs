@@ -1,6 +1,9 @@
 using System.Text.Json.Nodes;
+using System.Windows.Input;
 using Microsoft.Extensions.DependencyInjection;
+using Prism.Ioc;
 using CybeTra.Core.Managers.Interfaces;
+using CybeTra.Core.ViewModels.GrowingConditions;
 using Xunit;
 
 namespace CybeTra.Tests;
@@ -106,6 +109,16 @@ public class OneEightyDaysTests(AppHarness app)
         app.Do("tap Wind");
 
         Assert.Contains("[segments] Past 7 days | Next 7 days | 180 days *", app.Do("tap clear.png"));
+
+        // Before a chart has loaded (or after a failed load) the legend's toggles change nothing.
+        using var scope = app.Session.App.Services.CreateScope();
+        var unloaded = ((IServiceProvider)scope.ServiceProvider.GetRequiredService<IContainerProvider>()).GetRequiredService<NextFourteenDaysChartViewModel>();
+        foreach (ICommand toggle in new[] { unloaded.ToggleTemperatureCommand, unloaded.ToggleRainCommand, unloaded.ToggleWindCommand })
+        {
+            toggle.Execute(null);
+        }
+
+        Assert.Null(unloaded.FourteenDaysChart);
     }
 
     [Fact]

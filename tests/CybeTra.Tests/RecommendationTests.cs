@@ -1,6 +1,12 @@
 using System.Globalization;
+using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json.Linq;
+using Prism.Ioc;
+using Prism.Navigation;
+using CybeTra.Core.Models.API.ResponseData.StandardOperatingProcedures;
+using CybeTra.Core.ViewModels.DetailedCharts;
 using Xunit;
+using HourlyData = CybeTra.Core.Common.VisualStates.StandardOperatingProceduresHourlyData.DataAvailability;
 
 namespace CybeTra.Tests;
 
@@ -53,6 +59,24 @@ public class RecommendationTests(AppHarness app)
         Assert.DoesNotContain("[tap] HourlyChartPreviousDayButton", lines);
 
         Assert.Contains("[page] Recommendation", app.Do("tap Close"));
+    }
+
+    [Fact]
+    public void A_day_of_a_load_without_readings_opens_an_hourly_page_that_shows_the_load_error()
+    {
+        using var scope = app.Session.App.Services.CreateScope();
+        var hourly = ((IServiceProvider)scope.ServiceProvider.GetRequiredService<IContainerProvider>()).GetRequiredService<StandardOperatingProceduresHourlyChartViewModel>();
+
+        // What the Recommendation tab hands on after a load that returned no readings.
+        hourly.OnNavigatedTo(new NavigationParameters
+        {
+            { "Information", new List<StandardOperatingProceduresReadings>() },
+            { "WindDirectionsReadings", null },
+            { "Index", 1 },
+            { "RulesInfo", new List<StandardOperatingProceduresRulesInfo>() },
+        });
+
+        Assert.Equal(HourlyData.LoadError, hourly.DataAvailabilityState);
     }
 
     [Fact]

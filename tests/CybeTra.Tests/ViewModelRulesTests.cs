@@ -2,7 +2,9 @@ using System.Windows.Input;
 using Common.Phenomena.Manager;
 using Common.Phenomena.Services;
 using CybeTra.Core.Common;
+using CybeTra.Core.DataStores;
 using CybeTra.Core.Managers;
+using CybeTra.Core.PartialViewModels;
 using CybeTra.Core.Models.GrowingConditions;
 using CybeTra.Core.Models.API.ResponseData.Sites;
 using CybeTra.Core.Processors;
@@ -17,6 +19,7 @@ using Xunit;
 using SiteSelectorData = CybeTra.Core.Common.VisualStates.SiteSelector.DataAvailability;
 using SopConfigData = CybeTra.Core.Common.VisualStates.StandardOperatingProceduresHourlyData.DataAvailability;
 using LocationsData = CybeTra.Core.Common.VisualStates.Locations.DataAvailability;
+using ChartsData = CybeTra.Core.Common.VisualStates.GrowingConditions.Charts.DataAvailability;
 
 namespace CybeTra.Tests;
 
@@ -158,6 +161,24 @@ public class ViewModelRulesTests : IDisposable
         Assert.Empty(viewModel.HeaderItems);
         Assert.Empty(viewModel.StandardOperatingProceduresChildren);
         Assert.True(viewModel.IsRecommendationErrorVisible);
+    }
+
+    [Fact]
+    public async Task Seven_day_charts_end_in_a_load_error_when_every_reading_request_fails()
+    {
+        Assert.True(await app.UserData.EnsureSiteDetailsAvailable() && await app.UserData.EnsureLocationAvailable());
+        var unreachable = new GrowingConditionsManager(new ApiClient("http://127.0.0.1:9"), app.Diagnostics, new PhenomenaTransformationService(), app.Cache, new InternalRestService());
+        var unitDetails = new UnitDetailsManager(new UnitDetailsService());
+        var past = new GrowingConditionsPastSevenDaysChart(app.Translate, unreachable, app.Diagnostics, app.UserData, new EventAggregator(),
+            new GrowingConditionsDataStore(), new TimeZoneService(app.Diagnostics), unitDetails, app.Preferences, new InlineDevice(), app.Dialogs);
+        var next = new GrowingConditionsNextSevenDaysChart(app.Translate, unreachable, app.Diagnostics, app.UserData, new EventAggregator(),
+            new GrowingConditionsDataStore(), new TimeZoneService(app.Diagnostics), new InlineDevice(), unitDetails, app.Preferences, app.Dialogs);
+
+        await past.LoadData();
+        await next.LoadData();
+
+        await Until(() => past.ChartsDataAvailability == ChartsData.LoadError && next.ChartsDataAvailability == ChartsData.LoadError,
+            () => $"past {past.ChartsDataAvailability}, next {next.ChartsDataAvailability}");
     }
 
     private static List<string> Names(IEnumerable<Site> sites) => sites.Select(s => s.Name).ToList();

@@ -418,9 +418,9 @@ namespace CybeTra.Core.PartialViewModels
             Exception exception)
         {
             DiagnosticsService.TrackError(exception);
+            HandlePhenomenaGroupRetrievalFailure();
             // Swapping the error for an empty group keeps the observable chain alive, so the other
-            // charts can still complete. The error is only logged here, and ChartsDataAvailability
-            // is not set to LoadError.
+            // charts can still complete; the view is marked as failed.
             return Observable.Return(PhenomenaStreamGroupReadings.Empty);
         }
 

@@ -130,7 +130,7 @@ namespace CybeTra.Core.PartialViewModels
                 return;
             }
 
-            LoadChartData();
+            await LoadChartData();
         }
 
         public override async void OnNavigatedTo(INavigationParameters parameters)
@@ -221,6 +221,9 @@ namespace CybeTra.Core.PartialViewModels
                 await HandleErrors(alertTitle, alertMessage);
                 return;
             }
+
+            // Get rid of any existing series for Leaf Wetness
+            await ClearChartSeries(LeafWetnessChart);
 
             // Flattens every group's readings into a single list and drops duplicate
             // weather-station streams for the user's weather station group. The list is then
@@ -315,7 +318,7 @@ namespace CybeTra.Core.PartialViewModels
             await ProcessWindReadings(windReadings, beginningOfTomorrowOffset, weekFutureOffset);
         }
 
-        private void LoadChartData(bool isRefreshing = false)
+        private async Task LoadChartData(bool isRefreshing = false)
         {
             try
             {
@@ -339,7 +342,7 @@ namespace CybeTra.Core.PartialViewModels
                     siteId = phenomenaStreamGroup.Id;
                 }
 
-                RetrieveNextSevenDaysData();
+                await RetrieveNextSevenDaysData();
             }
             catch (Exception exception) 
             {
@@ -409,12 +412,10 @@ namespace CybeTra.Core.PartialViewModels
                     DiagnosticsService, cancellationToken);
         }
 
-        private void ExecuteRefreshChartsCommand()
+        private async void ExecuteRefreshChartsCommand()
         {
-            // LoadChartData starts the retrieval without waiting for it, so the refresh indicator
-            // is cleared as soon as the request has been issued, not when the data arrives.
             IsRefreshing = true;
-            LoadChartData(true);
+            await LoadChartData(true);
             IsRefreshing = false;
         }
 

@@ -1395,16 +1395,11 @@ public class OneEightyDaysProcessor : IOneEightyDaysProcessor
 
     private (DateTimeOffset, DateTimeOffset) RetrieveCurrentTo28DaysTimeRange()
     {
-        // This range is built from the device clock, not from NowInSiteTime.
-        var startTime = DateTime.Now;
-
-        var startTimeDayWithoutTime = new DateTime(startTime.Year, startTime.Month, startTime.Day);
-        var start = new DateTimeOffset(startTimeDayWithoutTime);
+        var start = this.NowInSiteTime.BeginningOfDay();
 
         // The range covers 28 whole days and ends one tick before midnight of day 28, so no
         // reading from the next day is included.
-        var end = startTimeDayWithoutTime.AddDays(NumOfDaysInCalendarView).AddTicks(-1);
-        var endDateTimeOffset = new DateTimeOffset(end);
+        var endDateTimeOffset = start.AddDays(NumOfDaysInCalendarView).AddTicks(-1);
 
         return (start, endDateTimeOffset);
     }

@@ -156,9 +156,9 @@ namespace CybeTra.Core.ViewModels.DetailedCharts
         {
             base.OnNavigatedTo(parameters);
 
-            // A missing or empty readings list leaves the page as it is, still in the loading
-            // state.
-            if (!parameters.TryGetValue("Information", out List<StandardOperatingProceduresReadings> indexList) || indexList == null || indexList.Count() == 0)
+            // A missing readings list leaves the page as it is, still in the loading state; an
+            // empty one shows the load error below.
+            if (!parameters.TryGetValue("Information", out List<StandardOperatingProceduresReadings> indexList) || indexList == null)
             {
                 return;
             }

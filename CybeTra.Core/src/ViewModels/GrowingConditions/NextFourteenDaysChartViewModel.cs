@@ -283,9 +283,9 @@ namespace CybeTra.Core.ViewModels.GrowingConditions
 
         private void ExecuteToggleTemperatureCommand()
         {
-            // Assumes a chart has been built. Before a successful load FourteenDaysChart is null
-            // and this throws.
-            FourteenDaysChart!.IsTempVisible = !FourteenDaysChart.IsTempVisible;
+            // Before a successful load there is no chart to toggle.
+            if (FourteenDaysChart == null) return;
+            FourteenDaysChart.IsTempVisible = !FourteenDaysChart.IsTempVisible;
 
             var analyticsEvent = FourteenDaysChart.IsTempVisible ? "Next14TempShown" : "Next14TempHidden";
             DiagnosticsService.TrackEvent(analyticsEvent);
@@ -293,7 +293,8 @@ namespace CybeTra.Core.ViewModels.GrowingConditions
 
         private void ExecuteToggleRainCommand()
         {
-            FourteenDaysChart!.IsRainVisible = !FourteenDaysChart.IsRainVisible;
+            if (FourteenDaysChart == null) return;
+            FourteenDaysChart.IsRainVisible = !FourteenDaysChart.IsRainVisible;
 
             var analyticsEvent = FourteenDaysChart.IsRainVisible ? "Next14RainShown" : "Next14RainHidden";
             DiagnosticsService.TrackEvent(analyticsEvent);
@@ -301,7 +302,8 @@ namespace CybeTra.Core.ViewModels.GrowingConditions
 
         private void ExecuteToggleWindCommand()
         {
-            FourteenDaysChart!.IsWindVisible = !FourteenDaysChart.IsWindVisible;
+            if (FourteenDaysChart == null) return;
+            FourteenDaysChart.IsWindVisible = !FourteenDaysChart.IsWindVisible;
 
             var analyticsEvent = FourteenDaysChart.IsWindVisible ? "Next14WindShown" : "Next14WindHidden";
             DiagnosticsService.TrackEvent(analyticsEvent);

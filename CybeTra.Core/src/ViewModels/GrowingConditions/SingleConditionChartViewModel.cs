@@ -270,8 +270,9 @@ public class SingleConditionChartViewModel : BaseViewModel, IBaseDayChartViewMod
         }
         else
         {
-            var phenomenaStreamReadings = phenomenaStreamGroupReadings.Readings?.FirstOrDefault();
-            // Only the first stream is charted, and any further streams are ignored.
+            // The stream at the tapped tile's depth is charted (for a tile without a depth, one
+            // without a depth).
+            var phenomenaStreamReadings = phenomenaStreamGroupReadings.Readings?.FirstOrDefault(readings => readings.Depth?.Value == TileModel.Depth?.Value);
             _ = ProcessReadings(phenomenaStreamReadings, timeRange);
         }
     }

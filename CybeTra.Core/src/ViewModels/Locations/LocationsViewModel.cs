@@ -688,8 +688,12 @@ public class LocationsViewModel : BaseViewModel, ISiteDetailsAware, IActiveAware
                 phenomenaStreamGroup = location.PhenomenaStreamGroups.FirstOrDefault(psg => psg.NodeId == location.NodeId);
             }
 
-            // A location without any matching stream group keeps whatever reading it had.
-            if (phenomenaStreamGroup != null)
+            // A location without any matching stream group has its reading cleared.
+            if (phenomenaStreamGroup == null)
+            {
+                location.ClearReadingValue();
+            }
+            else
             {
                 // When there are no readings at all for the selected phenomenon, every location's
                 // value is cleared.
@@ -705,10 +709,10 @@ public class LocationsViewModel : BaseViewModel, ISiteDetailsAware, IActiveAware
                         continue;
                     }
 
-                    // A reading without a value leaves the location's previous value in place
-                    // rather than clearing it.
+                    // A reading without a value clears the location's previous value.
                     if (latestReading.ReadingsValue is null)
                     {
+                        location.ClearReadingValue();
                         continue;
                     }
 
@@ -1101,13 +1105,6 @@ public class LocationsViewModel : BaseViewModel, ISiteDetailsAware, IActiveAware
         var locationsMatchingSearchPhrase = RetrieveLocationsMatchingSearchPhrase();
 
         var (addedLocations, removedLocations) = RetrieveLocationCollectionsToAddAndRemove(locationsMatchingSearchPhrase);
-
-        // With nothing to add or remove the method returns here. DataAvailabilityState is then not
-        // set to Loaded, and the IsSelected marks are not refreshed.
-        if (!addedLocations.Any() && !removedLocations.Any())
-        {
-            return;
-        }
 
         await DeviceService.BeginInvokeOnMainThreadAsync(async () =>
         {
