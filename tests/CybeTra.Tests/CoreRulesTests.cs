@@ -1,8 +1,11 @@
+using System.Globalization;
 using System.Reactive.Linq;
 using Akavache;
+using Newtonsoft.Json;
 using CybeTra.Core.Common;
 using CybeTra.Core.Extensions;
 using CybeTra.Core.Helpers;
+using CybeTra.Core.Managers;
 using CybeTra.Core.Models;
 using CybeTra.Core.Models.Charts;
 using CybeTra.Core.Models.Charts.Interfaces;
@@ -85,6 +88,61 @@ public class CoreRulesTests
         await preferences.Set("UnitSystem", UnitSystem.Metric);
         var back = await determiner.GetThresholds();
         Assert.Equal((3d, 32d, 10.2, UnitSystem.Metric), (back.MinTemp, back.MaxTemp, back.Precipitation, back.CurrentUnit));
+
+        // A first use with US units selected already gets the US thresholds.
+        var usPreferences = new InMemoryPreferenceService();
+        await usPreferences.Set("UnitSystem", UnitSystem.US);
+        var first = await new ThresholdDeterminer(usPreferences).GetThresholds();
+        Assert.Equal((37d, 90d, 0.4, UnitSystem.US), (first.MinTemp, first.MaxTemp, first.Precipitation, first.CurrentUnit));
+    }
+
+    [Fact]
+    public void Cached_decimals_read_back_the_same_after_a_change_of_language()
+    {
+        // The cache's serializer settings, as App.OnStart makes them.
+        var settings = new JsonSerializerSettings { Converters = new List<JsonConverter> { new DecimalConverter() } };
+        var culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("en-AU");
+            var cached = JsonConvert.SerializeObject(new CachedValue { Value = 12.5m, Optional = null }, settings);
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+
+            var read = JsonConvert.DeserializeObject<CachedValue>(cached, settings)!;
+
+            Assert.Equal(12.5m, read.Value);
+            Assert.Null(read.Optional);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+    }
+
+    [Fact]
+    public void Tiles_compare_the_same_whichever_way_round_and_keep_one_order()
+    {
+        // The default tile layout: air temperature at 0, wind at 2; "rain since day start" has no default position.
+        var comparer = new PhenomenaStreamsListingComparer(new UserDataManager(null, null, null, null, null, null, null, null, null));
+        var tiles = new[]
+        {
+            new TileModel { PhenomenaId = "Temperature", TileType = TileType.AirTemperature },
+            new TileModel { PhenomenaId = "Rain", TileType = TileType.RainSinceDayStart },
+            new TileModel { PhenomenaId = "Wind Speed", TileType = TileType.Wind },
+            new TileModel { TileType = TileType.Unknown },
+            new TileModel { TileType = TileType.Unknown },
+        };
+
+        foreach (var x in tiles)
+        {
+            foreach (var y in tiles)
+            {
+                Assert.Equal(Math.Sign(comparer.Compare(x, y)), -Math.Sign(comparer.Compare(y, x)));
+            }
+        }
+
+        Assert.Equal(new[] { TileType.AirTemperature, TileType.RainSinceDayStart, TileType.Wind, TileType.Unknown, TileType.Unknown },
+            tiles.Reverse().OrderBy(t => t, comparer).Select(t => t.TileType));
     }
 
     [Theory]
@@ -153,6 +211,12 @@ public class CoreRulesTests
 
         var nextVersionKey = new CacheService(new FixedVersionService("2.2")).CreateVersionedCacheKey(key);
         Assert.Equal("fetch 3", await cache.GetOrFetchObjectKeyedData(nextVersionKey, Fetch, caller: "RetrieveSites"));
+    }
+
+    private sealed class CachedValue
+    {
+        public decimal Value { get; set; }
+        public decimal? Optional { get; set; }
     }
 
     private sealed class FixedVersionService(string version) : IVersionService

@@ -1,6 +1,7 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
+using System.Globalization;
 
 namespace CybeTra.Core.Helpers
 {
@@ -24,8 +25,8 @@ namespace CybeTra.Core.Helpers
                 return token.ToObject<decimal>();
             }
 
-            // String parsing uses the current culture.
-            if (token.Type is JTokenType.String && decimal.TryParse($"{token}", out var decimalParsed))
+            // String parsing uses the invariant culture, as writing does.
+            if (token.Type is JTokenType.String && decimal.TryParse($"{token}", NumberStyles.Number, CultureInfo.InvariantCulture, out var decimalParsed))
             {
                 return decimalParsed;
             }
@@ -40,8 +41,9 @@ namespace CybeTra.Core.Helpers
 
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
         {
-            // Writes the value's text as a JSON string. A null or blank value writes nothing.
-            var jsonValue = value?.ToString();
+            // Writes the value's invariant text as a JSON string. A null or blank value writes
+            // nothing.
+            var jsonValue = Convert.ToString(value, CultureInfo.InvariantCulture);
             if (string.IsNullOrWhiteSpace(jsonValue))
             {
                 return;

@@ -89,8 +89,9 @@ namespace CybeTra.Core.Helpers
 
         public int Compare(IPhenomenaStreamUniqueKeyAware x, IPhenomenaStreamUniqueKeyAware y)
         {
-            // Null items or items without a phenomena id always sort after valid ones.
-            if (x == null && y == null) return 0;
+            // Null items or items without a phenomena id always sort after valid ones, and equal
+            // each other.
+            if (string.IsNullOrWhiteSpace(x?.PhenomenaId) && string.IsNullOrWhiteSpace(y?.PhenomenaId)) return 0;
             if (x == null || string.IsNullOrWhiteSpace(x.PhenomenaId)) return 1;
             if (y == null || string.IsNullOrWhiteSpace(y.PhenomenaId)) return -1;
 
@@ -112,20 +113,21 @@ namespace CybeTra.Core.Helpers
             // y is present but x is not in the user stored tile settings
             if (!xExists && yExists)
             {
-                // When the tile type has no default either, 1 is used for x.
+                // When the tile type has no default either, 1 is used for x, as in the default order.
                 var defaultPosition = RetrieveDefaultPosition(x.TileType) ?? 1;
                 if (defaultPosition < yPosition) return -1;
-                return 1;
+                if (defaultPosition > yPosition) return 1;
+                return 0;
             }
 
             // x is present but y is not in the user stored tile settings
             if (!yExists && xExists)
             {
-                // When y's tile type has no default, -1 is used, which places x after y for any
-                // non-negative position.
-                var defaultPosition = RetrieveDefaultPosition(y.TileType) ?? -1;
+                // When y's tile type has no default, 1 is used for y, as in the default order.
+                var defaultPosition = RetrieveDefaultPosition(y.TileType) ?? 1;
                 if (xPosition < defaultPosition) return -1;
-                return 1;
+                if (xPosition > defaultPosition) return 1;
+                return 0;
             }
 
             // Neither tile is in the saved layout, so type defaults or depth decide.

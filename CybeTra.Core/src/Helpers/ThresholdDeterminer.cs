@@ -22,14 +22,12 @@ namespace CybeTra.Core.Helpers
             var currentThreshold = await this.preferenceService.Get<ThresholdParam>("Thresholds");
             if (currentThreshold == null)
             {
-                // First use stores metric defaults; no conversion happens on this call even if US
-                // is selected.
+                // First use stores metric defaults, converted below when US is selected.
                 await SetDefaultThreshold();
+                currentThreshold = await this.preferenceService.Get<ThresholdParam>("Thresholds");
             }
-            else
-            {
-                await ApplyThresholdConversion(currentThreshold);
-            }
+
+            await ApplyThresholdConversion(currentThreshold);
             return await this.preferenceService.Get<ThresholdParam>("Thresholds");
         }
 
