@@ -1,13 +1,7 @@
-using CybeTra.PageModels;
 using System.Collections;
 using System.Windows.Input;
+using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
-using Prism.Events;
-using CybeTra.Events;
-using CybeTra.Resx;
-using Syncfusion.Maui.Core;
-using Syncfusion.Maui.Core.Carousel;
-using Syncfusion.Maui.DataSource;
 
 namespace CybeTra.ContentViews.Calendar 
 {
