@@ -111,7 +111,7 @@ public class GrowingConditionsTests(AppHarness app)
         // Broke Block (shown first) gets a second soil moisture sensor at 30 cm, kept at 45-50 %, and leaf wetness at 20 and 40 cm.
         var output = PhoneOn(data =>
         {
-            var streams = JsonNode.Parse(data["streamSets"]!["weather"]!.ToJsonString())!.AsArray();
+            var streams = data["streamSets"]!["weather"]!.DeepClone().AsArray();
             var leafWetness = streams.First(s => (string)s!["phenomenaId"] == LeafWetness)!;
             leafWetness["depth"] = new JsonObject { ["value"] = 20, ["units"] = "cm" };
             var deeperLeafWetness = leafWetness.DeepClone();
