@@ -40,7 +40,8 @@ public class GrowingConditionsTests(AppHarness app)
         return (Of(Rain), Of(WaterBalance));
     }
 
-    static double Sum(JsonArray data) => data.Sum(d => (double)d!["value"]!["sum"]!);
+    // Rounded to 2 places and shown as a plain number, as the legend shows its series' total.
+    static double Sum(JsonArray data) => Math.Round(data.Sum(d => (double)d!["value"]!["sum"]!), 2);
 
     string Points(JsonArray data) => string.Join(" ", data.Select(d =>
         $"({DateTimeOffset.FromUnixTimeMilliseconds((long)d!["timeStart"]!).ToOffset(User.SiteTimeZoneOffset):dd/MM HH:mm} {((double)d["value"]!["sum"]!).ToString("0.##", CultureInfo.InvariantCulture)})"));
@@ -54,8 +55,8 @@ public class GrowingConditionsTests(AppHarness app)
 
         Assert.Contains("[segments] Past 7 days *", screen);
         Assert.Equal(10, screen.Split('\n').Count(l => l.TrimStart().StartsWith("[chart]")));
-        Assert.Contains($"{Sum(rain):F1} mm Total", screen);
-        Assert.Contains($"{Sum(waterBalance):F2} mm Total", screen);
+        Assert.Contains($"{Sum(rain)} mm Total", screen);
+        Assert.Contains($"{Sum(waterBalance)} mm Total", screen);
         Assert.Contains("[series ColumnSeries] 7 points: " + Points(rain), screen);
 
         // The day labels end before today's midnight in site time, whatever the phone's time zone (the machine's).
@@ -75,7 +76,7 @@ public class GrowingConditionsTests(AppHarness app)
 
         Assert.Contains("[segments] Past 7 days | Next 7 days *", screen);
         Assert.Equal(8, screen.Split('\n').Count(l => l.TrimStart().StartsWith("[chart]")));
-        Assert.Contains($"{Sum(waterBalance):F2} mm Total", screen);
+        Assert.Contains($"{Sum(waterBalance)} mm Total", screen);
         Assert.Contains("[series ColumnSeries] 7 points: " + Points(rain), screen);
     }
 
@@ -166,6 +167,6 @@ public class GrowingConditionsTests(AppHarness app)
 
         Assert.Contains("[page] Growing Conditions", screen);
         Assert.Contains("[tap] " + other, screen);
-        Assert.Contains($"{rainTotal:F1} mm Total", screen);
+        Assert.Contains($"{rainTotal} mm Total", screen);
     }
 }
