@@ -8,8 +8,11 @@ using CybeTra.Core.Helpers;
 using CybeTra.Core.Managers;
 using CybeTra.Core.Models;
 using CybeTra.Core.Models.Charts;
+using CybeTra.Core.Models.API.ResponseData.PhenomenaStream;
 using CybeTra.Core.Models.Charts.Interfaces;
+using CybeTra.Core.Models.EventArgs;
 using CybeTra.Core.Models.GrowingConditions;
+using CybeTra.Core.Models.WeatherForecast;
 using CybeTra.Core.Services;
 using CybeTra.Core.Services.Interfaces;
 using Xunit;
@@ -163,6 +166,57 @@ public class CoreRulesTests
         Assert.Equal(type, normalised.Id.ToPhenomenaType());
         Assert.Equal(tileType, phenomena.ToTileType());
         Assert.Equal("Air Temperature", phenomena.ToHumanFriendlyName());
+    }
+
+    [Fact]
+    public void Soil_streams_map_to_their_own_id_and_depth_and_leave_the_shared_mappings_as_they_were()
+    {
+        PhenomenaStreamReadings Soil(string id, double depth) => new()
+        {
+            NormalisedPhenomena = new Phenomena { Id = id },
+            Metadata = new Metadata { Depth = new SensorDepth { Value = depth } },
+        };
+
+        var shallow = Soil("Soil Moisture 10cm", 10).ToPhenomenaMapping();
+        var deep = Soil("Soil Moisture 30cm", 30).ToPhenomenaMapping();
+        var temperature = Soil("Temperature", 20).ToPhenomenaMapping();
+
+        Assert.Equal(("Soil Moisture 10cm", 10d), (shallow.PhenomenaId, shallow.Height));
+        Assert.Equal(("Soil Moisture 30cm", 30d), (deep.PhenomenaId, deep.Height));
+        Assert.Equal(20d, temperature.Height);
+        Assert.Equal("Soil Moisture", PhenomenaMappings.Mappings["Soil Moisture"].PhenomenaId);
+        Assert.Null(PhenomenaMappings.Mappings["Temperature"].Height);
+    }
+
+    [Fact]
+    public void A_tab_selection_handler_that_was_removed_is_no_longer_called()
+    {
+        var tabs = new BottomTabsService();
+        var seen = new List<string>();
+        EventHandler<TabSelectionChangedEventArgs> first = (_, _) => seen.Add("first"), second = (_, _) => seen.Add("second");
+        tabs.TabSelectionChanged += first;
+        tabs.TabSelectionChanged += second;
+
+        tabs.TabSelectionChanged -= first;
+        tabs.CurrentlySelectedTabType = typeof(string);
+
+        Assert.Equal(new[] { "second" }, seen);
+    }
+
+    [Fact]
+    public void Daylight_saving_starts_on_the_start_date_and_shifts_that_days_hour_window()
+    {
+        const string sydney = "Australia/Sydney";
+        var timeZones = new TimeZoneService(null!);
+        // Clocks go forward at 2am on 4 Oct 2026, so that day's 6-9am ends at 20:00-22:00 UTC on 3 Oct.
+        var day = new DateTime(2026, 10, 4);
+        var transitions = timeZones.RetrieveTimeZoneTransitionDates(day, sydney);
+        var hours = Enumerable.Range(0, 24).Select(h => new WeatherForecastModel { EndTimeInSeconds = new DateTimeOffset(2026, 10, 3, 14, 0, 0, TimeSpan.Zero).AddHours(h).ToUnixTimeSeconds() }).ToList();
+
+        var window = hours.FilterByHourRangeInADay(day, 6, 9, timeZones, sydney, transitions);
+
+        Assert.Equal(day, transitions!.Value.start.Date);
+        Assert.Equal(new[] { 20, 21, 22 }, window.Select(w => w.EndTimeAsDateTimeOffset.Hour));
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using System.Globalization;
+using System.Reactive.Subjects;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using Microsoft.Extensions.DependencyInjection;
@@ -6,6 +7,9 @@ using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using CybeTra.ContentViews.Charts;
 using CybeTra.Core.Managers.Interfaces;
+using CybeTra.Core.Models.GrowingConditions;
+using CybeTra.Core.Services.Interfaces;
+using CybeTra.Core.ViewModels.Interfaces;
 using Syncfusion.Maui.Charts;
 using Xunit;
 
@@ -168,5 +172,34 @@ public class GrowingConditionsTests(AppHarness app)
         Assert.Contains("[page] Growing Conditions", screen);
         Assert.Contains("[tap] " + other, screen);
         Assert.Contains($"{rainTotal} mm Total", screen);
+    }
+
+    [Fact]
+    public void A_day_chart_bound_again_handles_each_load_of_its_view_model_once()
+    {
+        var (first, second) = (new DayChartModel(), new DayChartModel());
+        var chart = new CountingDayChart { BindingContext = first };
+        chart.BindingContext = second;
+        chart.BindingContext = first;
+
+        first.Loads.OnNext(true);
+        second.Loads.OnNext(true);
+
+        Assert.Equal(1, chart.Loaded);
+    }
+
+    sealed class CountingDayChart : BaseDayChart
+    {
+        public int Loaded;
+        protected override void LoadedDataHandler() => Loaded++;
+    }
+
+    sealed class DayChartModel : IBaseDayChartViewModel
+    {
+        public readonly Subject<bool> Loads = new();
+        public IObservable<bool> LoadedData => Loads;
+        public IObservable<SelectedChartDataPoint> SelectedOADate { get; } = new Subject<SelectedChartDataPoint>();
+        public DateTimeOffset NowInSiteTime => DateTimeOffset.Now;
+        public IDiagnosticsService DiagnosticsService => null!;
     }
 }

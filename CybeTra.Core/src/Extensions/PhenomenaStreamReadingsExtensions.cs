@@ -300,9 +300,14 @@ public static class PhenomenaStreamReadingsExtensions
                 return null;
             }
 
-            // The fallback entry comes from the shared Mappings lookup and is changed in place. It
-            // takes the id of the stream currently being mapped.
+            // The fallback entry is a copy of the shared Mappings entry. It takes the id of the
+            // stream currently being mapped.
+            phenomenaMapping = phenomenaMapping.Clone();
             phenomenaMapping.PhenomenaId = phenomenaStreamReadings.NormalisedPhenomena.Id;
+        }
+        else
+        {
+            phenomenaMapping = phenomenaMapping.Clone();
         }
 
         // Height is set from the depth on every call, including exact matches, and becomes null

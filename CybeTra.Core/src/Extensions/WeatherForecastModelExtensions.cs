@@ -68,15 +68,15 @@ public static class WeatherForecastModelExtensions
             // Adjust fromHour and toHour based on DST transition dates
             if (transitionDates.Value.DstStart.Date == targetDayUtcToSiteTime)
             {
-                // On the DST start day the requested hours shift one later, e.g. 6–9 becomes 7–10
+                // On the DST start day the requested hours shift one earlier, e.g. 6–9 becomes 5–8
                 // hours after the UTC start of the day.
-                fromHour += 1;
-                toHour += 1;
+                fromHour -= 1;
+                toHour -= 1;
             }
             else if (transitionDates.Value.DstEnd.Date == targetDayUtcToSiteTime)
             {
-                fromHour -= 1;
-                toHour -= 1;
+                fromHour += 1;
+                toHour += 1;
             }
         }
 

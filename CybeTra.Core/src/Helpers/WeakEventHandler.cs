@@ -18,6 +18,8 @@ namespace CybeTra.Core.Helpers
             targetReference = new WeakReference(callback.Target, true);
         }
 
+        public bool Wraps(EventHandler<TEventArgs> callback) => method == callback?.Method && targetReference.Target == callback.Target;
+
         public void Handler(object sender, TEventArgs e)
         {
             var target = targetReference.Target;

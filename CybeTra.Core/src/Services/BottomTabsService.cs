@@ -25,9 +25,9 @@ namespace CybeTra.Core.Services
         public event EventHandler<TabSelectionChangedEventArgs> TabSelectionChanged
         {
             add => tabSelectionChanged += new WeakEventHandler<TabSelectionChangedEventArgs>(value).Handler;
-            // Remove does nothing; handlers stay registered until the weak handler finds its
-            // target collected.
-            remove { }
+            // Remove takes out the weak handler that wraps the given handler.
+            remove => tabSelectionChanged -= (EventHandler<TabSelectionChangedEventArgs>)tabSelectionChanged?.GetInvocationList()
+                .LastOrDefault(handler => (handler.Target as WeakEventHandler<TabSelectionChangedEventArgs>)?.Wraps(value) == true);
         }
 
         public Type CurrentlySelectedTabType

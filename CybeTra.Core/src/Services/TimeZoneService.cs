@@ -118,9 +118,7 @@ public class TimeZoneService : ITimeZoneService
         if (!annualDaylightSavingAdjustmentRuleEndDate.HasValue || !annualDaylightSavingAdjustmentRuleStartDate.HasValue)
             return null;
 
-        // The tuple is filled end first, then start, so its "start" item holds the daylight end
-        // date.
-        return (annualDaylightSavingAdjustmentRuleEndDate.Value, annualDaylightSavingAdjustmentRuleStartDate.Value);
+        return (annualDaylightSavingAdjustmentRuleStartDate.Value, annualDaylightSavingAdjustmentRuleEndDate.Value);
     }
 
     /// <summary>

@@ -70,6 +70,10 @@ namespace CybeTra.Resources
                     filterMediumTextSize = 12 / displayDensity;
                     filterSmallTextSize = 12 / displayDensity;
                     break;
+                default:
+                    filterMediumTextSize = 16;
+                    filterSmallTextSize = 14;
+                    break;
             }
 
             FilterMediumTextSize = (int)filterMediumTextSize;

@@ -292,6 +292,11 @@ namespace CybeTra.Core.Models.GrowingConditions
             public PhenomenaType PhenomenaType { get; set; }
 
             public string StandardPhenomenaId { get; set; }
+
+            /// <summary>
+            /// A shallow copy, so a mapped stream's id and height don't change the shared entry.
+            /// </summary>
+            public PhenomenaMapping Clone() => (PhenomenaMapping)MemberwiseClone();
         }
     }
 }

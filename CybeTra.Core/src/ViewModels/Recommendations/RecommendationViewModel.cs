@@ -516,7 +516,7 @@ public class RecommendationViewModel : BaseTabViewModel, IApplicationLifecycleAw
 
         List<StandardOperatingProceduresRulesHeaderInfo> detailsList = new();
 
-        foreach (var rulesInfo in standardOperatingProceduresRulesInfoList)
+        foreach (var rulesInfo in standardOperatingProceduresRulesInfoList ?? [])
         {
             StandardOperatingProceduresRulesHeaderInfo ruleHeader = new()
             {

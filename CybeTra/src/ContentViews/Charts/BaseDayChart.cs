@@ -19,6 +19,9 @@ public class BaseDayChart : BaseChart
         ResourceDictionaries.ConvertersResourcesDictionary[
             "AvailablePhenomenaStreamsConverter"] as IValueConverter;
 
+    private IDisposable loadedDataSubscription;
+    private IDisposable selectedOADateSubscription;
+
     public string DayTimeFormat { get; } = "dd";
 
     protected virtual IList<string> ChartPhenomenaTypeIdStreams { get; }
@@ -62,18 +65,20 @@ public class BaseDayChart : BaseChart
     }
 
     /// <summary>
-    /// Subscribes on every binding-context change with no unsubscribe, so rebinding to the same
-    /// view model adds another handler.
+    /// Subscribes on every binding-context change, after the previous view model's subscriptions
+    /// are disposed.
     /// </summary>
     protected override void OnBindingContextChanged()
     {
         base.OnBindingContextChanged();
 
+        loadedDataSubscription?.Dispose();
+        selectedOADateSubscription?.Dispose();
         if (BindingContext is IBaseDayChartViewModel baseDayChartVM)
         {
-            baseDayChartVM.LoadedData.Subscribe(_ => { LoadedDataHandler(); }, baseDayChartVM.DiagnosticsService);
+            loadedDataSubscription = baseDayChartVM.LoadedData.Subscribe(_ => { LoadedDataHandler(); }, baseDayChartVM.DiagnosticsService);
 
-            baseDayChartVM.SelectedOADate.Subscribe(selectedOADataPoint =>
+            selectedOADateSubscription = baseDayChartVM.SelectedOADate.Subscribe(selectedOADataPoint =>
             {
                 // Both charts can share one view model, so selection events are filtered by
                 // reference to this chart's model.
